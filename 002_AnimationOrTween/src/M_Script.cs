@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class M_Script : MonoBehaviour
+{
+    // Use this for initialization
+    void Awake()
+    {
+        // Adds the menu UI prefab under this object at Awake, before any Start runs.
+        GameObject resUI = (GameObject)Resources.Load("Prefab/MenuUIRoot") as GameObject;
+        NGUITools.AddChild(this.gameObject, resUI);
+    }
+    void Start ()
+    {
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+	
+	}
+}
