@@ -7,12 +7,15 @@ using Xunit;
 public class LfcTests
 {
 	[Fact]
-	public void LoaderReadsTheActivityOnceThroughTheAndroidBridge()
+	public void LfcObjectLoadsTheAndroidLoaderOnce()
 	{
+		Engine.Reset();
+		Engine.RegisterScene("Load", () => new GameObject(LFCUnityBehavior.gGameObjectName).AddComponent<LFCUnityBehavior>());
+		Engine.LoadScene("Load");
 		AndroidJavaObject activity = LFCPluginController.Instance.mCurrentActivity;
 		Assert.Equal("jp.naver.line.freecoin.sdk.unity.LFCActivityLoader.__instance__", activity.javaName);
 
-		LFCPluginController.Instance.initialize();
+		Engine.LoadScene("Load");
 		Assert.Same(activity, LFCPluginController.Instance.mCurrentActivity);
 	}
 }
