@@ -3,5 +3,6 @@
 /// </summary>
 public enum BlockState
 {
-    eIdle, eSelected, ePang, eDeltaPang, eBomb, eBombSuper, eRainbow
+    eIdle, eSelected, ePang, eDeltaPang, eBomb, eBombSuper, eRainbow,
+    eNone = eIdle,      // GameManager's name for eIdle
 }

@@ -6,4 +6,5 @@ public enum BoxType
     eAllText_OK,
     eImageText_OK,
     eImageText_Buy,
+    eMessageBox = eAllText_OK,  // PopupMessage's name for the one-button text box
 }

@@ -60,4 +60,13 @@ public enum EString
     eAnimalNameEvent01 = 231,
     eAnimalNameEvent02,
     eBossName00,
+
+    // Other names callers use for the entries above (aliases, values fixed).
+    eNameRock = eAnimalName00,              // PopupProfile: animal names by _animalLevelData index
+    eList_Animal = eAnimalName00,           // PopupUpgradeShopN: animal names by _orderHelpIndex
+    eNameBossPig = eBossName00,             // PopupProfile: boss names by kill count - 1
+    eItem1_Cost_Description = ePowerUpItem0,    // ShopItem: item texts by _itemIdx (0 friend point .. 4 super bomb)
+    eLobbyAnimalInfo_10 = eAnimalName00 + 42,   // PopupInvite: name of the 10-invite animal (blockBear1)
+    eLobbyAnimalInfo_11 = eAnimalName00 + 43,   // 30-invite animal (blockBear2)
+    eLobbyAnimalInfo_12 = eAnimalName00 + 44,   // 50-invite animal (blockBear3)
 }

@@ -3,5 +3,6 @@
 /// </summary>
 public enum ItemType
 {
-    eFriendPoint, eRainbow, eTime, eSkipBlock, eSuperBomb
+    eFriendPoint, eRainbow, eTime, eSkipBlock, eSuperBomb,
+    eChargeFP = eFriendPoint,   // ShopItem's name for the friend-point item
 }
