@@ -124,6 +124,9 @@ namespace UnityEngine
 
 		public static void Later(Action action) { later.Add(action); }
 
+		/// <summary>The behaviours of live objects, oldest first.</summary>
+		public static List<MonoBehaviour> Behaviours() { return behaviours.FindAll(mb => !mb.destroyed); }
+
 		public static List<GameObject> Roots()
 		{
 			List<GameObject> r = new List<GameObject>();
@@ -184,6 +187,7 @@ namespace UnityEngine
 			}
 			if (pendingScene != null)
 			{
+				DestroyDue();
 				string s = pendingScene; AsyncOperation op = pendingOp;
 				pendingScene = null; pendingOp = null;
 				LoadScene(s);
@@ -215,6 +219,11 @@ namespace UnityEngine
 			GuiShown = guiDrawing;
 			guiClicks.Clear();
 
+			DestroyDue();
+		}
+
+		static void DestroyDue()
+		{
 			foreach (Timed t in timed.ToArray())
 				if ((object)t.target != null && t.at <= time) { timed.Remove(t); DestroyNow(t.target); }
 		}

@@ -96,6 +96,9 @@ namespace UnityEngine
 			return added;
 		}
 
+		/// <summary>The components this object holds (nothing is added).</summary>
+		public Component[] GetComponents(Type type) { return components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
+
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type)

@@ -191,7 +191,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				if (url.StartsWith("file://")) data = File.ReadAllBytes(new Uri(url).LocalPath);
+				if (url.StartsWith("file://")) data = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring(7)));
 				else
 				{
 					Uri uri = new Uri(url);

@@ -1,0 +1,39 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The start: from the title through login and data loading to the lobby.</summary>
+[Collection("Engine")]
+public class PlayerTests
+{
+	[Fact]
+	public void StartLogsInAndReachesTheLobbyWithThePlayersValuesFromTheServer()
+	{
+		Host.Start(Path.Combine(Path.GetTempPath(), "player-tests"), true);
+		GameServer.Member m = Host.Server.Members[HSPStandIn.Current.memberNo];
+		m.lev = 7; m.coin = 4321; m.jewel = 12; m.fp = 45; m.mlev = 2;
+		Assert.Equal("Load", Application.loadedLevelName);
+
+		Host.Command("wait 10");
+		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.True(DataManager._instance._isDataManagerInfoLoaded);
+		Assert.Equal(7, Global._level);
+		Assert.Equal(4321, Global._allCherryCount);
+		Assert.Equal(12, Global._gemCount);
+		Assert.Equal(45, Global._FPoint);
+		Assert.Equal(m.clover, Global._cloverCount);
+		Assert.Contains("TopUIManager", Host.Show());
+		Host.Stop();
+	}
+
+	[Fact]
+	public void ANewPlayerJoinsAndGoesToThePrologueThenTheRound()
+	{
+		Host.Start(Path.Combine(Path.GetTempPath(), "player-tests"), true, newPlayer: true);
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Prologue", 10));
+		Assert.True(Host.Server.Members[HSPStandIn.Current.memberNo].joined);
+		Assert.True(DataManager._instance.firstJoin);
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Game", 10));
+		Host.Stop();
+	}
+}

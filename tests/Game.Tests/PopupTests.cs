@@ -1,0 +1,241 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The windows TopUIManager opens, through the code that opens them, and the rules they rest on.</summary>
+[Collection("Engine")]
+public class PopupTests
+{
+	static void Start(bool newPlayer = false)
+	{
+		ViewRank.startWorkEnd = false;
+		Host.Start(Path.Combine(Path.GetTempPath(), "popup-tests"), true, newPlayer: newPlayer);
+		Assert.True(Engine.RunUntil(() => DataManager._instance != null && DataManager._instance._isMyLogin, 30));
+	}
+
+	/// <summary>A returning player in the lobby, the first visit's windows answered, none open.</summary>
+	internal static void Lobby()
+	{
+		Start();
+		Assert.True(Engine.RunUntil(() => {
+			if (PopupNotice.instance != null) UICamera.Click(PopupNotice.instance, "BtnClose");
+			else if (PopupLastWeekRanking.instance != null) UICamera.Click(PopupLastWeekRanking.instance, "BtnClose");
+			else if (PopupMessage.instance != null) UICamera.Click(PopupMessage.instance, "BtnYes");
+			Engine.Run(0.5f);
+			return ViewRank._instance != null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
+		}, 90));
+	}
+
+	[Fact]
+	public void OptionButtonOpensTheOptionsAndTheSoundToggleIsSaved()
+	{
+		Lobby();
+		Host.Command("click ViewRank BtnOption");
+		Host.Command("wait 1");
+		Assert.NotNull(PopupOption._instance);
+		Assert.Equal(1, PopupBase.sDepthCount);
+		bool was = Global.instanse._soundEffect;
+		Host.Command("click PopupOption BtnEffect");
+		Assert.Equal(!was, Global.instanse._soundEffect);
+		Assert.Equal(was ? 0 : 1, SaveManager.GetInt("optionEff"));
+		// the lobby buttons wait while a window is open
+		Host.Command("click ViewRank BtnOption");
+		Host.Command("wait 1");
+		Assert.Equal(1, PopupBase.sDepthCount);
+		Host.Command("click PopupOption BtnClose");
+		Host.Command("wait 1");
+		Assert.True(PopupOption._instance == null);
+		Assert.Equal(0, PopupBase.sDepthCount);
+	}
+
+	[Fact]
+	public void PurchaseInformationShowsPaidAndFreeBalances()
+	{
+		Lobby();
+		Host.Command("click ViewRank BtnOption");
+		Host.Command("wait 1");
+		Host.Command("click PopupOption BtnProperty");
+		Host.Command("wait 1");
+		string shown = Host.Show();
+		Assert.Contains("[PopupBuyInfo]", shown);
+		Assert.Contains("Gems\\nCherries\\nClovers", shown);
+		Assert.Matches("_textCount \\[UISysFontLabel \"\\d+\\\\n\\d+\\\\n\\d+\"", shown);
+		Assert.Matches("_textCountFree \\[UISysFontLabel \"\\d+\\\\n\\d+\\\\n\\d+\"", shown);
+	}
+
+	[Fact]
+	public void NoCloverLeadsThroughTheCloverShopToTheGemShopWhosePurchaseStaysUnpaid()
+	{
+		Lobby();
+		Global._cloverCount = 0;
+		Host.Command("click ViewRank BtnStart");
+		Host.Command("wait 1");
+		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_EmptyClover), Host.Show());
+		Host.Command("click PopupMessage BtnYes");
+		Host.Command("wait 1");
+		Assert.NotNull(PopupCloverShop.instance);
+		Assert.Equal(1, PopupBase.sDepthCount);
+
+		// the gem shop closes the clover shop as it opens
+		Host.Command("click PopupCloverShop BtnJewelry");
+		Host.Command("wait 1");
+		Assert.Null(PopupCloverShop.instance);
+		Assert.NotNull(PopupJewelryShop.instance);
+		Assert.Equal(1, PopupBase.sDepthCount);
+
+		int gems = Global._gemCount;
+		Host.Command("click PopupJewelryShop BtnBuy1");
+		Host.Command("wait 2");
+		Assert.Equal(gems, Global._gemCount);
+	}
+
+	[Fact]
+	public void TooFewGemsForAnAnimalOpenTheGemShop()
+	{
+		Lobby();
+		Global._gemCount = 0;
+		PopupAnimalDetail._selectIndex = 1;	// blockRabbit2, 10 gems
+		TopUIManager.instance.OpenAnimalDetailWindow();
+		Host.Command("wait 1");
+		Host.Command("click PopupAnimalDetail BtnBuy");
+		Host.Command("wait 1");
+		Assert.True(PopupAnimalDetail._instance == null);
+		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_EmptyGem), Host.Show());
+		Host.Command("click PopupMessage BtnYes");
+		Host.Command("wait 1");
+		Assert.NotNull(PopupJewelryShop.instance);
+		Assert.Equal(1, PopupBase.sDepthCount);
+	}
+
+	[Fact]
+	public void LastWeeksRankingListsTheFriendsAndTheLobbyGoesOnWhenItCloses()
+	{
+		Start();
+		Assert.True(Engine.RunUntil(() => {
+			if (PopupNotice.instance != null) UICamera.Click(PopupNotice.instance, "BtnClose");
+			Engine.Run(0.5f);
+			return PopupLastWeekRanking.instance != null;
+		}, 60));
+		Host.Command("wait 1");
+		Transform grid = PopupLastWeekRanking.instance._grid.transform;
+		Assert.Equal(DataManager._instance._gameLastScore.Count, grid.childCount);
+		Assert.Equal("1", grid.GetChild(0).GetComponent<LastRankItem>().textGrade.text);
+		Assert.False(PopupLastWeekRanking._end);
+		Host.Command("click PopupLastWeekRanking BtnClose");
+		Host.Command("wait 1");
+		Assert.True(PopupLastWeekRanking._end);
+		Assert.Null(PopupLastWeekRanking.instance);
+	}
+
+	[Fact]
+	public void CompletedMissionOffersTheBonusStage()
+	{
+		Lobby();
+		// as ViewRank does when setdm.php reports the mission done
+		TopUIManager.instance.OpenPopupMissionComplete().GetComponent<PopupDailyComplete>();
+		Host.Command("wait 1");
+		Assert.Contains(Global.instanse.GetString(EString.eMissionComplete), Host.Show());
+		Host.Command("click PopupDailyComplete BtnYes");
+		Assert.True(Global.instanse._bonusStage);
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Game", 10));
+		Assert.Equal(0, PopupBase.sDepthCount);
+	}
+
+	[Fact]
+	public void BackKeyAsksOnceAndYesQuits()
+	{
+		Lobby();
+		Host.Command("key escape");
+		Host.Command("wait 1");
+		Host.Command("key escape");
+		Host.Command("wait 1");
+		Assert.True(PopupExit._show);
+		Assert.Equal(1, PopupBase.sDepthCount);
+		Host.Command("click PopupExit BtnClose");
+		Host.Command("wait 1");
+		Assert.False(PopupExit._show);
+		Assert.Equal(0, PopupBase.sDepthCount);
+		Assert.DoesNotContain("UIRootExit", Host.Show());
+
+		Host.Command("key escape");
+		Host.Command("wait 1");
+		Host.Command("click PopupExit BtnYes");
+		Assert.True(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void GuestIsAskedToLogInWithLineBeforeInviting()
+	{
+		Lobby();
+		DataManager._instance._isGuestLogin = true;
+		HSPStandIn.Current.login = "guest";
+		Host.Command("click ViewRank BtnInvite");
+		Host.Command("wait 1");
+		Assert.Null(PopupInvite.instance);
+		Assert.Contains(Global.instanse.GetString(EString.eLineLogin), Host.Show());
+		// mapped to LINE, the game starts again from the title
+		Host.Command("click PopupMessage BtnYes");
+		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Load", 5));
+		Assert.Equal("line", HSPStandIn.Current.login);
+	}
+
+	[Fact]
+	public void FirstGameRunsTheTutorialBoxByBoxAndThenTheClock()
+	{
+		Start(true);
+		Assert.True(Engine.RunUntil(() => GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 30));
+		Assert.True(LevelManager._tutorial);
+		int boxes = 0;
+		while (LevelManager._tutorial && boxes < 20)
+		{
+			Assert.True(Engine.RunUntil(() => PopupMessage.instance != null || !LevelManager._tutorial, 5));
+			if (PopupMessage.instance == null) break;
+			Engine.Run(0.5f);
+			float left = Global._leftGameTime;
+			UICamera.Click(PopupMessage.instance, "BtnYes");
+			Engine.Run(1f);
+			if (LevelManager._tutorial) Assert.Equal(left, Global._leftGameTime);
+			boxes++;
+		}
+		Assert.Equal(9, boxes);
+		Assert.False(LevelManager._tutorial);
+		float now = Global._leftGameTime;
+		Engine.Run(1f);
+		Assert.True(Global._leftGameTime < now);
+	}
+
+	[Fact]
+	public void FreeDoubleRainbowTrialCostsNothingAndIsFreeOnlyOnce()
+	{
+		Lobby();
+		int gems = Global._gemCount;
+		PopupDoubleRainbow._free = true;
+		TopUIManager.instance.OpenPopupDoubleRainbow();
+		Host.Command("wait 1");
+		Assert.Contains("freetrial_e", Host.Show());
+		Host.Command("click PopupDoubleRainbow BtnFree");
+		Host.Command("wait 1");
+		Assert.False(PopupDoubleRainbow._free);
+		Assert.Equal(gems, Global._gemCount);
+		Assert.Equal(0, PopupBase.sDepthCount);
+	}
+
+	[Fact]
+	public void HideAllClosesEveryWindowAndResetsTheDepth()
+	{
+		Lobby();
+		TopUIManager.instance.OpenCherryEmpty();
+		TopUIManager.instance.OpenGemEmpty();
+		Host.Command("wait 1");
+		Assert.Equal(2, PopupBase.sDepthCount);
+		TopUIManager.instance.HideAll();
+		Host.Command("wait 1");
+		Assert.Equal(0, PopupBase.sDepthCount);
+		Assert.DoesNotContain("PopupMessage", Host.Show());
+		// a window leaving with its scene (PopupResult) does not count down
+		GameObject window = TopUIManager.instance.OpenPopupHelp();
+		Host.Command("wait 1");
+		TopUIManager.instance.DestoryWindow(window, false);
+		Assert.Equal(1, PopupBase.sDepthCount);
+	}
+}
