@@ -64,10 +64,17 @@ public static class Host
 		Server = null;
 	}
 
-	/// <summary>The game's statics that outlive a start in the same process and would stop the next one.</summary>
+	/// <summary>The game's statics that outlive a start in the same process (a new process starts
+	/// them afresh) and would stop the next one.</summary>
 	static void ResetGame()
 	{
 		ViewLoad._buttonStart = false;
+		ViewRank.startWorkEnd = false;
+		LevelManager._tutorial = false;
+		TutorialMenu._tutorial = false;
+		TutorialMenu._endSummons = false;
+		ItemCherry._cherryCount = 0;
+		EffectAttackBase._allCount = 0;
 		PopupError._show = false;
 		PopupExit._show = false;
 		ViewRank.levelUpBonus = 0;

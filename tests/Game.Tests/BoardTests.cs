@@ -10,18 +10,9 @@ public class BoardTests : System.IDisposable
 
 	static BlockManager board;
 
-	/// <summary>A returning player's round (no item offer first), playing.</summary>
 	static void Round()
 	{
-		Engine.Output = t => { };
-		LevelManager._tutorial = false;
-		ItemCherry._cherryCount = 0;
-		EffectAttackBase._allCount = 0;
-		Host.Start(Path.Combine(Path.GetTempPath(), "board-tests"), true);
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu", 30));
-		Global.randomItemPro = 0;
-		Global.LoadingScene("Game");
-		Assert.True(Engine.RunUntil(() => GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 30));
+		Play.Round("board");
 		board = BlockManager.instanse;
 	}
 

@@ -9,7 +9,7 @@ public class CommandTests
 	[Fact]
 	public void AFriendsCloverReachesTheGiftBoxAndAcceptingItCounts()
 	{
-		PopupTests.Lobby();
+		Play.Lobby("commands");
 		long me = HSPStandIn.Current.memberNo;
 		Host.Server.Join(1002);
 		Assert.Equal(1, (int)Host.Server.Call("sendclover_.php", 1002, "," + me + ",0")["ret"]);
@@ -33,7 +33,7 @@ public class CommandTests
 	[Fact]
 	public void WithNoServerTheCallbackGetsMinusOneAndTheErrorPopupOpens()
 	{
-		PopupTests.Lobby();
+		Play.Lobby("commands");
 		Host.Stop();
 		result = 0;
 		CommandManager.instanse.AddCommend("gettime.php", string.Empty, Answer);

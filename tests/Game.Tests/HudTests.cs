@@ -8,25 +8,6 @@ public class HudTests : System.IDisposable
 {
 	public void Dispose() { Host.Stop(); }
 
-	static void Lobby()
-	{
-		Engine.Output = t => { };
-		// statics that another test's round may have left (Engine.Reset runs no OnDestroy)
-		LevelManager._tutorial = false;
-		ItemCherry._cherryCount = 0;
-		Host.Start(Path.Combine(Path.GetTempPath(), "hud-tests"), true);
-		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu", 30));
-	}
-
-	/// <summary>A returning player goes from the lobby into a round (no item offer first) and plays.</summary>
-	static void Round()
-	{
-		Lobby();
-		Global.randomItemPro = 0;
-		Global.LoadingScene("Game");
-		Assert.True(Engine.RunUntil(() => GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 30));
-	}
-
 	static Block AnyBlock() { return BlockManager.instanse._block[3][2]; }
 
 	static GameObject Root(string name) { return Engine.Roots().Find(go => go.name == name); }
@@ -35,7 +16,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void ResumingTheAppPausesTheRoundAndContinueGoesOn()
 	{
-		Round();
+		Play.Round("hud");
 		Host.Command("pause");
 		Host.Command("resume");
 		Host.Command("wait 1");
@@ -57,7 +38,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void ThePauseButtonOpensNothingOutsidePlay()
 	{
-		Round();
+		Play.Round("hud");
 		GameManager.instanse.State = GameState.eEnd;
 		Host.Command("click UIManager OnPause");
 		Host.Command("wait 1");
@@ -68,7 +49,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void ACherryOnAPoppedBlockFliesToTheCounterAndCounts()
 	{
-		Round();
+		Play.Round("hud");
 		Block block = AnyBlock();
 		block.SetCherry();
 		block.State = BlockState.eDeltaPang;
@@ -84,7 +65,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void ABigCherryIsWorthMoreAndARemovedOneNothing()
 	{
-		Round();
+		Play.Round("hud");
 		Block block = AnyBlock();
 		block.SetCherry(true);
 		block.State = BlockState.eDeltaPang;
@@ -100,7 +81,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void ATimeItemOnAPoppedBlockAddsItsSeconds()
 	{
-		Round();
+		Play.Round("hud");
 		Block block = AnyBlock();
 		block.SetItem();
 		float left = Global._leftGameTime;
@@ -114,7 +95,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void BreakingIceScoresAndTheScoreFloatsAway()
 	{
-		Round();
+		Play.Round("hud");
 		int score = Global._score;
 		Block block = AnyBlock();
 		block.SetIce();
@@ -131,7 +112,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void APoisonAnimalsHitPoisonsTheFrontBossOverTime()
 	{
-		Round();
+		Play.Round("hud");
 		Host.Command("wait 1");
 		Boss boss = EnemyManager.instanse._targetEnemy[0];
 		Animal animal = Animal._animalList[0];
@@ -161,7 +142,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void TheLastSecondsHurryAndTimesUpFinishesBeforeTheResult()
 	{
-		Round();
+		Play.Round("hud");
 		Global._leftGameTime = 4f;
 		Host.Command("wait 0.1");
 		Assert.Contains("HurryUp [UILabel \"HURRY UP!\"]", Host.Show());
@@ -179,7 +160,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void LeavingTheRoundEndsItsTutorial()
 	{
-		Round();
+		Play.Round("hud");
 		LevelManager._tutorial = true;
 		Global.LoadingScene("Menu");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu", 10));
@@ -190,7 +171,7 @@ public class HudTests : System.IDisposable
 	[Fact]
 	public void AskingAFriendForACloverSendsTheMessageAndTakesTheRowAway()
 	{
-		Lobby();
+		Play.Lobby("hud");
 		Host.Command("open PopupRequest");
 		Assert.True(Engine.RunUntil(() => PopupRequest.instance != null && PopupRequest.instance._grid.transform.childCount > 0, 5));
 		RequestItem row = PopupRequest.instance._grid.transform.GetChild(0).GetComponent<RequestItem>();

@@ -2,8 +2,6 @@ using LFC;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class LfcTests
 {
 	[Fact]

@@ -6,30 +6,10 @@ using Xunit;
 [Collection("Engine")]
 public class PopupTests
 {
-	static void Start(bool newPlayer = false)
-	{
-		ViewRank.startWorkEnd = false;
-		Host.Start(Path.Combine(Path.GetTempPath(), "popup-tests"), true, newPlayer: newPlayer);
-		Assert.True(Engine.RunUntil(() => DataManager._instance != null && DataManager._instance._isMyLogin, 30));
-	}
-
-	/// <summary>A returning player in the lobby, the first visit's windows answered, none open.</summary>
-	internal static void Lobby()
-	{
-		Start();
-		Assert.True(Engine.RunUntil(() => {
-			if (PopupNotice.instance != null) UICamera.Click(PopupNotice.instance, "BtnClose");
-			else if (PopupLastWeekRanking.instance != null) UICamera.Click(PopupLastWeekRanking.instance, "BtnClose");
-			else if (PopupMessage.instance != null) UICamera.Click(PopupMessage.instance, "BtnYes");
-			Engine.Run(0.5f);
-			return ViewRank._instance != null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
-		}, 90));
-	}
-
 	[Fact]
 	public void OptionButtonOpensTheOptionsAndTheSoundToggleIsSaved()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		Host.Command("click ViewRank BtnOption");
 		Host.Command("wait 1");
 		Assert.NotNull(PopupOption._instance);
@@ -51,7 +31,7 @@ public class PopupTests
 	[Fact]
 	public void PurchaseInformationShowsPaidAndFreeBalances()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		Host.Command("click ViewRank BtnOption");
 		Host.Command("wait 1");
 		Host.Command("click PopupOption BtnProperty");
@@ -66,7 +46,7 @@ public class PopupTests
 	[Fact]
 	public void NoCloverLeadsThroughTheCloverShopToTheGemShopWhosePurchaseStaysUnpaid()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		Global._cloverCount = 0;
 		Host.Command("click ViewRank BtnStart");
 		Host.Command("wait 1");
@@ -92,7 +72,7 @@ public class PopupTests
 	[Fact]
 	public void TooFewGemsForAnAnimalOpenTheGemShop()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		Global._gemCount = 0;
 		PopupAnimalDetail._selectIndex = 1;	// blockRabbit2, 10 gems
 		TopUIManager.instance.OpenAnimalDetailWindow();
@@ -110,7 +90,7 @@ public class PopupTests
 	[Fact]
 	public void LastWeeksRankingListsTheFriendsAndTheLobbyGoesOnWhenItCloses()
 	{
-		Start();
+		Play.Start("popups");
 		Assert.True(Engine.RunUntil(() => {
 			if (PopupNotice.instance != null) UICamera.Click(PopupNotice.instance, "BtnClose");
 			Engine.Run(0.5f);
@@ -130,7 +110,7 @@ public class PopupTests
 	[Fact]
 	public void CompletedMissionOffersTheBonusStage()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		// as ViewRank does when setdm.php reports the mission done
 		TopUIManager.instance.OpenPopupMissionComplete().GetComponent<PopupDailyComplete>();
 		Host.Command("wait 1");
@@ -144,7 +124,7 @@ public class PopupTests
 	[Fact]
 	public void BackKeyAsksOnceAndYesQuits()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		Host.Command("key escape");
 		Host.Command("wait 1");
 		Host.Command("key escape");
@@ -166,7 +146,7 @@ public class PopupTests
 	[Fact]
 	public void GuestIsAskedToLogInWithLineBeforeInviting()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		DataManager._instance._isGuestLogin = true;
 		HSPStandIn.Current.login = "guest";
 		Host.Command("click ViewRank BtnInvite");
@@ -182,7 +162,7 @@ public class PopupTests
 	[Fact]
 	public void FirstGameRunsTheTutorialBoxByBoxAndThenTheClock()
 	{
-		Start(true);
+		Play.Start("popups", true);
 		Assert.True(Engine.RunUntil(() => GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 30));
 		Assert.True(LevelManager._tutorial);
 		int boxes = 0;
@@ -207,7 +187,7 @@ public class PopupTests
 	[Fact]
 	public void FreeDoubleRainbowTrialCostsNothingAndIsFreeOnlyOnce()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		int gems = Global._gemCount;
 		PopupDoubleRainbow._free = true;
 		TopUIManager.instance.OpenPopupDoubleRainbow();
@@ -223,7 +203,7 @@ public class PopupTests
 	[Fact]
 	public void HideAllClosesEveryWindowAndResetsTheDepth()
 	{
-		Lobby();
+		Play.Lobby("popups");
 		TopUIManager.instance.OpenCherryEmpty();
 		TopUIManager.instance.OpenGemEmpty();
 		Host.Command("wait 1");

@@ -1,0 +1,39 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The ways into the game the tests take, through the start as a player gets there.</summary>
+static class Play
+{
+	/// <summary>A fresh start (its own data folder) up to the HSP login.</summary>
+	public static void Start(string name, bool newPlayer = false)
+	{
+		Engine.Output = t => { };
+		Host.Start(Path.Combine(Path.GetTempPath(), "game-tests", name), true, newPlayer: newPlayer);
+		Assert.True(Engine.RunUntil(() => DataManager._instance != null && DataManager._instance._isMyLogin, 30));
+	}
+
+	/// <summary>A returning player in the lobby, the first visit's windows answered, none open.</summary>
+	public static void Lobby(string name)
+	{
+		Start(name);
+		Assert.True(Engine.RunUntil(() => {
+			if (PopupNotice.instance != null) UICamera.Click(PopupNotice.instance, "BtnClose");
+			else if (PopupLastWeekRanking.instance != null) UICamera.Click(PopupLastWeekRanking.instance, "BtnClose");
+			else if (PopupMessage.instance != null) UICamera.Click(PopupMessage.instance, "BtnYes");
+			Engine.Run(0.5f);
+			return ViewRank._instance != null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
+		}, 90));
+	}
+
+	/// <summary>A returning player's round, started from the lobby with no item offer first, playing.</summary>
+	public static void Round(string name)
+	{
+		Lobby(name);
+		Global.randomItemPro = 0;
+		Global.LoadingScene("Game");
+		Assert.True(Engine.RunUntil(() => GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 30));
+	}
+}
