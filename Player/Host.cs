@@ -78,6 +78,15 @@ public static class Host
 		PopupError._show = false;
 		PopupExit._show = false;
 		ViewRank.levelUpBonus = 0;
+		// the first stone/ice help shows once a session (the PlayerPrefs key keeps it once ever)
+		EffectEnemyAttack.check_checkHelpStone = EffectEnemyAttack.check_checkHelpIce = false;
+		// the last round's items and helper (the next start would send or use them unchosen)
+		Global._itemCoin = Global._itemFPoint = 0;
+		Global.PowerUpItemReset();
+		System.Array.Clear(Global._ItemUseTemp);
+		System.Array.Clear(Global._freeItemUseTemp);
+		PopupItemShop._selectFriend = null;
+		GameManager.bShowRandomItem = false;	// an offer left open
 		UICamera.UnlockInput();
 	}
 

@@ -72,6 +72,10 @@ public static class Popups
 			PopupResult p = go.GetComponent<PopupResult>();
 			p._lifeClover = Build.Children<UISprite>(go, "_lifeClover", 5);
 			p._btn = Build.Objects(go, "_btn", 2);
+			// ready-and-start: the item shop (PopupResult.Start makes it BtnPlay below the shop level)
+			p._btnStart = Build.Child<UIButtonPoko>(p._btn[1], "_btnStart");
+			p._btnStart.target = go;
+			p._btnStart.functionName = "BtnReady";
 		});
 
 		Engine.RegisterPrefab("Prefab/PopupUpgradeShop", go => {
@@ -90,6 +94,12 @@ public static class Popups
 			p._animalName = Build.Children<UILabel>(go, "_animalName", 3);
 			p._animalComplete = Build.Children<UILabel>(go, "_animalComplete", 3);
 			p._animalBg = Build.Children<UISlicedSprite>(go, "_animalBg", 3);
+			// the list: a dragged panel holding a column of 120-high rows, the help row first
+			p._gridTransform = Build.Child<UIDraggablePanel>(go, "_gridTransform").transform;
+			p._grid = Build.Child<UIGrid>(p._gridTransform.gameObject, "_grid");
+			p._grid.arrangement = UIGrid.Arrangement.Vertical;
+			p._grid.cellHeight = 120f;
+			p._helpItem = Build.Objects(p._grid.gameObject, "_helpItem", 1)[0];
 		});
 
 		// The centre slot of the equip window: the window clones it left and right and reads its
@@ -115,7 +125,38 @@ public static class Popups
 			go.GetComponent<PopupDoubleRainbow>()._texture = Build.Children<UITexture>(go, "_texture", 2));
 		Engine.RegisterPrefab("Prefab/PopupMagicSeconds", go =>
 			go.GetComponent<PopupMagicSeconds>()._texture = Build.Children<UITexture>(go, "_texture", 2));
+		// The friend call: its noise shakes as the window opens, then (EndNoise) shows the friend's animal.
+		Engine.RegisterPrefab("Prefab/PopupFriendPoint", go => {
+			TweenNoise noise = go.GetComponent<PopupFriendPoint>()._noise = Build.Child<TweenNoise>(go, "_noise");
+			noise.duration = 1.5f;
+			noise.eventReceiver = go;
+			noise.callWhenFinished = "EndNoise";
+		});
+		// The summon: the lanes' noise plays as the window opens, then (EndNoise) the animal shows,
+		// its animation in a holder that the window places.
+		Engine.RegisterPrefab("Prefab/PopupAniSumm", go => {
+			PopupAniSumm p = go.GetComponent<PopupAniSumm>();
+			p._s = Build.Child<UITexture>(go, "_s");
+			TweenNoise noise = p._s.gameObject.AddComponent<TweenNoise>();
+			noise.duration = 1.5f;
+			noise.eventReceiver = go;
+			noise.callWhenFinished = "EndNoise";
+			p._animalAnimation = Build.Objects(Build.Objects(go, "animalHolder", 1)[0], "_animalAnimation", 1)[0];
+		});
+		// A page of the animal lists: the windows clone its first item, Line1, into the page.
+		Engine.RegisterPrefab("Prefab/AnimalListItem", go => Page<AnimalListItem>(go));
+		Engine.RegisterPrefab("Prefab/AnimalListMiniItem", go => Page<AnimalListMiniItem>(go));
+		// the monster book's row
+		Engine.RegisterPrefab("Prefab/PopupMonsterList", go =>
+			go.GetComponent<PopupMonsterList>()._objItem = Engine.Prefab("Prefab/MonsterItem"));
 		Engine.RegisterPrefab("Prefab/PopupFPAnimalEvent", go =>
 			go.GetComponent<PopupFPAnimalEvent>()._texture = Build.Children<UITexture>(go, "_texture", 4));
+	}
+
+	/// <summary>A list page: no item on the page itself, its first item T in child Line1.</summary>
+	static void Page<T>(GameObject go) where T : Component
+	{
+		Object.DestroyImmediate(go.GetComponent<T>());
+		Build.Child<T>(go, "Line1");
 	}
 }

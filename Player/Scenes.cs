@@ -59,8 +59,27 @@ public static class Scenes
 			a.objAnimalBlock = Asset<AnimalBlock>("AnimalBlock");
 			a._objAnimal = Asset<Animal>("Animal");
 			a.objAnimaIcon = Engine.Prefab("Scene/AnimalIcon");
-			a._effectAttack = Engine.Prefab("Scene/EffectAttack");
+			a._effectAttack = Engine.Prefab("Scene/EffectAnimalHit");	// a particle effect, not a block's EffectAttack throw
 			a._effectPoison = Engine.Prefab("Scene/EffectPoison");
+		});
+		// The animal's collider is a trigger; its attack clip runs it along the bosses' row, from three
+		// slots before the front boss to past the fifth (Animal.OnTriggerEnter hits each on the way).
+		Engine.RegisterPrefab("Scene/Animal", go => {
+			go.AddComponent<BoxCollider>().isTrigger = true;
+			go.AddComponent<Animation>().paths.Add(new ClipPath { clip = "animal attack", points = new[] { BossSlot(-3), BossSlot(5) } });
+		});
+		// The boss walks by a tween on itself. Its model holds the Rigidbody and the collider whose bounds
+		// the code aims by (off: hits go to the body below, two levels under the Boss, where
+		// Animal.OnTriggerEnter looks for the Boss).
+		Engine.RegisterPrefab("Scene/Boss", go => {
+			Boss b = go.GetComponent<Boss>();
+			b._tweenPos = go.AddComponent<TweenPosition>();
+			b._model = Build.Child<Rigidbody>(go, "_model").gameObject;
+			BoxCollider bounds = b._model.AddComponent<BoxCollider>();
+			bounds.enabled = false;
+			BoxCollider body = Build.Child<BoxCollider>(b._model, "body");
+			bounds.center = body.center = new Vector3(0, 100, 0);
+			bounds.size = body.size = new Vector3(120, 200, 120);
 		});
 		Engine.RegisterPrefab("Prefab/GameManager", go => {
 			GameManager g = go.GetComponent<GameManager>();
@@ -74,6 +93,11 @@ public static class Scenes
 		Engine.RegisterPrefab("Prefab/UIRootExit", go => go.AddComponent<PopupExit>());	// the Back key outside a round
 		for (int i = 1; i <= 3; i++) Engine.RegisterPrefab("Prefab/SceneLoading" + i, SceneLoading);
 		Engine.RegisterPrefab("BonusStage up", go => go.AddComponent<BonusStage>());
+		Engine.RegisterPrefab("Scene/ItemRank", RankRow);
+		// Only the player's own row has the comment field (ItemRank.OnSubmit changes the player's comment).
+		ItemRank other = Engine.Prefab("Scene/ItemRank").GetComponent<ItemRank>();
+		Object.DestroyImmediate(other.inputText.gameObject);
+		other.inputText = null;
 		// The upper bonus-stage prefab has no dancing animals (BonusStage.Start tells the two apart
 		// by danceAnimal1), so the children the engine made for them go again.
 		BonusStage up = Engine.Prefab("BonusStage up").GetComponent<BonusStage>();
@@ -110,6 +134,12 @@ public static class Scenes
 		AudioSource a = go.GetComponent<AudioSource>();
 		a.clip = new AudioClip { name = clip };
 		return a;
+	}
+
+	/// <summary>Where EnemyManager and Boss stand the k-th boss of the row in the bosses' panel.</summary>
+	static Vector3 BossSlot(float k)
+	{
+		return new Vector3(150 + 130 * k, 702 + 15 * k, 368 + 30 * k);
 	}
 
 	static void Jump(string scene, string next)
@@ -176,9 +206,30 @@ public static class Scenes
 		ViewRank rank = Build.Child<ViewRank>(go, "ViewRank");
 		rank._lifeClover = Build.Children<UISprite>(rank.gameObject, "_lifeClover", 5);
 		rank._btnBackground = Build.Children<UISprite>(rank.gameObject, "_btnBackground", 3);
+		// the start button opens the item shop (ViewRank.Start makes it BtnStart below the shop level)
+		rank._btnStart = Build.Child<UIButtonPoko>(rank.gameObject, "_btnStart");
+		rank._btnStart.target = rank.gameObject;
+		rank._btnStart.functionName = "BtnReady";
+		// the list: the dragged panel (its y is how far the list is scrolled) holds the rows' grid
+		rank._clippedViewPanel = Build.Child<UIPanel>(rank.gameObject, "_clippedViewPanel");
+		rank._clippedViewPanel.gameObject.AddComponent<UIDraggablePanel>();
+		rank._gridTransform = rank._clippedViewPanel.transform;
+		rank._grid = Build.Child<UIGrid>(rank._gridTransform.gameObject, "_grid");
 		rank._rankItemPrefab = Asset<ItemRank>("ItemRank").gameObject;
 		rank._rankItemMyPrefab = Asset<ItemRank>("ItemRankMy").gameObject;
 		rank._inviteItemPrefab = Engine.Prefab("Scene/InviteRow");	// the row that ends the list (not a PopupInvite row)
+	}
+
+	/// <summary>A ranking row: rank 1 keeps the prefab's medal, the clover button calls the row.</summary>
+	static void RankRow(GameObject go)
+	{
+		ItemRank row = go.GetComponent<ItemRank>();
+		row.textureMedal = Build.Child<UISprite>(go, "textureMedal");
+		row.textureMedal.spriteName = "1st";
+		UIButtonPoko button = Build.Child<UIButtonPoko>(go, "btnClover");
+		button.target = go;
+		button.functionName = "BtnClover";
+		row.btnClover = button.gameObject;
 	}
 
 	// ---- prefabs ----

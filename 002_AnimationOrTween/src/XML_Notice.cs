@@ -17,10 +17,11 @@ public class XML_Notice
 	public int startTime;
 	[XmlAttribute("endTime")]
 	public int endTime;
+	// 1 unless the file says otherwise: the built-in opening notice (DataManager) sets neither
 	[XmlAttribute("co_en")]
-	public int co_en;
+	public int co_en = 1;
 	[XmlAttribute("co_ja")]
-	public int co_ja;
+	public int co_ja = 1;
 	[XmlAttribute("titleImage")]
 	public string titleImage;
 	[XmlAttribute("image")]

@@ -36,6 +36,13 @@ public class HSPRanking
 	// (a report of 0 only changes the extra data of an existing score).
 	public static void ReportRankingScore(double score, int factor, string extraData, HSPReportRankingCB callback)
 	{
+		if (HSPStandIn.ReportFailures > 0)
+		{
+			HSPStandIn.ReportFailures--;
+			HSPStandIn.Print("score " + score + " not reported (network)");
+			if (callback != null) HSPStandIn.Later(() => callback.OnRankingReport(HSPResult.Fail(HSPResult.Code.HSP_ERROR_UNKNOWN, "network")));
+			return;
+		}
 		HSPStandIn.Settings s = HSPStandIn.Current;
 		s.week = Keep(s.week, score, extraData);
 		s.allTime = Keep(s.allTime, score, extraData);

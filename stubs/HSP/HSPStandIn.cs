@@ -26,6 +26,7 @@ public static class HSPStandIn
 	public static string SettingsPath;                   // the file last loaded (Reset reads it again)
 	public static string GameServerAddress = "";          // GetServerAddress(HSP_SERVER_GAME)
 	public static bool PaymentPays;                      // false: HSPPayment.Purchase answers unpaid; only a test sets it
+	public static int ReportFailures;                    // the next n score reports fail (a test sets it)
 	public static List<string> Sent = new List<string>(); // app-link messages, timeline posts, web view URLs
 
 	public static void Load(string path)
@@ -42,6 +43,7 @@ public static class HSPStandIn
 	{
 		if (SettingsPath != null) Load(SettingsPath); else Current = new Settings();
 		PaymentPays = false;
+		ReportFailures = 0;
 		Sent.Clear();
 		HSPCore.instance = null;
 		HSPUiLauncher.instance = null;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components and assets: no rendering, no sound, no physics; they keep their values.
+// Stand-in for Unity's built-in components and assets: no rendering, no sound, of physics only triggers; they keep their values.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -73,6 +73,7 @@ namespace UnityEngine
 	{
 		[SerializeField] bool mEnabled = true;
 		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
+		public bool isTrigger;	// with a Rigidbody on either side, a first overlap sends OnTriggerEnter (Engine.Step)
 		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 		public Rigidbody attachedRigidbody
 		{
@@ -134,11 +135,21 @@ namespace UnityEngine
 		public float time { get { return (Time.time - start) * speed; } set { start = Time.time - value / (speed == 0 ? 1 : speed); } }
 	}
 
-	/// <summary>Clips have no curves here: a clip "plays" for its length in game time.</summary>
+	/// <summary>Stand-in extra: the local positions a clip moves its object through, evenly over the clip's length.</summary>
+	[Serializable]
+	public sealed class ClipPath
+	{
+		public string clip;
+		public Vector3[] points;
+	}
+
+	/// <summary>Clips have no curves here: a clip "plays" for its length in game time, moving its
+	/// object along its path when the prefab table gave it one.</summary>
 	public sealed class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		AnimationState current;
+		public List<ClipPath> paths = new List<ClipPath>();
 
 		public AnimationState this[string name]
 		{
@@ -156,8 +167,21 @@ namespace UnityEngine
 		{
 			current = this[animation];
 			current.time = 0;
+			if (paths.Exists(p => p.clip == animation)) Engine.Animate(this);
 			return true;
 		}
+
+		/// <summary>Puts the object where the playing clip's path has it; false once the clip is over.</summary>
+		internal bool Sample()
+		{
+			ClipPath path = current == null || destroyed ? null : paths.Find(p => p.clip == current.name);
+			if (path == null) return false;
+			float t = Mathf.Clamp01(current.time / current.length) * (path.points.Length - 1);
+			int i = Mathf.Min((int)t, path.points.Length - 2);
+			transform.localPosition = Vector3.Lerp(path.points[i], path.points[i + 1], t - i);
+			return current.time < current.length;
+		}
+
 		public AnimationState PlayQueued(string animation, QueueMode queue) { Play(animation); return current; }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void Rewind(string name) { this[name].time = 0; }

@@ -24,6 +24,8 @@ namespace UnityEngine
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<Timed> timed = new List<Timed>();
 		static List<Action> later = new List<Action>();
+		static List<Animation> animating = new List<Animation>();
+		static HashSet<(Collider, Collider)> overlaps = new HashSet<(Collider, Collider)>();
 		static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static Dictionary<string, Action<GameObject>> prefabBuilders = new Dictionary<string, Action<GameObject>>();
 		internal static Dictionary<string, Object> assets = new Dictionary<string, Object>();
@@ -171,6 +173,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); timed.Clear(); later.Clear();
+			animating.Clear(); overlaps.Clear();
 			assets.Clear(); pendingScene = null; pendingOp = null; loadedLevel = "";
 			time = realTime = 0; timeScale = 1; frameCount = 0; QuitRequested = false;
 			touching = false; pendingTouch = null; keysDown.Clear(); pendingKeys.Clear(); guiClicks.Clear(); GuiShown.Clear();
@@ -210,9 +213,11 @@ namespace UnityEngine
 					if (ret is IEnumerator e) mb.StartCoroutine(e);
 				}
 			}
+			Triggers();
 			foreach (MonoBehaviour mb in list) if (mb.started && Live(mb) && mb.calls.update != null) Run(mb, mb.calls.update);
 			RunCoroutines();
 			RunTimed();
+			animating.RemoveAll(a => !a.Sample());
 			foreach (MonoBehaviour mb in list) if (mb.started && Live(mb) && mb.calls.lateUpdate != null) Run(mb, mb.calls.lateUpdate);
 			guiDrawing = new List<string>();
 			foreach (MonoBehaviour mb in list) if (Live(mb) && mb.calls.onGUI != null) Run(mb, mb.calls.onGUI);
@@ -226,6 +231,49 @@ namespace UnityEngine
 		{
 			foreach (Timed t in timed.ToArray())
 				if ((object)t.target != null && t.at <= time) { timed.Remove(t); DestroyNow(t.target); }
+		}
+
+		internal static void Animate(Animation a) { if (!animating.Contains(a)) animating.Add(a); }
+
+		/// <summary>The physics stand-in: no forces, only triggers. Two enabled colliders of active
+		/// objects, one a trigger and either with a Rigidbody (not the same one), whose bounds overlap
+		/// now but did not in the last frame: each collider's object gets OnTriggerEnter(the other).</summary>
+		static void Triggers()
+		{
+			List<Collider> all = new List<Collider>();
+			foreach (GameObject go in objects)
+				if (!go.destroyed && go.activeInHierarchy)
+					foreach (Component c in go.components)
+						if (c is Collider col && !c.destroyed && col.enabled) all.Add(col);
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			foreach (Collider a in all)
+			{
+				if (!a.isTrigger) continue;
+				Bounds ab = a.bounds;
+				Rigidbody ra = a.attachedRigidbody;
+				foreach (Collider b in all)
+				{
+					if (b == a || (b.isTrigger && now.Contains((b, a)))) continue;
+					Rigidbody rb = b.attachedRigidbody;
+					if ((ra == null && rb == null) || ra == rb || !ab.Intersects(b.bounds)) continue;
+					now.Add((a, b));
+					if (overlaps.Contains((a, b)) || overlaps.Contains((b, a))) continue;
+					SendTrigger(a, b);
+					SendTrigger(b, a);
+				}
+			}
+			overlaps = now;
+		}
+
+		static void SendTrigger(Collider to, Collider other)
+		{
+			if (to.destroyed || other.destroyed) return;
+			foreach (Component c in to.go.components.ToArray())
+			{
+				if (!(c is MonoBehaviour mb) || !Live(mb)) continue;
+				MethodInfo m = FindMethod(mb.GetType(), "OnTriggerEnter");
+				if (m != null && m.GetParameters().Length == 1) Call(mb, m, new object[] { other });
+			}
 		}
 
 		static bool Live(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.go.activeInHierarchy; }

@@ -9,7 +9,7 @@ public class DataTests
 {
 	static void Login(bool fresh)
 	{
-		Host.Start(Path.Combine(Path.GetTempPath(), "data-tests"), fresh);
+		Host.Start(Play.Folder("data"), fresh);
 		Assert.True(Engine.RunUntil(() => DataManager._instance != null && DataManager._instance._isDataManagerInfoLoaded, 30));
 	}
 

@@ -7,11 +7,14 @@ using Xunit;
 /// <summary>The ways into the game the tests take, through the start as a player gets there.</summary>
 static class Play
 {
+	/// <summary>A test's data folder, its own for each run of the suite.</summary>
+	public static string Folder(string name) { return Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId, name); }
+
 	/// <summary>A fresh start (its own data folder) up to the HSP login.</summary>
 	public static void Start(string name, bool newPlayer = false)
 	{
 		Engine.Output = t => { };
-		Host.Start(Path.Combine(Path.GetTempPath(), "game-tests", name), true, newPlayer: newPlayer);
+		Host.Start(Folder(name), true, newPlayer: newPlayer);
 		Assert.True(Engine.RunUntil(() => DataManager._instance != null && DataManager._instance._isMyLogin, 30));
 	}
 
@@ -20,10 +23,10 @@ static class Play
 	{
 		Start(name);
 		Assert.True(Engine.RunUntil(() => {
+			Engine.Run(0.5f);
 			if (PopupNotice.instance != null) UICamera.Click(PopupNotice.instance, "BtnClose");
 			else if (PopupLastWeekRanking.instance != null) UICamera.Click(PopupLastWeekRanking.instance, "BtnClose");
 			else if (PopupMessage.instance != null) UICamera.Click(PopupMessage.instance, "BtnYes");
-			Engine.Run(0.5f);
 			return ViewRank._instance != null && ViewRank.startWorkEnd && PopupBase.sDepthCount == 0;
 		}, 90));
 	}

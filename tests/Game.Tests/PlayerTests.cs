@@ -9,7 +9,7 @@ public class PlayerTests
 	[Fact]
 	public void StartLogsInAndReachesTheLobbyWithThePlayersValuesFromTheServer()
 	{
-		Host.Start(Path.Combine(Path.GetTempPath(), "player-tests"), true);
+		Host.Start(Play.Folder("player"), true);
 		GameServer.Member m = Host.Server.Members[HSPStandIn.Current.memberNo];
 		m.lev = 7; m.coin = 4321; m.jewel = 12; m.fp = 45; m.mlev = 2;
 		Assert.Equal("Load", Application.loadedLevelName);
@@ -29,7 +29,7 @@ public class PlayerTests
 	[Fact]
 	public void ANewPlayerJoinsAndGoesToThePrologueThenTheRound()
 	{
-		Host.Start(Path.Combine(Path.GetTempPath(), "player-tests"), true, newPlayer: true);
+		Host.Start(Play.Folder("player"), true, newPlayer: true);
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Prologue", 10));
 		Assert.True(Host.Server.Members[HSPStandIn.Current.memberNo].joined);
 		Assert.True(DataManager._instance.firstJoin);
