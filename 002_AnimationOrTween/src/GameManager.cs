@@ -549,7 +549,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 			yield return new WaitForSeconds(1.0f);
 			GameObject go = TopUIManager.instance.OpenPopupCredit();
 			PopupHelp help = go.GetComponent<PopupHelp>();
-			help._textData = EString.eHelp_BlockUpgrade;
+			help._textData = EString.eCreditHelp;
 			help._imageData = "Texture/helpCredits";
 			Global.craditGame = false;
 			while (!(PopupHelp.instance == null))

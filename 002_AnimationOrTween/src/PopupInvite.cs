@@ -470,7 +470,7 @@ public class PopupInvite : PopupBase
 	private void Btn2()
 	{
 		BtnAnimal(144);
-		_animalComplete[1].color = new Color(255, 204, 0, 255);
+		_animalComplete[1].color = new Color32(255, 204, 0, 255);
 	}
 	
 	//--------------------------------------------------------------
@@ -483,6 +483,6 @@ public class PopupInvite : PopupBase
 	private void Btn3()
 	{
 		BtnAnimal(145);
-		_animalComplete[2].color = new Color(255, 204, 0, 255);
+		_animalComplete[2].color = new Color32(255, 204, 0, 255);
 	}
 }

@@ -72,6 +72,7 @@ public class CollectionTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => PopupHelp.instance != null, 10));
 		Host.Command("wait 1");
 		Assert.Contains("Texture/helpCredits", Host.Show());
+		Assert.Contains(Global.instanse.GetString(EString.eCreditHelp), Host.Show());
 		Click("PopupHelp", "BtnClose");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu", 20));
 		Assert.False(Global.craditGame);
