@@ -32,8 +32,8 @@ public static class Scenes
 			UIRoot(Root<TopUIManager>());
 			UIRoot(Root<UIManager>());
 			Root<LevelManager>();
-			UIRoot(Root<BlockManager>());
-			UIRoot(Root<EnemyManager>());
+			BlockManager board = UIRoot(Root<BlockManager>());
+			Board.SetUp(board, UIRoot(Root<EnemyManager>())._panelGame);
 			Root<AnimalManager>();
 			Root<GameManager>();
 		});
