@@ -78,4 +78,20 @@ public class M_UIManager : MonoBehaviour
         StartCoroutine("StartClick");
     }
 
+    /// <summary>
+    /// As the lobby's start button: the item shop with a clover left, else the clover-empty box.
+    /// </summary>
+    IEnumerator StartClick()
+    {
+        if (Global._cloverCount > 0)
+        {
+            TopUIManager.instance.OpenItemShopWindow();
+        }
+        else
+        {
+            TopUIManager.instance.OpenCloverEmpty();
+        }
+        yield return null;
+    }
+
 }

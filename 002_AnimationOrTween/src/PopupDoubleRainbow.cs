@@ -90,18 +90,10 @@ public class PopupDoubleRainbow : PopupBase
 		_free	=	false;
 	}
 
-	// The board puts the double rainbow on; sent by name, as BlockManager has no member of its
-	// own for it yet.
-	void UseItem()
-	{
-		if(BlockManager.instanse != null)
-			BlockManager.instanse.SendMessage("UseItemDoubleRainbow", null, SendMessageOptions.DontRequireReceiver);
-	}
-
 	void BtnFree()
 	{
 		GameManager.bShowRandomItem	=	false;
-		UseItem();
+		BlockManager.instanse.UseItemDoubleRainbow();
 		PopupBaseDestroy(false);
 	}
 
@@ -140,7 +132,7 @@ public class PopupDoubleRainbow : PopupBase
 			GameManager.bShowRandomItem	=	false;
 			Global._gemCount	-=	Global._randomItemCost;
 
-			UseItem();
+			BlockManager.instanse.UseItemDoubleRainbow();
 			PopupBaseDestroy(false);
 		}
 		yield return null;

@@ -28,7 +28,6 @@ public class BoardTests : System.IDisposable
 		Host.Command("release");
 	}
 
-	// Job 39
 	[Fact]
 	public void AChainOfThreeOfOneTypePopsScoresAndHitsTheBoss()
 	{
@@ -160,7 +159,6 @@ public class BoardTests : System.IDisposable
 		Assert.False(Global._fever);
 	}
 
-	// Job 41
 	[Fact]
 	public void TheWaitingAnimalsBlockComesInAndLeavingAtTheBottomCallsIt()
 	{
@@ -178,7 +176,6 @@ public class BoardTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => animal == null || animal._attack, 10));
 	}
 
-	// Job 40
 	[Fact]
 	public void IceBreaksBesideAPopAndAStoneLeavingAtTheBottomFliesAtTheBoss()
 	{
@@ -198,7 +195,7 @@ public class BoardTests : System.IDisposable
 		Assert.Single(BlockStone._stoneList);
 	}
 
-	// Job 40: what Boss reads and asks of the board
+	// what Boss reads and asks of the board
 	[Fact]
 	public void WithNoChainLeftTheBoardShufflesAndTheBossCanMakeOne()
 	{
@@ -224,7 +221,6 @@ public class BoardTests : System.IDisposable
 		Assert.True(BlockManager._canSelectBlock);
 	}
 
-	// Job 43
 	[Fact]
 	public void TheRoundsItemsPaintRainbowsAndTime()
 	{
@@ -257,7 +253,7 @@ public class BoardTests : System.IDisposable
 		Assert.False(lucky._luckyBlock);
 	}
 
-	// Job 46: the bonus sweep sets off what is left
+	// the bonus sweep sets off what is left
 	[Fact]
 	public void AtTimeUpTheBombsAndRainbowsLeftGoOff()
 	{

@@ -44,7 +44,6 @@ public class CollectionTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => PopupAniSumm._instance._btnOk.active, 10));
 	}
 
-	// Job 26
 	[Fact]
 	public void CreditsGameWalksTheCreditBossesAndEndsInTheCreditsWindow()
 	{
@@ -79,7 +78,6 @@ public class CollectionTests : System.IDisposable
 		Assert.Empty(Sent(""));
 	}
 
-	// Job 27
 	[Fact]
 	public void TheFirstStoneAttackHoldsTheRoundForItsHelpOnce()
 	{
@@ -117,7 +115,7 @@ public class CollectionTests : System.IDisposable
 		Assert.DoesNotContain("PopupTip", Host.Show());
 	}
 
-	// Job 31 (and its `?` help, job 27)
+	// with its `?` help
 	[Fact]
 	public void UpgradingTheAttackBlockSpendsCherriesAndRaisesItsLevel()
 	{
@@ -139,7 +137,6 @@ public class CollectionTests : System.IDisposable
 		Assert.Contains(string.Format("_imgInfo [UITexture Texture/ThrowShop/{0:D3}]", level + 1), shown);
 	}
 
-	// Job 32
 	[Fact]
 	public void SummoningSpendsCherriesAndShowsTheNewAnimalsCard()
 	{
@@ -227,7 +224,6 @@ public class CollectionTests : System.IDisposable
 		Assert.True(CommandManager.CheckJson<Protocol_GetAnimal>("{\"ret\":1,\"ano\":\"rabbit\"}"));
 	}
 
-	// Job 33
 	[Fact]
 	public void TheAnimalListShowsEveryOpenAnimalAndOpensItsCard()
 	{
@@ -248,7 +244,6 @@ public class CollectionTests : System.IDisposable
 		Assert.NotEqual(3000, PopupUpgradeShop._instance.transform.localPosition.x);
 	}
 
-	// Job 34
 	[Fact]
 	public void BuyingAnAnimalWithGemsAddsItToTheCollection()
 	{
@@ -266,7 +261,6 @@ public class CollectionTests : System.IDisposable
 		Assert.Equal(1, Me.GetAnimal(102).upg);
 	}
 
-	// Job 35
 	[Fact]
 	public void SlotsTakeSwapAndReleaseAnimals()
 	{
@@ -287,7 +281,6 @@ public class CollectionTests : System.IDisposable
 		Assert.True(PopupAnimalListMini._instance == null);
 	}
 
-	// Job 36
 	[Fact]
 	public void OpeningTheThirdSlotCostsGems()
 	{
@@ -306,7 +299,6 @@ public class CollectionTests : System.IDisposable
 		Assert.Null(PopupMessage.instance);
 	}
 
-	// Job 37
 	[Fact]
 	public void SummerEventStaysOffAndWhenOnTradesFriendPointsForItsAnimal()
 	{
@@ -340,7 +332,6 @@ public class CollectionTests : System.IDisposable
 		}
 	}
 
-	// Job 48
 	[Fact]
 	public void TheMonsterBookOpensOnlyTheMonstersBeaten()
 	{

@@ -12,7 +12,6 @@ public class HudTests : System.IDisposable
 
 	static GameObject Root(string name) { return Engine.Roots().Find(go => go.name == name); }
 
-	// Job 45
 	[Fact]
 	public void ResumingTheAppPausesTheRoundAndContinueGoesOn()
 	{
@@ -45,7 +44,6 @@ public class HudTests : System.IDisposable
 		Assert.DoesNotContain("PopupPause", Host.Show());
 	}
 
-	// Job 39
 	[Fact]
 	public void ACherryOnAPoppedBlockFliesToTheCounterAndCounts()
 	{
@@ -91,7 +89,7 @@ public class HudTests : System.IDisposable
 		Assert.Contains("[UILabel \"+5s\"]", Host.Show());
 	}
 
-	// Job 39: an ice block's score through UIManager.AddScore
+	// an ice block's score through UIManager.AddScore
 	[Fact]
 	public void BreakingIceScoresAndTheScoreFloatsAway()
 	{
@@ -108,7 +106,6 @@ public class HudTests : System.IDisposable
 		Assert.DoesNotContain("ScoreText", Host.Show());
 	}
 
-	// Job 41
 	[Fact]
 	public void APoisonAnimalsHitPoisonsTheFrontBossOverTime()
 	{
@@ -138,7 +135,6 @@ public class HudTests : System.IDisposable
 		Assert.Null(Root("EffectPoison(Clone)"));
 	}
 
-	// Job 46
 	[Fact]
 	public void TheLastSecondsHurryAndTimesUpFinishesBeforeTheResult()
 	{
@@ -167,7 +163,6 @@ public class HudTests : System.IDisposable
 		Assert.False(LevelManager._tutorial);
 	}
 
-	// Job 23
 	[Fact]
 	public void AskingAFriendForACloverSendsTheMessageAndTakesTheRowAway()
 	{

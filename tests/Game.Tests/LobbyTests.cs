@@ -27,7 +27,6 @@ public class LobbyTests : System.IDisposable
 
 	static ItemRank Row(long memberNo) { return Rows<ItemRank>(ViewRank._instance._grid).Find(r => r._profile._memberNo == memberNo); }
 
-	// Job 10
 	[Fact]
 	public void TheRankingShowsThePlayersPlaceAndScrollingUpBuildsTheHigherRows()
 	{
@@ -62,7 +61,6 @@ public class LobbyTests : System.IDisposable
 		NoException();
 	}
 
-	// Job 15
 	[Fact]
 	public void TheDaysMissionIsRolledAndItsCompletionReported()
 	{
@@ -94,7 +92,6 @@ public class LobbyTests : System.IDisposable
 		NoException();
 	}
 
-	// Job 16
 	[Fact]
 	public void TheBonusStageRunsOutAndEndsInTheSpinWindowThenTheLobby()
 	{
@@ -116,7 +113,6 @@ public class LobbyTests : System.IDisposable
 		NoException();
 	}
 
-	// Job 17
 	[Fact]
 	public void AFriendsProfileShowsTheBestScoreAnimalAndLastMonster()
 	{
@@ -137,7 +133,6 @@ public class LobbyTests : System.IDisposable
 		NoException();
 	}
 
-	// Job 18
 	[Fact]
 	public void ACommentTypedOnTheOwnRowGoesIntoTheRankingExtraData()
 	{
@@ -157,7 +152,6 @@ public class LobbyTests : System.IDisposable
 		NoException();
 	}
 
-	// Job 19
 	[Fact]
 	public void ACloverSentToAFriendStartsAnHourCooldown()
 	{
@@ -215,7 +209,6 @@ public class LobbyTests : System.IDisposable
 		Assert.Equal(2, Host.Server.Members[1002].messages.Count);
 	}
 
-	// Job 21
 	[Fact]
 	public void InvitingTheTenthFriendGivesCherriesAndTheFirstInviteAnimal()
 	{
@@ -244,7 +237,6 @@ public class LobbyTests : System.IDisposable
 		NoException();
 	}
 
-	// Job 22
 	[Fact]
 	public void TheReviewOfferAtLevelFourRewardsOnceAndOpensTheStorePage()
 	{

@@ -70,6 +70,25 @@ public class PopupTests
 	}
 
 	[Fact]
+	public void TheMenusStartOpensTheItemShopOrWithNoCloverTheEmptyBox()
+	{
+		Play.Lobby("popups");
+		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+		Engine.Output = log.Add;
+		Host.Command("click M_UIManager BtnStart");
+		Host.Command("wait 1");
+		Assert.NotNull(PopupItemShop._instance);
+		Host.Command("click PopupItemShop BtnClose");
+		Host.Command("wait 1");
+		Global._cloverCount = 0;
+		Host.Command("click M_UIManager BtnStart");
+		Host.Command("wait 1");
+		Assert.Null(PopupItemShop._instance);
+		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_EmptyClover), Host.Show());
+		Assert.DoesNotContain(log, l => l.Contains("couldn't be started"));
+	}
+
+	[Fact]
 	public void TooFewGemsForAnAnimalOpenTheGemShop()
 	{
 		Play.Lobby("popups");

@@ -30,7 +30,6 @@ public class RoundTests : System.IDisposable
 
 	static GameServer.Member Me() { return Host.Server.Members[HSPStandIn.Current.memberNo]; }
 
-	// Job 38
 	[Fact]
 	public void ItemsChosenInTheShopGoWithTheCloverAndTheRoundStarts()
 	{
@@ -69,7 +68,6 @@ public class RoundTests : System.IDisposable
 		Assert.Contains("[server] startgame_.php ,0,0,2, -> 1", log);
 	}
 
-	// Job 41
 	[Fact]
 	public void AnAnimalBlockCallsItsAnimalWhichRunsIntoTheBoss()
 	{
@@ -106,7 +104,6 @@ public class RoundTests : System.IDisposable
 		Assert.Equal(new Vector3(150, 702, 368), next.transform.localPosition);
 	}
 
-	// Job 42
 	[Fact]
 	public void AFriendsAnimalHelpsAtTheEndAndIsThankedWithAClover()
 	{
@@ -144,7 +141,6 @@ public class RoundTests : System.IDisposable
 		Wait<PopupResult>();
 	}
 
-	// Job 44
 	[Fact]
 	public void MagicSecondsBoughtWithGemsPlayOnForTheItemsSeconds()
 	{
@@ -167,7 +163,6 @@ public class RoundTests : System.IDisposable
 		Assert.Single(log.FindAll(s => s.Contains("useitem.php")));
 	}
 
-	// Job 46
 	[Fact]
 	public void TheEndReportsTheScoreUploadsTheResultAndALevelUpGoesOnToTheMenu()
 	{
@@ -213,7 +208,6 @@ public class RoundTests : System.IDisposable
 		Assert.Contains(log, s => s.StartsWith("[server] setresult_.php"));
 	}
 
-	// Job 47
 	[Fact]
 	public void ANewBestAndANewMonsterAreCelebratedAndSharedOnTheTimeline()
 	{
@@ -225,7 +219,7 @@ public class RoundTests : System.IDisposable
 		UICamera.Click(Wait<PopupNewBestRecord>(), "BtnShare");
 		UICamera.Click(Wait<PopupMessage>(), "BtnYes");
 		Host.Command("wait 1");
-		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("timeline 7000054:") && s.Contains("object=" + string.Format("{0:N0}", Global._bestScore)) && s.EndsWith("/timeline/Pokopang_101.png"));
+		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("timeline 7000054:") && s.Contains("object=" + string.Format("{0:N0}", Global._bestScore)) && s.Contains(Global.timeLineAddress) && s.EndsWith("_101.png"));
 		Host.Command("click PopupMessage BtnYes");
 		Host.Command("click PopupNewBestRecord BtnClose");
 
@@ -234,7 +228,7 @@ public class RoundTests : System.IDisposable
 		UICamera.Click(monster, "BtnShare");
 		UICamera.Click(Wait<PopupMessage>(), "BtnYes");
 		Host.Command("wait 1");
-		string image = string.Format("/timeline/Pokopang_{0:D3}.png", Global._bossKillCount);
-		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("timeline 7000066:") && s.EndsWith(image));
+		string image = string.Format("_{0:D3}.png", Global._bossKillCount);
+		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("timeline 7000066:") && s.Contains(Global.timeLineAddress) && s.EndsWith(image));
 	}
 }

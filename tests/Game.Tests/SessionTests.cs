@@ -48,7 +48,6 @@ public class SessionTests : System.IDisposable
 		return seen;
 	}
 
-	// Job 3
 	[Fact]
 	public void BootReadsTheSavedOptionsAndFollowsOneFinger()
 	{
@@ -86,7 +85,6 @@ public class SessionTests : System.IDisposable
 		Assert.Equal(english, Global.instanse.GetString(EString.eNotice_DontShow));
 	}
 
-	// Job 4
 	[Fact]
 	public void TheRoundLoadsBehindATipAndTheLobbyWithoutOne()
 	{
@@ -127,7 +125,6 @@ public class SessionTests : System.IDisposable
 		Assert.Equal(4, texts.Count);
 	}
 
-	// Job 5
 	[Fact]
 	public void ATamperedCounterOpensTheErrorPopupAndLogsOut()
 	{
@@ -147,7 +144,6 @@ public class SessionTests : System.IDisposable
 		finally { level.SetValue(null, was); }
 	}
 
-	// Job 7
 	[Fact]
 	public void ANewerAppVersionStopsLoadingOnAndroidAndOffersTheDownload()
 	{
@@ -173,7 +169,6 @@ public class SessionTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu", 30));
 	}
 
-	// Job 8
 	[Fact]
 	public void BackgroundSuspendsResumeLogsInAgainAndALongAbsenceReboots()
 	{
@@ -197,7 +192,6 @@ public class SessionTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu", 20));
 	}
 
-	// Job 11
 	[Fact]
 	public void OverdueCloversRefillThroughTheServer()
 	{
@@ -226,7 +220,6 @@ public class SessionTests : System.IDisposable
 		Assert.Equal(due + Global.cloverReloadDelta, m.cloverts);
 	}
 
-	// Job 12
 	[Fact]
 	public void TheNoticeShowsOnTheFirstVisitAndDontShowHoldsNextTime()
 	{
@@ -258,7 +251,6 @@ public class SessionTests : System.IDisposable
 		Assert.DoesNotContain("notice0527_e", FirstVisit());
 	}
 
-	// Job 14
 	[Fact]
 	public void NoticePresentsAndLevelUpCherriesAreGivenAndTheFreeSummonCostsNothing()
 	{
