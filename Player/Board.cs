@@ -12,6 +12,7 @@ public static class Board
 		Engine.RegisterPrefab("Prefab/BlockManager", go => {
 			BlockManager board = go.GetComponent<BlockManager>();
 			board._panelBlock = Build.Child<UIPanel>(go, "PanelBlock");
+			board._panelBlock.gameObject.AddComponent<TweenNoise>();	// shaken by bombs and the bosses' attacks
 			board._blockBackGround = Build.Child<UISprite>(board._panelBlock.gameObject, "BlockBackGround");
 			board._objBlock = Engine.Prefab("Prefab/Block").GetComponent<Block>();
 			board._objBlockBack = Engine.Prefab("Prefab/BlockBack").GetComponent<BlockBack>();

@@ -41,7 +41,20 @@ public static class Popups
 		Engine.RegisterPrefab("Prefab/PopupMessage", go => {
 			PopupMessage p = go.GetComponent<PopupMessage>();
 			p._btnText = Build.Children<UISprite>(go, "_btnText", 2);
+			// the yes button's word, which MessageItem finds by name in a clone of the button
+			p._btnYes = Build.Child<UIButtonPoko>(go, "_btnYes");
+			p._buttonYes = Build.Child<UISprite>(p._btnYes.gameObject, "Sprite (yes_e)");
 		});
+
+		// the message box's list and last week's ranking: rows in a column
+		Engine.RegisterPrefab("Prefab/PopupGift", go => {
+			PopupGift p = go.GetComponent<PopupGift>();
+			p._gridTransform = Build.Child<UIDraggablePanel>(go, "_gridTransform").transform;
+			p._grid = Column(p._gridTransform.gameObject, 120f);
+			p._grid.sorted = true;	// the rows' D3 names keep the list's order
+		});
+		Engine.RegisterPrefab("Prefab/PopupLastWeekRanking", go =>
+			go.GetComponent<PopupLastWeekRanking>()._grid = Column(go, 130f));
 
 		Engine.RegisterPrefab("Prefab/PopupJewelryShop", go => {
 			PopupJewelryShop p = go.GetComponent<PopupJewelryShop>();
@@ -82,6 +95,11 @@ public static class Popups
 			PopupUpgradeShop p = go.GetComponent<PopupUpgradeShop>();
 			p._subTitle = Build.Children<UILabel>(go, "_subTitle", 2);
 			p._btnText = Build.Children<UISprite>(go, "_btnText", 3);
+			// the block upgrade button, its cherry icon two levels below it (off at the top level)
+			UIButtonPoko upgrade = Build.Child<UIButtonPoko>(go, "btnBlockUpgrade");
+			upgrade.target = go;
+			upgrade.functionName = "BtnBlockUpgradeQuestion";
+			p._blockAttackCherry = Build.Objects(Build.Objects(upgrade.gameObject, "price", 1)[0], "_blockAttackCherry", 1)[0];
 		});
 		Engine.RegisterPrefab("Prefab/PopupUpgradeShopN", go =>
 			go.GetComponent<PopupUpgradeShopN>()._btnText = Build.Children<UISprite>(go, "_btnText", 2));
@@ -96,9 +114,7 @@ public static class Popups
 			p._animalBg = Build.Children<UISlicedSprite>(go, "_animalBg", 3);
 			// the list: a dragged panel holding a column of 120-high rows, the help row first
 			p._gridTransform = Build.Child<UIDraggablePanel>(go, "_gridTransform").transform;
-			p._grid = Build.Child<UIGrid>(p._gridTransform.gameObject, "_grid");
-			p._grid.arrangement = UIGrid.Arrangement.Vertical;
-			p._grid.cellHeight = 120f;
+			p._grid = Column(p._gridTransform.gameObject, 120f);
 			p._helpItem = Build.Objects(p._grid.gameObject, "_helpItem", 1)[0];
 		});
 
@@ -151,6 +167,15 @@ public static class Popups
 			go.GetComponent<PopupMonsterList>()._objItem = Engine.Prefab("Prefab/MonsterItem"));
 		Engine.RegisterPrefab("Prefab/PopupFPAnimalEvent", go =>
 			go.GetComponent<PopupFPAnimalEvent>()._texture = Build.Children<UITexture>(go, "_texture", 4));
+	}
+
+	/// <summary>A list's grid: its rows in a column, height apart.</summary>
+	static UIGrid Column(GameObject parent, float height)
+	{
+		UIGrid grid = Build.Child<UIGrid>(parent, "_grid");
+		grid.arrangement = UIGrid.Arrangement.Vertical;
+		grid.cellHeight = height;
+		return grid;
 	}
 
 	/// <summary>A list page: no item on the page itself, its first item T in child Line1.</summary>

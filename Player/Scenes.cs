@@ -94,6 +94,7 @@ public static class Scenes
 		for (int i = 1; i <= 3; i++) Engine.RegisterPrefab("Prefab/SceneLoading" + i, SceneLoading);
 		Engine.RegisterPrefab("BonusStage up", go => go.AddComponent<BonusStage>());
 		Engine.RegisterPrefab("Scene/ItemRank", RankRow);
+		Engine.RegisterPrefab("Prefab/LastRankItem", go => go.GetComponent<LastRankItem>().textureMedal = Medal(go));
 		// Only the player's own row has the comment field (ItemRank.OnSubmit changes the player's comment).
 		ItemRank other = Engine.Prefab("Scene/ItemRank").GetComponent<ItemRank>();
 		Object.DestroyImmediate(other.inputText.gameObject);
@@ -196,12 +197,13 @@ public static class Scenes
 		return list;
 	}
 
-	// ---- Menu: M_Script adds Prefab/MenuUIRoot (the top bar comes with TopUIManager) ----
+	// ---- Menu: M_Script adds Prefab/MenuUIRoot, with a top bar of its own ----
 
 	static void MenuUIRoot(GameObject go)
 	{
 		M_UIManager ui = Build.Child<M_UIManager>(go, "M_UIManager");
 		ui._root = go.AddComponent<UIRoot>();
+		Build.Child<TopUI>(go, "TopUI");	// the lobby's own bar: M_UIManager hides TopUIManager's
 		Audio(ui.gameObject, "Audio/menuBgm").loop = true;
 		ViewRank rank = Build.Child<ViewRank>(go, "ViewRank");
 		rank._lifeClover = Build.Children<UISprite>(rank.gameObject, "_lifeClover", 5);
@@ -224,12 +226,19 @@ public static class Scenes
 	static void RankRow(GameObject go)
 	{
 		ItemRank row = go.GetComponent<ItemRank>();
-		row.textureMedal = Build.Child<UISprite>(go, "textureMedal");
-		row.textureMedal.spriteName = "1st";
+		row.textureMedal = Medal(go);
 		UIButtonPoko button = Build.Child<UIButtonPoko>(go, "btnClover");
 		button.target = go;
 		button.functionName = "BtnClover";
 		row.btnClover = button.gameObject;
+	}
+
+	/// <summary>A ranking row's medal: the prefab's sprite is rank 1's.</summary>
+	static UISprite Medal(GameObject row)
+	{
+		UISprite medal = Build.Child<UISprite>(row, "textureMedal");
+		medal.spriteName = "1st";
+		return medal;
 	}
 
 	// ---- prefabs ----

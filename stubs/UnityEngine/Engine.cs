@@ -16,6 +16,9 @@ namespace UnityEngine
 		public static RuntimePlatform Platform = RuntimePlatform.Android;
 		public static SystemLanguage Language = SystemLanguage.English;
 		public static bool QuitRequested;
+		/// <summary>The game's own classes, which the start names: a live object that the scene or the start
+		/// made answers null for one it does not hold, as in Unity.</summary>
+		public static Predicate<Type> GameClass = t => false;
 
 		internal enum Mode { None, Scene, Asset }
 		internal static Mode building = Mode.None;

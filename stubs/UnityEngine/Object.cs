@@ -87,7 +87,8 @@ namespace UnityEngine
 			foreach (Component c in components)
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			if (!built || destroyed) return null;
-			// The prefab held what the code asks of it.
+			if (depth == 0 && inScene && Engine.building == Engine.Mode.None && Engine.GameClass(type)) return null;
+			// The prefab held what the code asks of it (a blank made for a field's prefab, or an engine or plug-in part).
 			Type make = type == typeof(Collider) ? typeof(BoxCollider) : type;
 			if (make.IsAbstract) return null;
 			Component added = AddQuiet(make);

@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -7,25 +9,53 @@ using Xunit;
 public class CommandTests
 {
 	[Fact]
-	public void AFriendsCloverReachesTheGiftBoxAndAcceptingItCounts()
+	public void FriendsCloversAndARequestAreAnsweredInTheGiftBoxOneByOneAndAllAtOnce()
 	{
 		Play.Lobby("commands");
 		long me = HSPStandIn.Current.memberNo;
-		Host.Server.Join(1002);
-		Assert.Equal(1, (int)Host.Server.Call("sendclover_.php", 1002, "," + me + ",0")["ret"]);
+		foreach (long friend in new long[] { 1002, 1003, 1004 })
+		{
+			Host.Server.Join(friend);
+			Assert.Equal(1, (int)Host.Server.Call("sendclover_.php", friend, "," + me + ",0")["ret"]);
+		}
+		Host.Server.Members[me].messages.Add(new GameServer.Message { id = Host.Server.NextMessageId++, fsno = 1005, ts = Host.Server.Clock(), type = 10 });
 		int clovers = Global._cloverCount;
+		List<string> log = new List<string>();
+		Engine.Output = log.Add;
 
 		Host.Command("click ViewRank BtnGift");
 		Host.Command("wait 2");
-		Assert.Equal(1, Global._messagCount);
-		Host.Command("click MessageItem BtnAccept");
+		Assert.Equal(4, Global._messagCount);
+		// a gift taken and one sent back
+		UICamera.Click(Item(1002), "BtnAccept");
 		Host.Command("wait 1");
 		Host.Command("click PopupMessage BtnYes");
 		Host.Command("wait 1");
-		Assert.Equal(0, Global._messagCount);
 		Assert.Equal(clovers + 1, Global._cloverCount);
+		Assert.Single(Host.Server.Members[1002].messages);
+		// the request declined by the box's second button
+		UICamera.Click(Item(1005), "BtnAccept");
+		Host.Command("wait 1");
+		UICamera.Click(Engine.Behaviours().OfType<UIButtonPoko>().First(b => b.functionName == "PopupSendNo"), "OnClick");
+		Host.Command("wait 1");
+		Assert.Equal(2, Host.Server.Members[me].messages.Count);
+		Assert.False(Host.Server.Members.ContainsKey(1005));	// no clover went back
+		// the rows left close up in a column
+		List<MessageItem> rows = Engine.Behaviours().OfType<MessageItem>().OrderBy(r => r.name).ToList();
+		Assert.Equal(new[] { 0f, -120f }, rows.Select(r => r.transform.localPosition.y));
+		Assert.All(rows, r => Assert.Equal(0f, r.transform.localPosition.x));
+
+		Host.Command("click PopupGift BtnGetAll");
+		Host.Command("wait 1");
+		Host.Command("click PopupMessage BtnYes");
+		Host.Command("wait 3");
+		Assert.Equal(0, Global._messagCount);
+		Assert.Equal(clovers + 3, Global._cloverCount);
 		Assert.Empty(Host.Server.Members[me].messages);
+		Assert.DoesNotContain(log, l => l.StartsWith("[exception]"));
 	}
+
+	static MessageItem Item(long sender) { return Engine.Behaviours().OfType<MessageItem>().First(r => r._data.fsno == sender); }
 
 	int result;
 	IEnumerator Answer(int in_result, string in_data) { result = in_result; yield return null; }

@@ -22,7 +22,11 @@ public class PlayerTests
 		Assert.Equal(12, Global._gemCount);
 		Assert.Equal(45, Global._FPoint);
 		Assert.Equal(m.clover, Global._cloverCount);
-		Assert.Contains("TopUIManager", Host.Show());
+		// the lobby's own top bar
+		string shown = Host.Show();
+		Assert.Contains("TopUIManager", shown);
+		Assert.Contains("_lblCurrGem [UILabel \"12\"]", shown);
+		Assert.Contains("_lblCurrCherry [UILabel \"4321\"]", shown);
 		Host.Stop();
 	}
 

@@ -118,7 +118,10 @@ public class PopupTests
 		Host.Command("wait 1");
 		Transform grid = PopupLastWeekRanking.instance._grid.transform;
 		Assert.Equal(DataManager._instance._gameLastScore.Count, grid.childCount);
-		Assert.Equal("1", grid.GetChild(0).GetComponent<LastRankItem>().textGrade.text);
+		LastRankItem top = grid.GetChild(0).GetComponent<LastRankItem>();
+		Assert.Equal("1", top.textGrade.text);
+		Assert.Equal("1st", top.textureMedal.spriteName);
+		Assert.Equal(new Vector3(0, -130, 0), grid.GetChild(1).localPosition);	// a column
 		Assert.False(PopupLastWeekRanking._end);
 		Host.Command("click PopupLastWeekRanking BtnClose");
 		Host.Command("wait 1");
