@@ -40,6 +40,7 @@ public static class Host
 		Server = new GameServer.Server(Path.Combine(Repo, "002_AnimationOrTween", "UpdateFile"), "YOUR_XML_KEY", Path.Combine(DataPath, "server.json"));
 		string address = Server.Start();
 		HSPStandIn.Load(Path.Combine(Repo, "stubs", "HSP", "hsp-settings.json"));
+		HSPStandIn.ReportsPath = Path.Combine(DataPath, "hsp-reports.json");	// beside the server's state
 		HSPStandIn.Reset();
 		HSPStandIn.GameServerAddress = address;
 		long player = HSPStandIn.Current.memberNo;

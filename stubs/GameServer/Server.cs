@@ -397,8 +397,8 @@ namespace GameServer
 					return Reply(1, new { ano, cnt });
 				}
 
-				case "getproperty.php":
-					return Reply(1, new { m.jewel, m.coin, m.clover, fjewel = 0, fcoin = 0, fclover = 0 });
+				case "getproperty.php":	// paid: bought through payment, which nothing here credits (getjewel.php); the rest is free
+					return Reply(1, new { jewel = 0, coin = 0, clover = 0, fjewel = m.jewel, fcoin = m.coin, fclover = m.clover });
 
 				case "getjewel.php":	// no purchase happens here: the count as it is
 					return Reply(1, new { m.jewel });
@@ -505,7 +505,7 @@ namespace GameServer
 				{
 					m.coin += Math.Max(0, I(1));
 					if (m.dmtype >= 0) m.dmcount += I(2);
-					m.mlev = Math.Max(m.mlev, I(3));
+					if (I(3) > m.mlev) { m.jewel += I(3) - m.mlev; m.mlev = I(3); }	// a gem for each new monster (PopupMonsterNew)
 					int rew = 0;
 					if (I(4) == 1)
 					{

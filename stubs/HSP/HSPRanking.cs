@@ -46,6 +46,7 @@ public class HSPRanking
 		HSPStandIn.Settings s = HSPStandIn.Current;
 		s.week = Keep(s.week, score, extraData);
 		s.allTime = Keep(s.allTime, score, extraData);
+		HSPStandIn.SaveReports();
 		HSPStandIn.Print("score " + score + " [" + extraData + "] member " + s.memberNo);
 		if (callback != null) HSPStandIn.Later(() => callback.OnRankingReport(HSPResult.Success()));
 	}

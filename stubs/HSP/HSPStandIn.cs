@@ -25,6 +25,7 @@ public static class HSPStandIn
 	public static Settings Current = new Settings();   // the working copy: logins and reported scores change it
 	public static string SettingsPath;                   // the file last loaded (Reset reads it again)
 	public static string GameServerAddress = "";          // GetServerAddress(HSP_SERVER_GAME)
+	public static string ReportsPath;                    // the file the player's reported scores are kept in (the start sets it)
 	public static bool PaymentPays;                      // false: HSPPayment.Purchase answers unpaid; only a test sets it
 	public static int ReportFailures;                    // the next n score reports fail (a test sets it)
 	public static List<string> Sent = new List<string>(); // app-link messages, timeline posts, web view URLs
@@ -36,18 +37,30 @@ public static class HSPStandIn
 		SettingsPath = path;
 	}
 
-	// Back to the state just after Load: settings read again (reported scores and a mapped login dropped),
-	// no HSPCore instance, nothing sent, payment unpaid, web views closed, no pending handler.
+	// Back to the state just after Load: settings read again (a mapped login dropped) with the scores kept
+	// in ReportsPath, no HSPCore instance, nothing sent, payment unpaid, web views closed, no pending handler.
 	// GameServerAddress is kept (it is where the start's server listens).
 	public static void Reset()
 	{
 		if (SettingsPath != null) Load(SettingsPath); else Current = new Settings();
+		if (ReportsPath != null && File.Exists(ReportsPath))
+		{
+			Settings kept = JsonConvert.DeserializeObject<Settings>(File.ReadAllText(ReportsPath));
+			Current.week = kept.week;
+			Current.allTime = kept.allTime;
+		}
 		PaymentPays = false;
 		ReportFailures = 0;
 		Sent.Clear();
 		HSPCore.instance = null;
 		HSPUiLauncher.instance = null;
 		HSPUnityPluginController.sHandlerMap.Clear();
+	}
+
+	// The player's reported scores (their extra data holds the comment and the LINE-message setting).
+	public static void SaveReports()
+	{
+		if (ReportsPath != null) File.WriteAllText(ReportsPath, JsonConvert.SerializeObject(new { Current.week, Current.allTime }));
 	}
 
 	public static void Record(string text) { Sent.Add(text); Print(text); }

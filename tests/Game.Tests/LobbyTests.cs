@@ -150,6 +150,9 @@ public class LobbyTests : System.IDisposable
 		Host.Command("type " + mine.inputText.mDefaultText);
 		Assert.Equal(reports, log.FindAll(l => l.StartsWith("[HSP] score 0 ")).Count);
 		NoException();
+		// a start on the same data folder shows it again
+		Play.Lobby("lobby", false);
+		Assert.Equal("Hello there", Row(HSPStandIn.Current.memberNo).textMessage.Text);
 	}
 
 	[Fact]

@@ -10,18 +10,18 @@ static class Play
 	/// <summary>A test's data folder, its own for each run of the suite.</summary>
 	public static string Folder(string name) { return Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId, name); }
 
-	/// <summary>A fresh start (its own data folder) up to the HSP login.</summary>
-	public static void Start(string name, bool newPlayer = false)
+	/// <summary>A fresh start (its own data folder; fresh false: as the last start left it) up to the HSP login.</summary>
+	public static void Start(string name, bool newPlayer = false, bool fresh = true)
 	{
 		Engine.Output = t => { };
-		Host.Start(Folder(name), true, newPlayer: newPlayer);
+		Host.Start(Folder(name), fresh, newPlayer: newPlayer);
 		Assert.True(Engine.RunUntil(() => DataManager._instance != null && DataManager._instance._isMyLogin, 30));
 	}
 
 	/// <summary>A returning player in the lobby, the first visit's windows answered, none open.</summary>
-	public static void Lobby(string name)
+	public static void Lobby(string name, bool fresh = true)
 	{
-		Start(name);
+		Start(name, fresh: fresh);
 		Assert.True(Engine.RunUntil(() => {
 			Engine.Run(0.5f);
 			if (PopupNotice.instance != null) UICamera.Click(PopupNotice.instance, "BtnClose");

@@ -39,8 +39,9 @@ public class PopupTests
 		string shown = Host.Show();
 		Assert.Contains("[PopupBuyInfo]", shown);
 		Assert.Contains("Gems\\nCherries\\nClovers", shown);
-		Assert.Matches("_textCount \\[UISysFontLabel \"\\d+\\\\n\\d+\\\\n\\d+\"", shown);
-		Assert.Matches("_textCountFree \\[UISysFontLabel \"\\d+\\\\n\\d+\\\\n\\d+\"", shown);
+		// nothing was bought through payment: all is free
+		Assert.Contains("_textCount [UISysFontLabel \"0\\n0\\n0\"", shown);
+		Assert.Contains(string.Format("_textCountFree [UISysFontLabel \"{0}\\n{1}\\n{2}\"", Global._gemCount, Global._allCherryCount, Global._cloverCount), shown);
 	}
 
 	[Fact]

@@ -225,6 +225,7 @@ public class RoundTests : System.IDisposable
 
 		PopupMonsterNew monster = Wait<PopupMonsterNew>();
 		Assert.Equal(gems + 1, Global._gemCount);
+		Assert.Equal(Global._gemCount, Me().jewel);	// the server granted it too
 		UICamera.Click(monster, "BtnShare");
 		UICamera.Click(Wait<PopupMessage>(), "BtnYes");
 		Host.Command("wait 1");
