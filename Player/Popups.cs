@@ -58,21 +58,24 @@ public static class Popups
 
 		Engine.RegisterPrefab("Prefab/PopupJewelryShop", go => {
 			PopupJewelryShop p = go.GetComponent<PopupJewelryShop>();
-			p.items = new JewelryItem[5];
-			for (int i = 0; i < 5; i++)
-			{
-				GameObject item = new GameObject("items" + i);
-				item.transform.parent = go.transform;
-				p.items[i] = new JewelryItem {
-					_cherryCount = Build.Child<UILabel>(item, "_cherryCount"),
-					_priceCount = Build.Child<UILabel>(item, "_priceCount"),
-					_bonusCount = Build.Child<UILabel>(item, "_bonusCount") };
-			}
+			p.items = Items(go);
 			p._btnBackground = Build.Children<UISprite>(go, "_btnBackground", 5);
 			p._currSwaps = Build.Children<UISprite>(go, "_currSwaps", 5);
 			p._events = Build.Children<UISprite>(go, "_events", 5);
 			p._description = Build.Children<UITexture>(go, "_description", 2);
 			p._textureList = Build.Children<UITexture>(go, "_textureList", 5);
+		});
+
+		// the cherry shop's five rates; the clover shop's offer, which no data file prices
+		Engine.RegisterPrefab("Prefab/PopupCherryShop", go => {
+			PopupCherryShop p = go.GetComponent<PopupCherryShop>();
+			p.items = Items(go);
+			p._events = Build.Children<UISprite>(go, "_events", 5);
+		});
+		Engine.RegisterPrefab("Prefab/PopupCloverShop", go => {
+			PopupCloverShop p = go.GetComponent<PopupCloverShop>();
+			p._offerClover = 5;
+			p._offerGem = 5;
 		});
 
 		// notice, credit, tutorial, help, sound effect, BGM, LINE message
@@ -167,6 +170,22 @@ public static class Popups
 			go.GetComponent<PopupMonsterList>()._objItem = Engine.Prefab("Prefab/MonsterItem"));
 		Engine.RegisterPrefab("Prefab/PopupFPAnimalEvent", go =>
 			go.GetComponent<PopupFPAnimalEvent>()._texture = Build.Children<UITexture>(go, "_texture", 4));
+	}
+
+	/// <summary>A shop's five offers, each with its count, price and bonus labels.</summary>
+	static JewelryItem[] Items(GameObject go)
+	{
+		JewelryItem[] items = new JewelryItem[5];
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject item = new GameObject("items" + i);
+			item.transform.parent = go.transform;
+			items[i] = new JewelryItem {
+				_cherryCount = Build.Child<UILabel>(item, "_cherryCount"),
+				_priceCount = Build.Child<UILabel>(item, "_priceCount"),
+				_bonusCount = Build.Child<UILabel>(item, "_bonusCount") };
+		}
+		return items;
 	}
 
 	/// <summary>A list's grid: its rows in a column, height apart.</summary>

@@ -1,5 +1,7 @@
 /// <summary>
 /// Reply of getproperty.php: paid (jewel, coin, clover) and free (fjewel, fcoin, fclover) balances.
+/// The shops' trades (buycherry.php, buyclover.php) answer the balances after the trade in jewel,
+/// coin and clover.
 /// </summary>
 public class Protocol_GetProperty
 {

@@ -1,4 +1,4 @@
-// Stand-in for the game server: HTTP on 127.0.0.1, the 35 .php commands over per-member state, and UpdateFile/ data files.
+// Stand-in for the game server: HTTP on 127.0.0.1, the 37 .php commands over per-member state, and UpdateFile/ data files.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -399,6 +399,16 @@ namespace GameServer
 
 				case "getproperty.php":	// paid: bought through payment, which nothing here credits (getjewel.php); the rest is free
 					return Reply(1, new { jewel = 0, coin = 0, clover = 0, fjewel = m.jewel, fcoin = m.coin, fclover = m.clover });
+
+				case "buycherry.php":	// ",<gems>,<cherries>,J": gems traded in the cherry shop
+				case "buyclover.php":	// ",<gems>,<clovers>,J": the clover shop's offer
+				{
+					int gems = I(0), count = I(1);
+					if (gems < 0 || count < 0 || m.jewel < gems) return Reply(-2);
+					m.jewel -= gems;
+					if (command == "buycherry.php") m.coin += count; else AddClover(m, count);
+					return Reply(1, new { m.jewel, m.coin, m.clover });
+				}
 
 				case "getjewel.php":	// no purchase happens here: the count as it is
 					return Reply(1, new { m.jewel });

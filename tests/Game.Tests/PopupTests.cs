@@ -89,6 +89,59 @@ public class PopupTests
 		Assert.DoesNotContain(log, l => l.Contains("couldn't be started"));
 	}
 
+	static GameServer.Member Me() { return Host.Server.Members[HSPStandIn.Current.memberNo]; }
+
+	[Fact]
+	public void TheCherryShopTradesGemsAtARateAndAPackBeyondTheGemsLeftOpensTheGemEmptyBox()
+	{
+		Play.Lobby("popups");
+		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+		Engine.Output = log.Add;
+		int gems = Global._gemCount, cherries = Global._allCherryCount;
+		TopUIManager.instance.OpenCherryShopWindow();
+		Host.Command("wait 1");
+		Assert.Contains("_bonusCount [UILabel \"BONUS + 5%\"]", Host.Show());
+		Host.Command("click PopupCherryShop BtnBuy2");
+		Host.Command("wait 1");
+		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_BuyCherry), Host.Show());
+		Host.Command("click PopupMessage BtnYes");
+		Host.Command("wait 1");
+		Assert.Contains("[server] buycherry.php ,10,10500,J1 -> 1", log);
+		Assert.Equal(gems - 10, Global._gemCount);
+		Assert.Equal(cherries + 10500, Global._allCherryCount);
+		Assert.Equal(Global._gemCount, Me().jewel);
+		Assert.Equal(Global._allCherryCount, Me().coin);
+		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_BuyEnd), Host.Show());
+		Host.Command("click PopupMessage BtnYes");
+		Host.Command("wait 1");
+
+		// 20 gems for the third pack, 10 left
+		Host.Command("click PopupCherryShop BtnBuy3");
+		Host.Command("wait 1");
+		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_EmptyGem), Host.Show());
+		Assert.Single(log.FindAll(l => l.StartsWith("[server] buycherry.php")));
+		Assert.Equal(gems - 10, Me().jewel);
+	}
+
+	[Fact]
+	public void TheCloverShopTradesGemsForItsOffer()
+	{
+		Play.Lobby("popups");
+		int gems = Global._gemCount, clovers = Global._cloverCount;
+		Host.Command("click ViewRank BtnMax");
+		Host.Command("wait 1");
+		Host.Command("click PopupCloverShop BtnBuy1");
+		Host.Command("wait 1");
+		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_BuyClover), Host.Show());
+		Host.Command("click PopupMessage BtnYes");
+		Host.Command("wait 1");
+		Assert.Equal(gems - 5, Global._gemCount);
+		Assert.Equal(clovers + 5, Global._cloverCount);
+		Assert.Equal(Global._gemCount, Me().jewel);
+		Assert.Equal(Global._cloverCount, Me().clover);
+		Assert.Contains("_cloverCount [UILabel \"" + (clovers + 5) + "\"]", Host.Show());
+	}
+
 	[Fact]
 	public void TooFewGemsForAnAnimalOpenTheGemShop()
 	{
