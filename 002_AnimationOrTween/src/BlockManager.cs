@@ -590,7 +590,7 @@ public class BlockManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Double Rainbow (PopupDoubleRainbow sends it): a double rainbow block.
+	/// Double Rainbow (PopupDoubleRainbow): a double rainbow block.
 	/// </summary>
 	public void UseItemDoubleRainbow()
 	{
