@@ -15,8 +15,7 @@ public class CollectionTests : System.IDisposable
 	static void Lobby()
 	{
 		Play.Lobby("collection");
-		log = new List<string>();
-		Engine.Output = log.Add;
+		log = Play.Printed();
 	}
 
 	static void Click(string target, string method, float wait = 1)
@@ -26,8 +25,6 @@ public class CollectionTests : System.IDisposable
 	}
 
 	static List<string> Sent(string command) { return log.FindAll(l => l.StartsWith("[server] " + command)); }
-
-	static GameServer.Member Me { get { return Host.Server.Members[HSPStandIn.Current.memberNo]; } }
 
 	static AnimalInfo Animal(int index) { return Global.instanse._animalLevelData[index]; }
 
@@ -130,8 +127,8 @@ public class CollectionTests : System.IDisposable
 		Assert.Equal(new[] { "[server] upatkb.php ," + cost + " -> 1" }, Sent("upatkb"));
 		Assert.Equal(cherries - cost, Global._allCherryCount);
 		Assert.Equal(level + 1, Global._userUpgrade);
-		Assert.Equal(Global._allCherryCount, Me.coin);
-		Assert.Equal(Global._userUpgrade, Me.blev);
+		Assert.Equal(Global._allCherryCount, Play.Me().coin);
+		Assert.Equal(Global._userUpgrade, Play.Me().blev);
 		string shown = Host.Show();
 		Assert.Contains("ATTACK BLOCK  (" + (level + 1) + "/", shown);
 		Assert.Contains(string.Format("_imgInfo [UITexture Texture/ThrowShop/{0:D3}]", level + 1), shown);
@@ -146,11 +143,11 @@ public class CollectionTests : System.IDisposable
 		Summon();
 		Assert.Equal(new[] { "[server] getanib.php ,-1," + Global._summonsPrice + " -> 1" }, Sent("getanib"));
 		Assert.Equal(cherries - Global._summonsPrice, Global._allCherryCount);
-		Assert.Equal(Global._allCherryCount, Me.coin);
+		Assert.Equal(Global._allCherryCount, Play.Me().coin);
 		Click("PopupAniSumm", "BtnOk");
 		int index = PopupAnimalDetail._selectIndex;
 		Assert.Contains("_animalName [UILabel \"" + Global.instanse.GetString((EString)(171 + index)) + "\"]", Host.Show());
-		Assert.Equal(Me.GetAnimal((int)Animal(index)._type).upg, Animal(index)._upgrade);
+		Assert.Equal(Play.Me().GetAnimal((int)Animal(index)._type).upg, Animal(index)._upgrade);
 	}
 
 	[Fact]
@@ -158,7 +155,7 @@ public class CollectionTests : System.IDisposable
 	{
 		Lobby();
 		// a player who has no animal yet, sent by the lobby tutorial
-		Me.animals.RemoveAll(a => a.ano == (int)BlockType.blockRabbit1);
+		Play.Me().animals.RemoveAll(a => a.ano == (int)BlockType.blockRabbit1);
 		Animal(0)._upgrade = 0;
 		Animal(0)._slot = -1;
 		Global._allCherryCount = 0;
@@ -173,7 +170,7 @@ public class CollectionTests : System.IDisposable
 		Assert.Equal(new[] { "[server] addanib101.php ,0 -> 1" }, Sent("addanib101"));
 		Assert.Equal(1, Animal(0)._upgrade);
 		Assert.Equal(0, Animal(0)._slot);
-		Assert.Equal(0, Me.GetAnimal((int)BlockType.blockRabbit1).slot);
+		Assert.Equal(0, Play.Me().GetAnimal((int)BlockType.blockRabbit1).slot);
 		Click("PopupAniSumm", "BtnOk");
 		Click("PopupAnimalDetail", "BtnClose");
 		Assert.True(TutorialMenu._endSummons);
@@ -208,8 +205,8 @@ public class CollectionTests : System.IDisposable
 		Assert.Equal(2, Global._slotCount);
 
 		// the server refusing a summon the game thought it could pay: nothing changes
-		int cherries = Global._allCherryCount = Me.coin;
-		Me.coin = 0;
+		int cherries = Global._allCherryCount = Play.Me().coin;
+		Play.Me().coin = 0;
 		Click("PopupMessage", "BtnClose");
 		Click("PopupUpgradeShop", "BtnSummons", 3);
 		Assert.Equal(new[] { "[server] getanib.php ,-1," + Global._summonsPrice + " -> -2" }, Sent("getanib"));
@@ -256,9 +253,9 @@ public class CollectionTests : System.IDisposable
 		Click("PopupMessage", "BtnYes");
 		Assert.Equal(new[] { "[server] buyanib.php ,-1,102,J1 -> 1" }, Sent("buyanib"));
 		Assert.Equal(gems - cost, Global._gemCount);
-		Assert.Equal(Global._gemCount, Me.jewel);
+		Assert.Equal(Global._gemCount, Play.Me().jewel);
 		Assert.Equal(1, Animal(1)._upgrade);
-		Assert.Equal(1, Me.GetAnimal(102).upg);
+		Assert.Equal(1, Play.Me().GetAnimal(102).upg);
 	}
 
 	[Fact]
@@ -276,8 +273,8 @@ public class CollectionTests : System.IDisposable
 			log.FindAll(l => l.Contains("slot")));
 		Assert.Equal(1, Animal(0)._slot);
 		Assert.Equal(-1, Animal(3)._slot);
-		Assert.Equal(1, Me.GetAnimal(101).slot);
-		Assert.Equal(-1, Me.GetAnimal(104).slot);
+		Assert.Equal(1, Play.Me().GetAnimal(101).slot);
+		Assert.Equal(-1, Play.Me().GetAnimal(104).slot);
 		Assert.True(PopupAnimalListMini._instance == null);
 	}
 
@@ -285,7 +282,7 @@ public class CollectionTests : System.IDisposable
 	public void OpeningTheThirdSlotCostsGems()
 	{
 		Lobby();
-		Me.jewel = Global._gemCount = 100;
+		Play.Me().jewel = Global._gemCount = 100;
 		Shop();
 		int price = Global.GetSlotPrice();
 		Click("PopupUpgradeShop", "Btn3");
@@ -293,9 +290,9 @@ public class CollectionTests : System.IDisposable
 		Click("PopupMessage", "BtnYes");
 		Assert.Equal(new[] { "[server] addslot.php ,J1," + price + " -> 1" }, Sent("addslot"));
 		Assert.Equal(100 - price, Global._gemCount);
-		Assert.Equal(Global._gemCount, Me.jewel);
+		Assert.Equal(Global._gemCount, Play.Me().jewel);
 		Assert.Equal(3, Global._slotCount);
-		Assert.Equal(3, Me.scnt);
+		Assert.Equal(3, Play.Me().scnt);
 		Assert.Null(PopupMessage.instance);
 	}
 
@@ -319,11 +316,11 @@ public class CollectionTests : System.IDisposable
 			Click("PopupFPAnimalEvent", "BtnBuy");
 			Assert.Equal(new[] { "[server] addanibss.php ,300,20 -> 1" }, Sent("addanibss"));
 			Assert.Equal(fp - 20, Global._FPoint);
-			Assert.Equal(Global._FPoint, Me.fp);
+			Assert.Equal(Global._FPoint, Play.Me().fp);
 			Click("PopupMessage", "BtnYes");
 			Assert.Equal(BlockType.blockEventRabbit1, Animal(PopupAnimalDetail._selectIndex)._type);
 			Assert.Equal(1, Animal(PopupAnimalDetail._selectIndex)._upgrade);
-			Assert.Equal(1, Me.GetAnimal(300).upg);
+			Assert.Equal(1, Play.Me().GetAnimal(300).upg);
 		}
 		finally
 		{

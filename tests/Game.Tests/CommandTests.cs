@@ -20,8 +20,7 @@ public class CommandTests
 		}
 		Host.Server.Members[me].messages.Add(new GameServer.Message { id = Host.Server.NextMessageId++, fsno = 1005, ts = Host.Server.Clock(), type = 10 });
 		int clovers = Global._cloverCount;
-		List<string> log = new List<string>();
-		Engine.Output = log.Add;
+		List<string> log = Play.Printed();
 
 		Host.Command("click ViewRank BtnGift");
 		Host.Command("wait 2");

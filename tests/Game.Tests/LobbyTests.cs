@@ -13,7 +13,7 @@ public class LobbyTests : System.IDisposable
 	static List<string> log = new List<string>();
 
 	/// <summary>From here on what the game prints is kept in log.</summary>
-	static void Listen() { log.Clear(); Engine.Output = log.Add; }
+	static void Listen() { log = Play.Printed(); }
 
 	static void NoException() { Assert.DoesNotContain(log, l => l.StartsWith("[exception]")); }
 
@@ -66,7 +66,7 @@ public class LobbyTests : System.IDisposable
 	{
 		Play.Lobby("lobby");
 		Listen();
-		GameServer.Member m = Host.Server.Members[HSPStandIn.Current.memberNo];
+		GameServer.Member m = Play.Me();
 		// the first visit of the day rolled a mission (setdm.php ",target*1000+type")
 		Assert.True(Global._dailyMissionType >= 0);
 		Assert.Equal(Global._dailyMissionTarget * 1000 + Global._dailyMissionType, m.dmtype);
@@ -97,7 +97,7 @@ public class LobbyTests : System.IDisposable
 	{
 		Play.Lobby("lobby");
 		Listen();
-		int coins = Host.Server.Members[HSPStandIn.Current.memberNo].coin;
+		int coins = Play.Me().coin;
 		ViewRank._instance.PopupBonusStage();
 		Assert.True(Engine.RunUntil(() => GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 30));
 		Assert.Contains("BonusStage", Host.Show());
@@ -109,7 +109,7 @@ public class LobbyTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu" && ViewRank.startWorkEnd, 30));
 		// no result goes to the server for the bonus stage
 		Assert.DoesNotContain(log, l => l.StartsWith("[server] setresult_.php"));
-		Assert.Equal(coins, Host.Server.Members[HSPStandIn.Current.memberNo].coin);
+		Assert.Equal(coins, Play.Me().coin);
 		NoException();
 	}
 
@@ -170,7 +170,7 @@ public class LobbyTests : System.IDisposable
 		Assert.Single(Host.Server.Members[1002].messages);
 		Assert.Contains(HSPStandIn.Sent, s => s.StartsWith("message to " + rabbit._mid));
 		Assert.Equal("BtnTimer", button.functionName);
-		Assert.Equal(Host.Server.Members[HSPStandIn.Current.memberNo].fp, Global._FPoint);
+		Assert.Equal(Play.Me().fp, Global._FPoint);
 		Assert.InRange(SaveManager.GetInt("Clover_1002") - Global.GetTime(), 3598, 3600);
 		// during the hour the button shows the time left instead of sending
 		UICamera.Click(button, "OnClick");
@@ -217,7 +217,7 @@ public class LobbyTests : System.IDisposable
 	{
 		Play.Lobby("lobby");
 		Listen();
-		GameServer.Member m = Host.Server.Members[HSPStandIn.Current.memberNo];
+		GameServer.Member m = Play.Me();
 		for (int i = 0; i < 9; i++) m.invites.Add("U00000000000000000000000000000e0" + i);
 		int cherries = Global._allCherryCount;
 		Host.Command("click ViewRank BtnInvite");

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -9,6 +10,17 @@ static class Play
 {
 	/// <summary>A test's data folder, its own for each run of the suite.</summary>
 	public static string Folder(string name) { return Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId, name); }
+
+	/// <summary>The player's state in the game server stand-in.</summary>
+	public static GameServer.Member Me() { return Host.Server.Members[HSPStandIn.Current.memberNo]; }
+
+	/// <summary>From here on what the game prints (server commands, HSP, logs) is kept in the list returned.</summary>
+	public static List<string> Printed()
+	{
+		List<string> lines = new List<string>();
+		Engine.Output = lines.Add;
+		return lines;
+	}
 
 	/// <summary>A fresh start (its own data folder; fresh false: as the last start left it) up to the HSP login.</summary>
 	public static void Start(string name, bool newPlayer = false, bool fresh = true)

@@ -10,7 +10,7 @@ public class PlayerTests
 	public void StartLogsInAndReachesTheLobbyWithThePlayersValuesFromTheServer()
 	{
 		Host.Start(Play.Folder("player"), true);
-		GameServer.Member m = Host.Server.Members[HSPStandIn.Current.memberNo];
+		GameServer.Member m = Play.Me();
 		m.lev = 7; m.coin = 4321; m.jewel = 12; m.fp = 45; m.mlev = 2;
 		Assert.Equal("Load", Application.loadedLevelName);
 
@@ -35,7 +35,7 @@ public class PlayerTests
 	{
 		Host.Start(Play.Folder("player"), true, newPlayer: true);
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Prologue", 10));
-		Assert.True(Host.Server.Members[HSPStandIn.Current.memberNo].joined);
+		Assert.True(Play.Me().joined);
 		Assert.True(DataManager._instance.firstJoin);
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Game", 10));
 		Host.Stop();

@@ -74,8 +74,7 @@ public class PopupTests
 	public void TheMenusStartOpensTheItemShopOrWithNoCloverTheEmptyBox()
 	{
 		Play.Lobby("popups");
-		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
-		Engine.Output = log.Add;
+		System.Collections.Generic.List<string> log = Play.Printed();
 		Host.Command("click M_UIManager BtnStart");
 		Host.Command("wait 1");
 		Assert.NotNull(PopupItemShop._instance);
@@ -89,14 +88,11 @@ public class PopupTests
 		Assert.DoesNotContain(log, l => l.Contains("couldn't be started"));
 	}
 
-	static GameServer.Member Me() { return Host.Server.Members[HSPStandIn.Current.memberNo]; }
-
 	[Fact]
 	public void TheCherryShopTradesGemsAtARateAndAPackBeyondTheGemsLeftOpensTheGemEmptyBox()
 	{
 		Play.Lobby("popups");
-		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
-		Engine.Output = log.Add;
+		System.Collections.Generic.List<string> log = Play.Printed();
 		int gems = Global._gemCount, cherries = Global._allCherryCount;
 		TopUIManager.instance.OpenCherryShopWindow();
 		Host.Command("wait 1");
@@ -109,8 +105,8 @@ public class PopupTests
 		Assert.Contains("[server] buycherry.php ,10,10500,J1 -> 1", log);
 		Assert.Equal(gems - 10, Global._gemCount);
 		Assert.Equal(cherries + 10500, Global._allCherryCount);
-		Assert.Equal(Global._gemCount, Me().jewel);
-		Assert.Equal(Global._allCherryCount, Me().coin);
+		Assert.Equal(Global._gemCount, Play.Me().jewel);
+		Assert.Equal(Global._allCherryCount, Play.Me().coin);
 		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_BuyEnd), Host.Show());
 		Host.Command("click PopupMessage BtnYes");
 		Host.Command("wait 1");
@@ -120,7 +116,7 @@ public class PopupTests
 		Host.Command("wait 1");
 		Assert.Contains(Global.instanse.GetString(EString.eMessageBox_EmptyGem), Host.Show());
 		Assert.Single(log.FindAll(l => l.StartsWith("[server] buycherry.php")));
-		Assert.Equal(gems - 10, Me().jewel);
+		Assert.Equal(gems - 10, Play.Me().jewel);
 	}
 
 	[Fact]
@@ -137,8 +133,8 @@ public class PopupTests
 		Host.Command("wait 1");
 		Assert.Equal(gems - 5, Global._gemCount);
 		Assert.Equal(clovers + 5, Global._cloverCount);
-		Assert.Equal(Global._gemCount, Me().jewel);
-		Assert.Equal(Global._cloverCount, Me().clover);
+		Assert.Equal(Global._gemCount, Play.Me().jewel);
+		Assert.Equal(Global._cloverCount, Play.Me().clover);
 		Assert.Contains("_cloverCount [UILabel \"" + (clovers + 5) + "\"]", Host.Show());
 	}
 

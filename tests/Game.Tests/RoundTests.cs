@@ -14,8 +14,7 @@ public class RoundTests : System.IDisposable
 	/// <summary>What the game prints from now on (server commands, HSP, logs).</summary>
 	static void Listen()
 	{
-		log = new List<string>();
-		Engine.Output = log.Add;
+		log = Play.Printed();
 	}
 
 	/// <summary>The newest live window (or other behaviour) of that type, once it has come in.</summary>
@@ -27,8 +26,6 @@ public class RoundTests : System.IDisposable
 		Engine.Run(0.5f);	// it comes in
 		return found;
 	}
-
-	static GameServer.Member Me() { return Host.Server.Members[HSPStandIn.Current.memberNo]; }
 
 	[Fact]
 	public void ItemsChosenInTheShopGoWithTheCloverAndTheRoundStarts()
@@ -48,8 +45,8 @@ public class RoundTests : System.IDisposable
 		Assert.Contains("[server] startgame_.php ," + price + ",0,2,,3 -> 1", log);
 		Assert.Equal(4, Global._cloverCount);
 		Assert.True(Global._itemGameTime);
-		Assert.Equal(4, Me().clover);
-		Assert.Equal(cherries - price, Me().coin);
+		Assert.Equal(4, Play.Me().clover);
+		Assert.Equal(cherries - price, Play.Me().coin);
 	}
 
 	[Fact]
@@ -149,13 +146,13 @@ public class RoundTests : System.IDisposable
 		Global._score = 900;
 		Global._bestScore = Global._score + PopupResult.GetLevelBunusScore() + EnemyManager.instanse.GetBossBonusScore() + 100;
 		Global.bonusItemPro = 1;
-		int gems = Global._gemCount, serverGems = Me().jewel;
+		int gems = Global._gemCount, serverGems = Play.Me().jewel;
 		Global._leftGameTime = 0.1f;
 		UICamera.Click(Wait<PopupMagicSeconds>(), "BtnBuy");
 		Host.Command("wait 0.1");
 		Assert.Contains("[server] useitem.php ," + Global._bonusItemCost + ",J1 -> 1", log);
 		Assert.Equal(gems - Global._bonusItemCost, Global._gemCount);
-		Assert.Equal(serverGems - Global._bonusItemCost, Me().jewel);
+		Assert.Equal(serverGems - Global._bonusItemCost, Play.Me().jewel);
 		Assert.True(Engine.RunUntil(() => GameManager.instanse.State == GameState.ePlay, 5));
 		Assert.InRange(Global._leftGameTime, LevelManager.instanse._gameEndTime_ItemSecond - 1, LevelManager.instanse._gameEndTime_ItemSecond);
 		// once a round: the next end goes on to the result
@@ -170,13 +167,13 @@ public class RoundTests : System.IDisposable
 		Listen();
 		Global._score = 5000;
 		Global._userExp = Global.instanse.GetExData() - 1;
-		int level = Global._level, cherries = Me().coin;
+		int level = Global._level, cherries = Play.Me().coin;
 		Global._leftGameTime = 0.1f;
 		PopupResult result = Wait<PopupResult>();
 		Assert.Equal(PopupResult.TotalGetScore(), HSPStandIn.Current.week.score);
 		Assert.Contains(log, s => s.StartsWith("[server] setresult_.php ,0," + Global._cherryCount + ",") && s.EndsWith(",1,0,J1 -> 1"));
-		Assert.Equal(level + 1, Me().lev);
-		Assert.Equal(cherries + Global._cherryCount + ViewRank.levelUpBonus, Me().coin);
+		Assert.Equal(level + 1, Play.Me().lev);
+		Assert.Equal(cherries + Global._cherryCount + ViewRank.levelUpBonus, Play.Me().coin);
 
 		// the windows over it close, the cherries and the exp fly in (the level goes up), then close
 		Assert.True(Engine.RunUntil(() => {
@@ -225,7 +222,7 @@ public class RoundTests : System.IDisposable
 
 		PopupMonsterNew monster = Wait<PopupMonsterNew>();
 		Assert.Equal(gems + 1, Global._gemCount);
-		Assert.Equal(Global._gemCount, Me().jewel);	// the server granted it too
+		Assert.Equal(Global._gemCount, Play.Me().jewel);	// the server granted it too
 		UICamera.Click(monster, "BtnShare");
 		UICamera.Click(Wait<PopupMessage>(), "BtnYes");
 		Host.Command("wait 1");

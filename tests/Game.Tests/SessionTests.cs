@@ -19,13 +19,6 @@ public class SessionTests : System.IDisposable
 		Host.Start(Dir, false, language);
 	}
 
-	static List<string> Printed()
-	{
-		List<string> lines = new List<string>();
-		Engine.Output = lines.Add;
-		return lines;
-	}
-
 	/// <summary>The lobby's first visit, its windows answered as a player does, until its start
 	/// work ends; returns the notices (ids) and message boxes (texts) seen.</summary>
 	static List<string> FirstVisit()
@@ -148,7 +141,7 @@ public class SessionTests : System.IDisposable
 	public void ANewerAppVersionStopsLoadingOnAndroidAndOffersTheDownload()
 	{
 		Host.Start(Dir, true);
-		List<string> printed = Printed();
+		List<string> printed = Play.Printed();
 		Global.instanse.version = 0.001f;	// an older build than data0v's vG
 		Assert.True(Engine.RunUntil(() => Engine.GuiShown.Contains("[Download New Version.]"), 30));
 		Assert.Contains("[Exit.]", Engine.GuiShown);
@@ -173,7 +166,7 @@ public class SessionTests : System.IDisposable
 	public void BackgroundSuspendsResumeLogsInAgainAndALongAbsenceReboots()
 	{
 		Play.Lobby("session");
-		List<string> printed = Printed();
+		List<string> printed = Play.Printed();
 		Host.Command("pause");
 		Assert.Contains("[HSP] suspend", printed);
 		Host.Command("resume");
@@ -196,10 +189,10 @@ public class SessionTests : System.IDisposable
 	public void OverdueCloversRefillThroughTheServer()
 	{
 		Play.Start("session");
-		GameServer.Member m = Host.Server.Members[HSPStandIn.Current.memberNo];
+		GameServer.Member m = Play.Me();
 		m.clover = 3;
 		m.cloverts = Host.Server.Clock() - 800;
-		List<string> printed = Printed();
+		List<string> printed = Play.Printed();
 		Assert.True(Engine.RunUntil(() => ViewRank._instance != null && Global._cloverCount == 5, 30));
 		Assert.Contains(printed, l => l.Contains("refill.php ,2,0 -> 1"));
 		Assert.Equal(5, m.clover);
@@ -210,7 +203,7 @@ public class SessionTests : System.IDisposable
 	public void ALifeDueEarlierKeepsItsProgressTowardTheNext()
 	{
 		Play.Lobby("session");
-		GameServer.Member m = Host.Server.Members[HSPStandIn.Current.memberNo];
+		GameServer.Member m = Play.Me();
 		m.clover = Global._cloverCount = 1;
 		int due = Global.GetTime() - 100;
 		Global._cloverTimer = due;
@@ -243,7 +236,7 @@ public class SessionTests : System.IDisposable
 	public void TheBuiltInOpeningNoticeShowsOnlyBelowLevelThree()
 	{
 		Play.Start("session");
-		Host.Server.Members[HSPStandIn.Current.memberNo].lev = 2;
+		Play.Me().lev = 2;
 		List<string> seen = FirstVisit();
 		Assert.Equal("notice0527_e", seen[0]);
 		Assert.Equal("notice0001", seen[1]);
@@ -272,13 +265,13 @@ public class SessionTests : System.IDisposable
 		Host.Command("wait 1");
 		Assert.NotNull(PopupUpgradeShop._instance);
 
-		int coin = Host.Server.Members[HSPStandIn.Current.memberNo].coin;
+		int coin = Play.Me().coin;
 		Host.Command("click PopupUpgradeShop BtnSummons");
 		Host.Command("wait 5");
 		Host.Command("click PopupAniSumm BtnOk");
 		Host.Command("wait 1");
 		Assert.Null(PopupAniSumm._instance);
 		Assert.False(PopupUpgradeShop.freeSummon);
-		Assert.Equal(coin, Host.Server.Members[HSPStandIn.Current.memberNo].coin);
+		Assert.Equal(coin, Play.Me().coin);
 	}
 }
