@@ -94,8 +94,15 @@ public class PopupTests
 		Play.Lobby("popups");
 		System.Collections.Generic.List<string> log = Play.Printed();
 		int gems = Global._gemCount, cherries = Global._allCherryCount;
-		TopUIManager.instance.OpenCherryShopWindow();
+		// a summon with too few cherries: the cherry-empty box's Yes opens the shop
+		Global._allCherryCount = 0;
+		Host.Command("click ViewRank BtnUpgrade");
+		Host.Command("wait 2");
+		Host.Command("click PopupUpgradeShop BtnSummons");
 		Host.Command("wait 1");
+		Host.Command("click PopupMessage BtnYes");
+		Host.Command("wait 1");
+		Assert.NotNull(PopupCherryShop.instance);
 		Assert.Contains("_bonusCount [UILabel \"BONUS + 5%\"]", Host.Show());
 		Host.Command("click PopupCherryShop BtnBuy2");
 		Host.Command("wait 1");
