@@ -89,9 +89,9 @@ public class AnimalBlock : MonoBehaviour
 			if (GameManager.instanse.State != GameState.eStop)
 			{
 				if (_pos < 0.4f)
-					_pos += Global._deltaTimeNoScale * ( 0.4f - _addDelta );
+					_pos += Global._deltaTimeNoScale * ( 0.4f + _addDelta );
 				else
-					_pos += Global._deltaTimeNoScale * ( 0.5f - _addDelta );
+					_pos += Global._deltaTimeNoScale * ( 0.5f + _addDelta );
 				
 				// Movement stops at 65% of the path, where the block is hidden and the attack
 				// begins.

@@ -154,7 +154,7 @@ public class Block : MonoBehaviour {
 			}
 			else
 			{
-				_spriteBody.cachedTransform.localScale = Vector2.one * Global._blockOffsetY;
+				_spriteBody.cachedTransform.localScale = Vector2.one * Global._blockSize;
 			}
 			
 						

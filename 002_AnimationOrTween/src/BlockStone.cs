@@ -26,12 +26,12 @@ public class BlockStone : MonoBehaviour {
 		Vector3[] outPath = iTween.PathControlPointGenerator (path);
 		float pos = 0;
 		// Each stone thrown while others are still alive flies the first half of its arc faster:
-		// the second live stone adds 0.15, the third 0.3, so the speed factor drops from 0.5 to
-		// 0.35 to 0.2 and later stones go slower, not faster.
+		// the second live stone adds 0.15, the third 0.3, so the speed factor rises from 0.5 to
+		// 0.65 to 0.8.
 		float addDelta = (_stoneList.Count-1) * 0.15f;
 		yield return new WaitForSeconds(0.1f);
 		while(true){
-			pos += Global._deltaTime * (0.5f-addDelta);
+			pos += Global._deltaTime * (0.5f+addDelta);
 			// Phase one runs pos from 0 to 0.5, but sin(PI*pos)*0.5 maps that to 0..0.5 along the
 			// path with an ease-out, spinning the stone once about Y.
 			if(pos >= 0.5f){

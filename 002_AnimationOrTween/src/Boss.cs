@@ -390,7 +390,7 @@ public class Boss : MonoBehaviour {
 				if(LevelManager._tutorial){
 					StartCoroutine(ActionIdle());
 				}else if(GameManager.instanse.State == GameState.ePlay && 
-				   !LevelManager._tutorial && data._attackByDamageRatio > Random.value || BlockManager.instanse._canPangCount <= 1){
+				   !LevelManager._tutorial && (data._attackByDamageRatio > Random.value || BlockManager.instanse._canPangCount <= 1)){
 					StartCoroutine(ActionAttack());
 				}else{
 					StartCoroutine(ActionIdle());

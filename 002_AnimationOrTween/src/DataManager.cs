@@ -686,6 +686,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			Global.powerUpCost_Rainbow_event = false;
 			Global.powerUpCost_Time_event = false;
 			Global.powerUpCost_SkipBlock_event = false;
+			Global.powerUpCost_SuperBomb_event = false;
 			Global.powerUpCost_FP_event = false;
 			
 			// An _event flag is set when a price has dropped compared with the value held before
@@ -1182,12 +1183,12 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			
 			long _id = SaveManager.GetLong("_usermemberNo",0);
 			// A different member on this device wipes all saved data. A stored value of 0 means no
-			// member recorded yet, and nothing is wiped.
+			// member recorded yet, and nothing is wiped; the member is recorded either way.
 			if(_id != _myProfile._memberNo && _id != 0)
 			{
 				SaveManager.DeleteAll();
-				SaveManager.SetLong("_usermemberNo",_myProfile._memberNo);
 			}
+			SaveManager.SetLong("_usermemberNo",_myProfile._memberNo);
 		} else {
 		}
 	}
@@ -1556,7 +1557,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
     { 
         int i; 
         StringBuilder sOutput = new StringBuilder(arrInput.Length); 
-        for (i=0; i < arrInput.Length - 1; i++) 
+        for (i=0; i < arrInput.Length; i++) 
         { 
             sOutput.Append(arrInput[i].ToString("X2")); 
         } 
@@ -1597,6 +1598,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 				}
 			} else {
 				//Local 이미지 없으니.. 넷에서 읽어오기.
+				www.Dispose();
 				www = new WWW(in_url);
 				yield return www;
 				

@@ -129,8 +129,8 @@ public class FlyItem : UnityEngine.MonoBehaviour
                 if (_type == FlyItem.FlyItemType.eClover)
                 {
                         // Input stays locked until the clover has arrived and the start command
-                        // has succeeded. If the command fails, sendClover is never set and input
-                        // stays locked.
+                        // has succeeded. If the command fails, the callback unlocks input and
+                        // ends this icon, and no round starts.
                         UICamera.LockInput();
                         string data = string.Empty;
 
@@ -262,6 +262,12 @@ public class FlyItem : UnityEngine.MonoBehaviour
                         }
 
                         sendClover = true;
+                }
+                else
+                {
+                        UICamera.UnlockInput();
+
+                        UnityEngine.Object.Destroy(gameObject);
                 }
 
                 yield return null;

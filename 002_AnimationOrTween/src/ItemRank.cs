@@ -365,6 +365,7 @@ public class ItemRank : UnityEngine.MonoBehaviour
                                 }
 
                                 // Shows the new countdown right away.
+                                _showText = false;
                                 BtnTimer();
                         }
                         else

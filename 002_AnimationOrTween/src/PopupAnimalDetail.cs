@@ -317,6 +317,13 @@ public class PopupAnimalDetail : PopupBase {
 			Global._gemCount -= _data._cost;
 			Reflesh();
 
+			// Now owned, the animal can be equipped from this card.
+			if(PopupInvite.instance == null){
+				_btnOk.collider.enabled = true;
+				_btnBg.color	= Color.white;
+				_btnText.color	= Color.white;
+			}
+
 			if(PopupAnimalList._instance != null){
 				PopupAnimalList._instance.Reflesh();
 			}

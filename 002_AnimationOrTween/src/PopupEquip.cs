@@ -100,9 +100,8 @@ public class PopupEquip : PopupBase {
 
 		// もう一項目の生成
 		_animalBtnText = new UISprite[_animals.Length];
-		// The centre button finds "Sprite" directly, but the clones go through GetChild(0) first,
-		// so the clone's hierarchy is read differently from the template's.
-		_animalBtnText[1] = _btnAnimal.transform.FindChild("Sprite").GetComponent<UISprite>();
+		// The button's text sprite sits under its first child, in the centre button as in its clones.
+		_animalBtnText[1] = _btnAnimal.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
 		// The name is set before cloning, and each clone overwrites it; Btn1 to Btn3 map to slot
 		// indices 0 to 2.
 		_btnAnimal.GetComponent<UIButtonPoko>().functionName = "Btn2";
@@ -583,7 +582,9 @@ public class PopupEquip : PopupBase {
 			// it must be read before the increment, as here.
 			Global._gemCount -= Global.GetSlotPrice();
 			Global._slotCount ++;
-			PopupUpgradeShop._instance.RefleshAnimal();
+			if (PopupUpgradeShop._instance != null) {
+				PopupUpgradeShop._instance.RefleshAnimal();
+			}
 			bBuySlot = 1;
 		} else {
 			bBuySlot = -1;

@@ -85,6 +85,7 @@ public class PopupGift:PopupBase
 	}
 
 	int nameCount = 0;
+	int rowCount = 0;
 
 	private void ApplyData()
 	{
@@ -222,8 +223,10 @@ public class PopupGift:PopupBase
 		// Assumes grid items are created in the same order as _cloverListAll, so entry nameCount
 		// is the one for _cloverList[0].
 		_cloverListAll[nameCount]._item = item;
-		// D3 names such as "007" keep UIGrid's name sort in list order.
-		go.name = string.Format("{0:D3}",nameCount);
+		// D3 names such as "007" keep UIGrid's name sort in list order; a row added after a removal
+		// still comes after every row before it.
+		go.name = string.Format("{0:D3}",rowCount);
+		rowCount++;
 		nameCount++;
 
 		item._data = _cloverList[0];
@@ -390,6 +393,7 @@ public class PopupGift:PopupBase
 	{
 		AllreceiverMidList.Clear();
 		_pushMessages.Clear();
+		finishGet = false;
 		string data = string.Empty;
 		if(Global.allMessageOldEnable){
 			CommandManager.instanse.AddCommend("getallclover.php", data, CommandDelegate_CloverAll);
@@ -404,11 +408,11 @@ public class PopupGift:PopupBase
 		// or not.
 		while(true)
 		{
-			// finishGet is never reset to false in the shown code, so a second accept-all in the
-			// same popup does not wait here.
 			if( finishGet ) break;
 			yield return null;
 		}
+		// Only a success clears the count: a refused accept-all leaves the list as it was.
+		if(Global._messagCount > 0) yield break;
 		//メッセージ送信
 		if(AllreceiverMidList.Count>0)
 		{
@@ -502,6 +506,8 @@ public class PopupGift:PopupBase
 			}
 
 			_itemHideSet.Clear();
+			_cloverList.Clear();
+			_cloverListAll.Clear();
 
 			Global._messagCount = 0;
 		}

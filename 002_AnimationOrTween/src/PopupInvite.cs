@@ -292,12 +292,13 @@ public class PopupInvite : PopupBase
 	            SaveManager.SetInt("Invite_" + fr.fsno, 1);
 	        }
 
-	        loadList = true;
 	        SaveManager.SetInt("Invite_List", invitelist.data.Count);
 	        inviteCount = invitelist.data.Count;
 	        SaveManager.Save();
 	    }
 
+	    // Answered either way: the friend list shows even when the invite list is refused.
+	    loadList = true;
 	    yield return null;
 	}
 

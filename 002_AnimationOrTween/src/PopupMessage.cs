@@ -92,7 +92,7 @@ public class PopupMessage : PopupBase {
 	
 	void OnDestroy()
 	{
-		instance = null;
+		if(instance == this) instance = null;
 	}
 	
 	void Start()

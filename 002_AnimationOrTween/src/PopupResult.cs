@@ -502,16 +502,15 @@ public class PopupResult : PopupBase
 			tip._type = TipType.AnimalBlock;
 		}
 
-		// Re-enables the collider two levels up, while Awake disabled it one level up on the
-		// parent.
-		_CloseText.transform.parent.parent.collider.enabled=true;
+		// Re-enables the buttons' colliders that Awake disabled.
+		_CloseText.transform.parent.collider.enabled=true;
 		_CloseBackground.color=Color.white;
 		_CloseText.color=Color.white;
 
 		if(!onlyClose){
 			_readynstartBackground.color=Color.white;
 			_readynstartText.color=Color.white;
-			_readynstartText.transform.parent.parent.collider.enabled=true;
+			_readynstartText.transform.parent.collider.enabled=true;
 		}
 
 		startEnd = true;

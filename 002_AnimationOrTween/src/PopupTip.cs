@@ -103,8 +103,9 @@ public class PopupTip : MonoBehaviour
 				}
 			}
 			
-			// If no animal is open, both passes leave the list empty and this index throws.
-			_textureIcon = Resources.Load("AnimalIcon/" + OpenAnimal[Random.Range(0,OpenAnimal.Count)]) as Texture;
+			// With no animal open both passes leave the list empty, and the tip shows no picture.
+			if(OpenAnimal.Count > 0)
+				_textureIcon = Resources.Load("AnimalIcon/" + OpenAnimal[Random.Range(0,OpenAnimal.Count)]) as Texture;
 
 			if(Global.instanse._tutorialAnimalBuy)
 			{

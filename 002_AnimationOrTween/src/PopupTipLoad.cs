@@ -56,8 +56,9 @@ public class PopupTipLoad : MonoBehaviour
 				}
 			}
 			
-			// Throws if no animal is open, because both passes then leave the list empty.
-			_textureIcon = Resources.Load("AnimalIcon/" + OpenAnimal[Random.Range(0,OpenAnimal.Count)]) as Texture;
+			// With no animal open both passes leave the list empty, and the tip shows no picture.
+			if(OpenAnimal.Count > 0)
+				_textureIcon = Resources.Load("AnimalIcon/" + OpenAnimal[Random.Range(0,OpenAnimal.Count)]) as Texture;
 			_text.Text = Global.instanse.GetString(EString.eTip_AnimalBlockLoading);
 		}
 		else if(_type == TipLoadType.Mission)

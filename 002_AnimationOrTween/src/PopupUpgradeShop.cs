@@ -138,7 +138,7 @@ public class PopupUpgradeShop : PopupBase {
 		_trees[2].mainTexture = Resources.Load("Texture/UpgradeShop/tree3") as Texture;
 
 		_animalBtnText = new UISprite[_animals.Length];
-		_animalBtnText[1] = _btnAnimal.transform.FindChild("Sprite").GetComponent<UISprite>();
+		_animalBtnText[1] = _btnAnimal.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
 		_btnAnimal.GetComponent<UIButtonPoko>().functionName = "Btn2";
 
 		GameObject obj = Instantiate(_btnAnimal) as GameObject;
@@ -537,7 +537,7 @@ public class PopupUpgradeShop : PopupBase {
 	}
 
 	/// <summary>
-	/// Runs when the server answers upgatkb.php. Nothing changes unless the result is 1.
+	/// Runs when the server answers upatkb.php. Nothing changes unless the result is 1.
 	/// </summary>
 	IEnumerator CommandDelegate_UpgradeBlock(int in_result, string in_data)
 	{
@@ -555,7 +555,7 @@ public class PopupUpgradeShop : PopupBase {
 
 			{
 			TweenScale tScale = curBlock.GetComponent<TweenScale>();
-			tScale.from = Vector3.one * blockAttackSizeNext;
+			tScale.from = Vector3.one * blockAttackSizeCur;
 			tScale.to = new Vector3(0.01f, 0.01f, 0.01f);
 			tScale.Reset();
 			tScale.Play(true);

@@ -103,7 +103,7 @@ public class PopupUpgradeShopN : PopupBase
 
 		
 		_animalBtnText = new UISprite[_animals.Length];
-		_animalBtnText[1] = _btnAnimal.transform.FindChild("Sprite").GetComponent<UISprite>();
+		_animalBtnText[1] = _btnAnimal.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
 		// Each button's functionName picks the handler by name, so Btn1, Btn2 and Btn3 end up
 		// calling Btn(0), Btn(1) and Btn(2).
 		_btnAnimal.GetComponent<UIButtonPoko>().functionName = "Btn2";

@@ -240,7 +240,7 @@ public class ViewLoad : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		// The start button texture is not unloaded here.
+		Resources.UnloadAsset(_textureStartButton);
 		Resources.UnloadAsset(_textureRabbit);
 		Resources.UnloadAsset(_textureSheep);
 		Resources.UnloadAsset(_textureTitle);

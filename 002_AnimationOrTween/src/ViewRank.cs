@@ -582,7 +582,7 @@ public class ViewRank : MonoBehaviour
 
             // The mission is only written to Global in CommandDelegate_MissionStart, after the
             // server replies. The wait below ends through PopupMissionReceive, which is called by
-            // the mission popup opened from that callback.
+            // the mission popup opened from that callback, or at once when the server refuses.
             CommandManager.instanse.AddCommend("setdm.php", data, CommandDelegate_MissionStart, true);
             while (true)
             {
@@ -609,8 +609,8 @@ public class ViewRank : MonoBehaviour
                 // mirrors this by setting the type to -2.
                 data += ",-2";
                 CommandManager.instanse.AddCommend("setdm.php", data, CommandDelegate_MissionEnd, true);
-                // The coroutine waits here until PopupBonusStageCancle is called. If that is never
-                // called, the rest of Start never runs and startWorkEnd stays false.
+                // The coroutine waits here until PopupBonusStageCancle is called, or the server
+                // refuses the report.
                 while (true)
                 {
                     if (missionSuccessBonusStageCancle)
@@ -928,6 +928,11 @@ public class ViewRank : MonoBehaviour
             _dailyMission.Text = GetMissionString();
             OpenPopupMission();
         }
+        else
+        {
+            // No mission popup comes to end Start's wait, so it ends here.
+            missionStart = true;
+        }
         yield return null;
     }
 
@@ -950,6 +955,11 @@ public class ViewRank : MonoBehaviour
                 _dailyMissionBar.sliderValue = (float)Global._dailyMissionCount / (float)Global._dailyMissionTarget;
             }
             _dailyMission.Text = GetMissionString();
+        }
+        else
+        {
+            // No completion popup comes to end Start's wait, so it ends here.
+            missionSuccessBonusStageCancle = true;
         }
         yield return null;
     }

@@ -29,6 +29,7 @@ namespace GameServer
 		public Random Rand = new Random();
 		public Func<int> Clock = () => (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		public string Address;
+		public HashSet<string> Refused = new HashSet<string>();	// commands a test has the server refuse (ret 0)
 
 		readonly string updateFileDir, xmlKey, stateFile;
 		HttpListener listener;
@@ -262,7 +263,7 @@ namespace GameServer
 			{
 				string[] parts = (data ?? "").Split(',');
 				string[] a = parts.Length > 1 ? parts.Skip(1).ToArray() : new string[0];
-				try { r = Run(command, mno, a, data ?? ""); }
+				try { r = Refused.Contains(command) ? Reply(0) : Run(command, mno, a, data ?? ""); }
 				catch (Exception e) { Log("[server] " + command + " failed: " + e.Message); r = Reply(-1); }
 				if (stateFile != null) SaveState();
 			}

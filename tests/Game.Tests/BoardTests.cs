@@ -71,6 +71,8 @@ public class BoardTests : System.IDisposable
 		Assert.Equal(Global._blockStartY + Global._blockOffsetY * 0.5f, above.transform.localPosition.y, 2);
 		for (int y = 3; y < 6; y++) Assert.Contains(At(1, y), chain);
 		for (int y = 0; y < 6; y++) Assert.Equal(y, At(1, y)._indexY);
+		// an ordinary block is drawn at the block size
+		Assert.Equal(Global._blockSize, above._spriteBody.cachedTransform.localScale.x);
 		Assert.True(board.AllBlockIdle());
 	}
 
@@ -193,6 +195,12 @@ public class BoardTests : System.IDisposable
 		Assert.Equal(3 * Global._pangScore + Global.iceScore, Global._score - Global._debugBlockAttackScore - Global._debugAnimalScore);
 		Assert.Equal(0, EnemyManager._stoneCount);
 		Assert.Single(BlockStone._stoneList);
+
+		// five thrown while the first still flies: each later one flies faster, and all of them end
+		for (int x = 0; x < 4; x++) Set(x, 0, BlockType.blockStone).State = BlockState.eDeltaPang;
+		Host.Command("wait 0.1");
+		Assert.Equal(5, BlockStone._stoneList.Count);
+		Assert.True(Engine.RunUntil(() => BlockStone._stoneList.Count == 0, 20));
 	}
 
 	// what Boss reads and asks of the board

@@ -45,6 +45,9 @@ public class CollectionTests : System.IDisposable
 	public void CreditsGameWalksTheCreditBossesAndEndsInTheCreditsWindow()
 	{
 		Lobby();
+		// more credits than bosses
+		Global.instanse._creditData = new BossData[Global.instanse._bossData.Count + 1];
+		for (int i = 0; i < Global.instanse._creditData.Length; i++) Global.instanse._creditData[i] = new BossData { _startEnergy = 100 };
 		Click("ViewRank", "BtnOption");
 		Click("PopupOption", "BtnCredit");
 		Assert.True(Engine.RunUntil(() => GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 20));
@@ -110,6 +113,12 @@ public class CollectionTests : System.IDisposable
 		Assert.Contains("Texture/ThrowShop/002", shown);
 		Click("PopupTip", "BtnClose");
 		Assert.DoesNotContain("PopupTip", Host.Show());
+
+		// with no animal open yet the animal tip still comes, with its text
+		foreach (AnimalInfo a in Global.instanse._animalLevelDataOrder) a._open = false;
+		TopUIManager.instance.OpenPopupTip()._type = TipType.AnimalBlock;
+		Host.Command("wait 1");
+		Assert.Contains(Global.instanse.GetString(EString.eTip_AnimalBlock), Host.Show());
 	}
 
 	// with its `?` help
@@ -242,9 +251,10 @@ public class CollectionTests : System.IDisposable
 	}
 
 	[Fact]
-	public void BuyingAnAnimalWithGemsAddsItToTheCollection()
+	public void BuyingAnAnimalWithGemsAddsItToTheCollectionAndItsCardEquipsIt()
 	{
 		Lobby();
+		Play.Me().jewel = Global._gemCount = 100;
 		PopupAnimalDetail._selectIndex = 1;	// blockRabbit2
 		TopUIManager.instance.OpenAnimalDetailWindow();
 		Host.Command("wait 1");
@@ -256,6 +266,17 @@ public class CollectionTests : System.IDisposable
 		Assert.Equal(Global._gemCount, Play.Me().jewel);
 		Assert.Equal(1, Animal(1)._upgrade);
 		Assert.Equal(1, Play.Me().GetAnimal(102).upg);
+
+		// the card's equip button is live now: the animal goes into a third slot bought there
+		Assert.True(PopupAnimalDetail._instance._btnOk.collider.enabled);
+		Click("PopupAnimalDetail", "BtnOk");
+		Click("PopupEquip", "Btn3");
+		Click("PopupMessage", "BtnYes");
+		Assert.Equal(new[] { "[server] addslot.php ,J1 -> 1", "[server] slotanib.php ,102,2 -> 1" }, log.FindAll(l => l.Contains("slot")));
+		Assert.Equal(3, Global._slotCount);
+		Assert.Equal(2, Animal(1)._slot);
+		Assert.Equal(2, Play.Me().GetAnimal(102).slot);
+		Assert.Equal(Global._gemCount, Play.Me().jewel);
 	}
 
 	[Fact]

@@ -89,7 +89,27 @@ public class LobbyTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => ViewRank.startWorkEnd, 10));
 		Assert.Equal(-2, Global._dailyMissionType);
 		Assert.Equal(ViewRank.GetMissionString(), ViewRank._instance._dailyMission.Text);
+
+		// with the server refusing, a new day's mission and a mission's completion: the lobby goes on
+		Host.Server.Refused.Add("setdm.php");
+		Global._dailyMissionTime = 0;	// a day long gone
+		Visit();
+		Assert.Equal(-2, Global._dailyMissionType);
+		Global._dailyMissionTime = m.dmts;	// today's
+		Global._dailyMissionType = 0;
+		Global._dailyMissionCount = Global._dailyMissionTarget = 1;
+		Visit();
+		Assert.Equal(0, Global._dailyMissionType);
+		Assert.Equal(2, log.FindAll(l => l.StartsWith("[server] setdm.php") && l.EndsWith(" -> 0")).Count);
 		NoException();
+	}
+
+	/// <summary>The lobby again, until its start work ends.</summary>
+	static void Visit()
+	{
+		ViewRank lobby = ViewRank._instance;
+		Global.LoadingScene("Menu");
+		Assert.True(Engine.RunUntil(() => ViewRank._instance != lobby && ViewRank._instance != null && ViewRank.startWorkEnd, 30));
 	}
 
 	[Fact]
@@ -220,6 +240,14 @@ public class LobbyTests : System.IDisposable
 		GameServer.Member m = Play.Me();
 		for (int i = 0; i < 9; i++) m.invites.Add("U00000000000000000000000000000e0" + i);
 		int cherries = Global._allCherryCount;
+		// with the invite list refused the friends to invite still show, and it is asked for again
+		Host.Server.Refused.Add("listinvite.php");
+		Host.Command("click ViewRank BtnInvite");
+		Host.Command("wait 2");
+		Assert.Equal(2, Rows<InviteItem>(PopupInvite.instance._grid).Count);
+		Host.Server.Refused.Clear();
+		Host.Command("click PopupInvite BtnClose");
+		Host.Command("wait 1");
 		Host.Command("click ViewRank BtnInvite");
 		Host.Command("wait 2");
 		Assert.Equal(9, PopupInvite.instance.inviteCount);

@@ -66,6 +66,23 @@ public class RoundTests : System.IDisposable
 	}
 
 	[Fact]
+	public void AStartTheServerRefusesLeavesTheLobbyTakingTapsAndStartsNoRound()
+	{
+		Play.Lobby("round");
+		Global.randomItemPro = 0;
+		Host.Server.Refused.Add("startgame_.php");
+		Listen();
+		UICamera.Click(ViewRank._instance._btnStart, "OnClick");
+		Host.Command("wait 1");
+		Host.Command("click PopupItemShop BtnStart");
+		Host.Command("wait 3");
+		Assert.Contains(log, l => l.StartsWith("[server] startgame_.php ") && l.EndsWith(" -> 0"));
+		Assert.False(UICamera.inputLocked);
+		Assert.Null(Engine.Behaviours().Find(b => b is FlyItem));
+		Assert.Equal("Menu", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void AnAnimalBlockCallsItsAnimalWhichRunsIntoTheBoss()
 	{
 		Play.Round("round");
@@ -73,10 +90,15 @@ public class RoundTests : System.IDisposable
 		float power = Global.GetAnimalPower(animal._info) - 1.2f;
 		Boss boss = EnemyManager.instanse._targetEnemy[0];
 		float energy = boss._energy;
-		Block block = BlockManager.instanse._block[2][0];
-		block.Type = animal._info._type;
-		block.State = BlockState.eDeltaPang;
+		// five animal blocks in flight at once: each one after the first flies faster, all arrive
+		for (int x = 0; x < 5; x++)
+		{
+			Block block = BlockManager.instanse._block[x][0];
+			block.Type = animal._info._type;
+			block.State = BlockState.eDeltaPang;
+		}
 		Assert.True(Engine.RunUntil(() => animal == null, 10));
+		Assert.Empty(AnimalBlock._animalBlockList);
 		Assert.Equal((int)(power * Global._animalAttackScore), Global._debugAnimalScore);
 		Assert.True(energy - boss._energy >= power);
 	}
@@ -175,14 +197,16 @@ public class RoundTests : System.IDisposable
 		Assert.Equal(level + 1, Play.Me().lev);
 		Assert.Equal(cherries + Global._cherryCount + ViewRank.levelUpBonus, Play.Me().coin);
 
-		// the windows over it close, the cherries and the exp fly in (the level goes up), then close
+		// the windows over it close, the cherries and the exp fly in (the level goes up), then its
+		// close button takes taps again
 		Assert.True(Engine.RunUntil(() => {
 			foreach (MonoBehaviour b in Engine.Behaviours())
 				if (b is PopupNewBestRecord || b is PopupTip) UICamera.Click(b, "BtnClose");
-			UICamera.Click(result, "BtnClose");
 			Engine.Run(0.5f);
-			return PopupResult.instanse == null;
+			return result._CloseText.transform.parent.collider.enabled;
 		}, 20));
+		UICamera.Click(result, "BtnClose");
+		Assert.True(Engine.RunUntil(() => PopupResult.instanse == null, 10));
 		Assert.Equal(level + 1, Global._level);
 		List<string> scenes = new List<string>();
 		Assert.True(Engine.RunUntil(() => { scenes.Add(Application.loadedLevelName); return scenes.Contains("Menu"); }, 10));

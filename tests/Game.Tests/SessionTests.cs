@@ -26,7 +26,7 @@ public class SessionTests : System.IDisposable
 		List<string> seen = new List<string>();
 		Assert.True(Engine.RunUntil(() => {
 			Engine.Run(0.5f);
-			// a box opening as the last one closes clears PopupMessage.instance: take the newest
+			// the newest box
 			PopupMessage box = (PopupMessage)Engine.Behaviours().FindLast(b => b is PopupMessage);
 			if (PopupNotice.instance != null)
 			{
@@ -65,6 +65,13 @@ public class SessionTests : System.IDisposable
 		Assert.Equal(new Vector3(10, 10, 0), Global._mouseDeltaPos);
 		Engine.Step();
 		Assert.False(Global._touching);
+
+		// another member logging in on this device after the first finds none of its saved values
+		Assert.True(Engine.RunUntil(() => DataManager._instance != null && DataManager._instance._isMyProfileLoaded, 30));
+		Again();
+		HSPStandIn.Current.memberNo++;
+		Assert.True(Engine.RunUntil(() => DataManager._instance != null && DataManager._instance._isMyProfileLoaded, 30));
+		Assert.False(SaveManager.HasKey("optionBgm"));
 	}
 
 	[Fact]
