@@ -59,8 +59,12 @@ public class AnimalBlock : MonoBehaviour
 			}
 
 			// Adds the newly made boss's start energy, assuming indexCount was advanced by
-			// MakeBoss to point one past that boss's data.
-			_allEnergy += Global.instanse._bossData[EnemyManager.instanse.indexCount-1]._startEnergy;
+			// MakeBoss to point one past that boss's data (in the credits, past the credit's,
+			// or one further when the credits ended).
+			if(Global.craditGame)
+				_allEnergy += Global.instanse._creditData[Mathf.Min(EnemyManager.instanse.indexCount, Global.instanse._creditData.Length)-1]._startEnergy;
+			else
+				_allEnergy += Global.instanse._bossData[EnemyManager.instanse.indexCount-1]._startEnergy;
 		}
 
 		//パス移動

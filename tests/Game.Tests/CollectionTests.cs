@@ -41,16 +41,22 @@ public class CollectionTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => PopupAniSumm._instance._btnOk.active, 10));
 	}
 
-	[Fact]
-	public void CreditsGameWalksTheCreditBossesAndEndsInTheCreditsWindow()
+	/// <summary>The credits game from the options, with more credit bosses than bosses (each of
+	/// that energy), playing.</summary>
+	static void Credits(int more, int energy)
 	{
 		Lobby();
-		// more credits than bosses
-		Global.instanse._creditData = new BossData[Global.instanse._bossData.Count + 1];
-		for (int i = 0; i < Global.instanse._creditData.Length; i++) Global.instanse._creditData[i] = new BossData { _startEnergy = 100 };
+		Global.instanse._creditData = new BossData[Global.instanse._bossData.Count + more];
+		for (int i = 0; i < Global.instanse._creditData.Length; i++) Global.instanse._creditData[i] = new BossData { _startEnergy = energy };
 		Click("ViewRank", "BtnOption");
 		Click("PopupOption", "BtnCredit");
 		Assert.True(Engine.RunUntil(() => GameManager.instanse != null && GameManager.instanse.State == GameState.ePlay, 20));
+	}
+
+	[Fact]
+	public void CreditsGameWalksTheCreditBossesAndEndsInTheCreditsWindow()
+	{
+		Credits(1, 100);
 		Host.Command("wait 1");
 		Assert.Contains(Global.instanse.GetString(EString.eCreditHelp), Host.Show());
 		Click("PopupMessage", "BtnYes");
@@ -76,6 +82,28 @@ public class CollectionTests : System.IDisposable
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Menu", 20));
 		Assert.False(Global.craditGame);
 		Assert.Empty(Sent(""));
+	}
+
+	[Fact]
+	public void AnAnimalPastTheBossListInTheCreditsCallsTheNextCreditBosses()
+	{
+		Credits(2, 10);
+		Click("PopupMessage", "BtnYes");
+		while (EnemyManager.instanse.indexCount < Global.instanse._bossData.Count + 1)
+		{
+			Assert.True(Engine.RunUntil(() => EnemyManager.instanse._targetEnemy.Count > 0, 20));
+			Boss boss = EnemyManager.instanse._targetEnemy[0];
+			boss.OnDamage(boss._energy, 0);
+			Host.Command("wait 1");
+		}
+		// the animal's power is above the last credit bosses' energy: it calls them in, and the credits end
+		global::Animal animal = global::Animal._currentAnimal;
+		Block block = BlockManager.instanse._block[2][0];
+		block.Type = animal._info._type;
+		block.State = BlockState.eDeltaPang;
+		Assert.True(Engine.RunUntil(() => animal == null || animal._attack, 10));
+		Assert.True(Engine.RunUntil(() => PopupHelp.instance != null, 10));
+		Assert.DoesNotContain(log, l => l.StartsWith("[exception]"));
 	}
 
 	[Fact]
