@@ -49,19 +49,13 @@ public class CommandTests
 
 		// all at once, refused by the server: nothing is taken and the list stays
 		Host.Server.Refused.UnionWith(new[] { "getallclover.php", "getallclover_.php", "getallclover__.php" });
-		Host.Command("click PopupGift BtnGetAll");
-		Host.Command("wait 1");
-		Host.Command("click PopupMessage BtnYes");
-		Host.Command("wait 3");
+		AcceptAll();
 		Assert.Null(PopupMessage.instance);
 		Assert.Equal(7, Global._messagCount);
 		Assert.Equal(6, Engine.Behaviours().OfType<MessageItem>().Count());
 
 		Host.Server.Refused.Clear();
-		Host.Command("click PopupGift BtnGetAll");
-		Host.Command("wait 1");
-		Host.Command("click PopupMessage BtnYes");
-		Host.Command("wait 3");
+		AcceptAll();
 		Assert.Equal(0, Global._messagCount);
 		Assert.Equal(clovers + 8, Global._cloverCount);
 		Assert.Empty(Host.Server.Members[me].messages);
@@ -70,6 +64,15 @@ public class CommandTests
 		Host.Command("wait 1");
 		Assert.Empty(Engine.Behaviours().OfType<MessageItem>());
 		Assert.DoesNotContain(log, l => l.StartsWith("[exception]"));
+	}
+
+	/// <summary>The gift box's accept-all, answered Yes.</summary>
+	static void AcceptAll()
+	{
+		Host.Command("click PopupGift BtnGetAll");
+		Host.Command("wait 1");
+		Host.Command("click PopupMessage BtnYes");
+		Host.Command("wait 3");
 	}
 
 	static MessageItem Item(long sender) { return Engine.Behaviours().OfType<MessageItem>().First(r => r._data.fsno == sender); }

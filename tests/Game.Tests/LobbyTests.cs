@@ -93,24 +93,17 @@ public class LobbyTests : System.IDisposable
 		// with the server refusing, a new day's mission and a mission's completion: the lobby goes on
 		Host.Server.Refused.Add("setdm.php");
 		Global._dailyMissionTime = 0;	// a day long gone
-		Visit();
+		Play.Visit();
 		Assert.Equal(-2, Global._dailyMissionType);
 		Global._dailyMissionTime = m.dmts;	// today's
 		Global._dailyMissionType = 0;
 		Global._dailyMissionCount = Global._dailyMissionTarget = 1;
-		Visit();
+		Play.Visit();
 		Assert.Equal(0, Global._dailyMissionType);
 		Assert.Equal(2, log.FindAll(l => l.StartsWith("[server] setdm.php") && l.EndsWith(" -> 0")).Count);
 		NoException();
 	}
 
-	/// <summary>The lobby again, until its start work ends.</summary>
-	static void Visit()
-	{
-		ViewRank lobby = ViewRank._instance;
-		Global.LoadingScene("Menu");
-		Assert.True(Engine.RunUntil(() => ViewRank._instance != lobby && ViewRank._instance != null && ViewRank.startWorkEnd, 30));
-	}
 
 	[Fact]
 	public void TheBonusStageRunsOutAndEndsInTheSpinWindowThenTheLobby()

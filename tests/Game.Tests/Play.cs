@@ -43,6 +43,14 @@ static class Play
 		}, 90));
 	}
 
+	/// <summary>The lobby loaded again, until its start work ends.</summary>
+	public static void Visit(float seconds = 30)
+	{
+		ViewRank lobby = ViewRank._instance;
+		Global.LoadingScene("Menu");
+		Assert.True(Engine.RunUntil(() => ViewRank._instance != lobby && ViewRank._instance != null && ViewRank.startWorkEnd, seconds));
+	}
+
 	/// <summary>A returning player's round, started from the lobby with no item offer first, playing.</summary>
 	public static void Round(string name)
 	{

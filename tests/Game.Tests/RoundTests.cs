@@ -54,9 +54,7 @@ public class RoundTests : System.IDisposable
 	{
 		Play.Lobby("round");
 		Global._level = Global._itemShopOpenlevel - 1;
-		ViewRank lobby = ViewRank._instance;
-		Global.LoadingScene("Menu");
-		Assert.True(Engine.RunUntil(() => ViewRank._instance != lobby && ViewRank._instance != null && ViewRank.startWorkEnd, 10));
+		Play.Visit(10);
 		Assert.Equal("BtnStart", ViewRank._instance._btnStart.functionName);
 		Listen();
 		UICamera.Click(ViewRank._instance._btnStart, "OnClick");
