@@ -27,17 +27,17 @@ public static class Host
 		Directory.CreateDirectory(DataPath);
 
 		Engine.Reset();
-		Engine.ResourcesPath = Path.Combine(Repo, "002_AnimationOrTween", "Resources");
+		Engine.ResourcesPath = Path.Combine(Repo, "Resources");
 		Engine.PersistentDataPath = DataPath;
 		Engine.Language = language;
 		Engine.Platform = platform;
 		// the game's own classes (a file each): a live object made by a scene or the tables holds only those it was given
 		HashSet<string> game = new HashSet<string>();
-		foreach (string f in Directory.GetFiles(Path.Combine(Repo, "002_AnimationOrTween", "src"), "*.cs")) game.Add(Path.GetFileNameWithoutExtension(f));
+		foreach (string f in Directory.GetFiles(Path.Combine(Repo, "src"), "*.cs")) game.Add(Path.GetFileNameWithoutExtension(f));
 		Engine.GameClass = t => game.Contains(t.Name);
 
 		GameServer.Server.Log = Engine.Print;
-		Server = new GameServer.Server(Path.Combine(Repo, "002_AnimationOrTween", "UpdateFile"), "YOUR_XML_KEY", Path.Combine(DataPath, "server.json"));
+		Server = new GameServer.Server(Path.Combine(Repo, "UpdateFile"), "YOUR_XML_KEY", Path.Combine(DataPath, "server.json"));
 		string address = Server.Start();
 		HSPStandIn.Load(Path.Combine(Repo, "stubs", "HSP", "hsp-settings.json"));
 		HSPStandIn.ReportsPath = Path.Combine(DataPath, "hsp-reports.json");	// beside the server's state
