@@ -194,12 +194,12 @@ public class Boss : MonoBehaviour {
 					Instantiate(EnemyManager.instanse._effectSmokeBurst,_transform.position,Quaternion.identity);
 					smokeMake = true;
 					{
-						TweenNoise noise = EnemyManager.instanse._panelGame.GetComponent<TweenNoise>() as TweenNoise;
+						TweenNoise noise = EnemyManager.instanse._panelGame.GetComponent<TweenNoise>();
 						noise.Play(true);
 						noise.Reset();
 					}
 					{
-						TweenNoise noise = BlockManager.instanse._panelBlock.GetComponent<TweenNoise>() as TweenNoise;
+						TweenNoise noise = BlockManager.instanse._panelBlock.GetComponent<TweenNoise>();
 						noise.Play(true);
 						noise.Reset();
 					}
@@ -259,16 +259,16 @@ public class Boss : MonoBehaviour {
 						// on a repeat it takes the next type, and from 6 up re-picks 1 to 3.
 						BlockType type = (BlockType)Random.Range(1,5);
 						if(type == block.Type){
-							int tt = (int)type; tt++; type = (BlockType)tt;
-							if(tt >= 6) type = (BlockType)Random.Range(1,4);
+							int nextType = (int)type; nextType++; type = (BlockType)nextType;
+							if(nextType >= 6) type = (BlockType)Random.Range(1,4);
 						}
 						block.Type = type;
 						
 						attack = true;
 						if(block != null){
-							EffectEnemyAttack obj = Instantiate(EnemyManager.instanse._objEffectAttack) as EffectEnemyAttack;
-							obj._startEnemy = this;
-							obj._targetBlock = block;
+							EffectEnemyAttack attackEffect = Instantiate(EnemyManager.instanse._objEffectAttack) as EffectEnemyAttack;
+							attackEffect._startEnemy = this;
+							attackEffect._targetBlock = block;
 						}
 					}
 				}
@@ -337,13 +337,13 @@ public class Boss : MonoBehaviour {
 										type = (BlockType)Random.Range(1,4);
 									}
 									if(type == block.Type){
-										int tt = (int)type; tt++; 
+										int nextType = (int)type; nextType++; 
 										if(Global._itemRemoveColor || Global.craditGame){
-											if(tt >= 5) type = (BlockType)BlockType.blockA;
-											else type = (BlockType)(tt);
+											if(nextType >= 5) type = BlockType.blockA;
+											else type = (BlockType)(nextType);
 										}else{
-											if(tt >= 6) type = (BlockType)BlockType.blockA;
-											else type = (BlockType)(tt);
+											if(nextType >= 6) type = BlockType.blockA;
+											else type = (BlockType)(nextType);
 										}
 									}
 									block.Type = type;
@@ -356,19 +356,19 @@ public class Boss : MonoBehaviour {
 						}
 						
 						if(block != null){
-							EffectEnemyAttack obj = null;
+							EffectEnemyAttack attackEffect = null;
 							if(block.Type == BlockType.blockStone || block._blockIce != null){
-								obj = Instantiate(EnemyManager.instanse._objEffectAttackB) as EffectEnemyAttack;
+								attackEffect = Instantiate(EnemyManager.instanse._objEffectAttackB) as EffectEnemyAttack;
 								if(block.Type == BlockType.blockStone){
-									obj.checkHelpStone = true;
+									attackEffect.checkHelpStone = true;
 								}else if(block._blockIce != null){
-									obj.checkHelpIce = true;
+									attackEffect.checkHelpIce = true;
 								}
 							}else{
-								obj = Instantiate(EnemyManager.instanse._objEffectAttack) as EffectEnemyAttack;
+								attackEffect = Instantiate(EnemyManager.instanse._objEffectAttack) as EffectEnemyAttack;
 							}
-							obj._startEnemy = this;
-							obj._targetBlock = block;
+							attackEffect._startEnemy = this;
+							attackEffect._targetBlock = block;
 						}
 						attack = true;
 					}
