@@ -17,10 +17,10 @@ public class EffectAttack : EffectAttackBase {
 	[System.NonSerialized]
 	public Vector3 _size = Vector3.one;
 	
-	private float _timerSpeed = 300;
+	private float _spinSpeed = 300;
 	
 	void Start(){
-		TweenScale tweenScale = GetComponent<TweenScale>() as TweenScale;
+		TweenScale tweenScale = GetComponent<TweenScale>();
 		sprite.mainTexture = BlockManager.instanse.textureThrow;
 		_transform.localScale = Vector3.one * 70;
 		tweenScale.to = _transform.localScale;
@@ -38,7 +38,7 @@ public class EffectAttack : EffectAttackBase {
 		_tweenPos.delay = 0.5f;
 		_tweenPos.Play(true);
 		
-		_timerSpeed = Random.Range(450f,500f);
+		_spinSpeed = Random.Range(450f,500f);
 		if(_audioStart != null){
 			Global.AudioPlay(_audioStart);
 		}
@@ -50,9 +50,9 @@ public class EffectAttack : EffectAttackBase {
 			Global.AudioPlay(_audioEnd);
 		}
 		
-		GameObject obj = Instantiate(EnemyManager.instanse._objEffectDamage0,_transform.position + Vector3.forward * -0.2f,Quaternion.identity) as GameObject;
+		GameObject damageEffect = Instantiate(EnemyManager.instanse._objEffectDamage0,_transform.position + Vector3.forward * -0.2f,Quaternion.identity) as GameObject;
 		
-		obj.GetComponent<ParticleSystem>().Play();
+		damageEffect.GetComponent<ParticleSystem>().Play();
 		if(EnemyManager.instanse._targetEnemy.Count > 0){
 			// Damage goes only to the front enemy at the moment of impact, which Update keeps
 			// re-aiming at.
@@ -67,7 +67,7 @@ public class EffectAttack : EffectAttackBase {
 	}
 	
 	void Update () {
-		_tweenPos.cachedTransform.localRotation = Quaternion.Euler(new Vector3(30,0,Time.time * _timerSpeed));
+		_tweenPos.cachedTransform.localRotation = Quaternion.Euler(new Vector3(30,0,Time.time * _spinSpeed));
 		if(EnemyManager.instanse._targetEnemy.Count > 0){
 			EnemyManager.instanse._targetEnemy[0].GetTargetPos(ref _tweenPos.to);
 		}
