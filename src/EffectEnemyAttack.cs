@@ -26,29 +26,29 @@ public class EffectEnemyAttack : MonoBehaviour {
 	public static bool check_checkHelpIce = false;
 	
 	void Start () {
-		_lineRenderer = GetComponent<LineRenderer>() as LineRenderer;
+		_lineRenderer = GetComponent<LineRenderer>();
 		_material = renderer.material;
 		
-		Vector3 pp = new Vector3(_startEnemy._rigidbody.collider.bounds.size.x*-0.2f,_startEnemy._rigidbody.collider.bounds.size.y * 0.4f,0);
+		Vector3 startOffset = new Vector3(_startEnemy._rigidbody.collider.bounds.size.x*-0.2f,_startEnemy._rigidbody.collider.bounds.size.y * 0.4f,0);
 		
-		startPos = _startEnemy._transform.position + pp;
+		startPos = _startEnemy._transform.position + startOffset;
 		endPos = _targetBlock._transform.position;
 		
 		_lineRenderer.SetPosition(0,startPos);
 		_lineRenderer.SetPosition(1,endPos);
 		
-		Vector3 dd = startPos-endPos;
+		Vector3 gap = startPos-endPos;
 		// Squared distance, so the thunderbolt texture tiles in proportion to the squared length:
 		// 4 units give scale 2.
-		float dis = dd.sqrMagnitude;
+		float gapLenSQ = gap.sqrMagnitude;
 		if(_type == EffectEnemyAttackType.eThunderbolt){
-			_material.mainTextureScale = new Vector2(dis/8,1);
+			_material.mainTextureScale = new Vector2(gapLenSQ/8,1);
 		}
 		if(_ballStart){
 			_ballStart.renderer.material.renderQueue = Global._renderQueueEffect+1;
 			_ballStart.transform.position = startPos;
-			dd.z = 0;
-			_ballStart.transform.rotation = Quaternion.FromToRotation(Vector3.up,dd.normalized);
+			gap.z = 0;
+			_ballStart.transform.rotation = Quaternion.FromToRotation(Vector3.up,gap.normalized);
 		}
 		
 		_ballEnd.renderer.material.renderQueue = Global._renderQueueEffect+1;
@@ -66,9 +66,9 @@ public class EffectEnemyAttack : MonoBehaviour {
 					check_checkHelpIce = true;
 					if(!PlayerPrefs.HasKey("checkHelpIce")){
 						PlayerPrefs.SetInt("checkHelpIce",1);
-						PopupHelp part = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>();
-						part._textData = EString.eHelp_Ice;
-						part._imageData = "Texture/helpIceDes";
+						PopupHelp popupHelp = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>();
+						popupHelp._textData = EString.eHelp_Ice;
+						popupHelp._imageData = "Texture/helpIceDes";
 						GameManager.instanse.GamePause();
 					}
 				}
@@ -77,9 +77,9 @@ public class EffectEnemyAttack : MonoBehaviour {
 					check_checkHelpStone = true;
 					if(!PlayerPrefs.HasKey("checkHelpStone")){
 						PlayerPrefs.SetInt("checkHelpStone",1);
-						PopupHelp part = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>();
-						part._textData = EString.eHelp_Stone;
-						part._imageData = "Texture/helpStoneDes";
+						PopupHelp popupHelp = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>();
+						popupHelp._textData = EString.eHelp_Stone;
+						popupHelp._imageData = "Texture/helpStoneDes";
 						GameManager.instanse.GamePause();
 					}
 				}
