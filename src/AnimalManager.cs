@@ -67,25 +67,25 @@ public class AnimalManager : MonoBehaviour
 
 		
 		//ベースとなるデータ
-		int _baseType = 0;
+		int _baseIndex = 0;
 		for (int _count = 0; _count < Global.instanse._animalLevelData.Length; ++_count)
 		{
 			//同じ種類
 			if (in_fpType == Global.instanse._animalLevelData[_count]._type)
 			{
-				_baseType = _count;
+				_baseIndex = _count;
 				break;
 			}
 		}
 
-		_animal._info = Global.instanse._animalLevelData[_baseType];
+		_animal._info = Global.instanse._animalLevelData[_baseIndex];
 
 		_animal._friendBy = true;
-		Transform _slotTransform = _animal.transform;
-		_slotTransform.parent = BlockManager.instanse._panelGame.gameObject.transform;
-		_slotTransform.localPosition = Vector3.zero;
-		_slotTransform.localRotation = Quaternion.identity;
-		_slotTransform.localScale = Vector3.one;
+		Transform _animalTransform = _animal.transform;
+		_animalTransform.parent = BlockManager.instanse._panelGame.gameObject.transform;
+		_animalTransform.localPosition = Vector3.zero;
+		_animalTransform.localRotation = Quaternion.identity;
+		_animalTransform.localScale = Vector3.one;
 		_animal.StartFriendPowerAttack();
 	}
 
@@ -126,21 +126,21 @@ public class AnimalManager : MonoBehaviour
 					}
 
 					//アイコンのテクスチャ設定
-					UITexture _iconSprite = _image.transform.FindChild("icon").GetComponent<UITexture>();
-					_iconSprite.mainTexture = Resources.Load("AnimalIcon/" + _info._type.ToString()) as Texture;
+					UITexture _iconTexture = _image.transform.FindChild("icon").GetComponent<UITexture>();
+					_iconTexture.mainTexture = Resources.Load("AnimalIcon/" + _info._type.ToString()) as Texture;
 				
 					//テクスチャのサイズがでかすぎる問題対応
-					_iconSprite.MakePixelPerfect();
+					_iconTexture.MakePixelPerfect();
 
 					//引かれないように調整
-					_iconSprite.material.renderQueue += 1;
+					_iconTexture.material.renderQueue += 1;
 
-					float maxScale = _iconSprite.transform.localScale.x;
-					if (_iconSprite.transform.localScale.y > maxScale)
-						maxScale = _iconSprite.transform.localScale.y;
+					float maxScale = _iconTexture.transform.localScale.x;
+					if (_iconTexture.transform.localScale.y > maxScale)
+						maxScale = _iconTexture.transform.localScale.y;
 					// Rescales so the larger side of the icon becomes 80, keeping its aspect
 					// ratio.
-					_iconSprite.transform.localScale = _iconSprite.transform.localScale / maxScale * 80;
+					_iconTexture.transform.localScale = _iconTexture.transform.localScale / maxScale * 80;
 
 					//外枠のテクスチャ設定
 					UISprite _imgBg = _image.transform.FindChild("imgBg").GetComponent<UISprite>();
@@ -253,11 +253,11 @@ public class AnimalManager : MonoBehaviour
 			Animal _animal = Instantiate (_objAnimal)as Animal;
 			_animal._info = _callAnimalList [0];
 			
-			Transform _slotTransform = _animal.transform;
-			_slotTransform.parent = BlockManager.instanse._panelGame.gameObject.transform;
-			_slotTransform.localPosition = Vector3.zero;
-			_slotTransform.localRotation = Quaternion.identity;
-			_slotTransform.localScale = Vector3.one;
+			Transform _animalTransform = _animal.transform;
+			_animalTransform.parent = BlockManager.instanse._panelGame.gameObject.transform;
+			_animalTransform.localPosition = Vector3.zero;
+			_animalTransform.localRotation = Quaternion.identity;
+			_animalTransform.localScale = Vector3.one;
 			
 			_callAnimalList.RemoveAt (0);
 		}
@@ -278,11 +278,11 @@ public class AnimalManager : MonoBehaviour
 			Animal _animal = Instantiate(_objAnimal) as Animal;
 			_animal._info = _callAnimalList[0];
 
-			Transform _slotTransform = _animal.transform;
-			_slotTransform.parent = BlockManager.instanse._panelGame.gameObject.transform;
-			_slotTransform.localPosition = Vector3.zero;
-			_slotTransform.localRotation = Quaternion.identity;
-			_slotTransform.localScale = Vector3.one;
+			Transform _animalTransform = _animal.transform;
+			_animalTransform.parent = BlockManager.instanse._panelGame.gameObject.transform;
+			_animalTransform.localPosition = Vector3.zero;
+			_animalTransform.localRotation = Quaternion.identity;
+			_animalTransform.localScale = Vector3.one;
 			
 			_callAnimalList.RemoveAt(0);
 		}
