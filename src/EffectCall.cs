@@ -5,7 +5,7 @@ public class EffectCall : MonoBehaviour {
 	
 	private float timer = 1;
 	private int frame = 1;
-	private int tempFrame = 1;
+	private int shownFrame = 1;
 
 	void Start () {
 	
@@ -25,9 +25,9 @@ public class EffectCall : MonoBehaviour {
 		if(frame >= 12){
 			frame = 8 + (int)Mathf.PingPong (timer, 4);
 		}
-		if(tempFrame != frame){
-			tempFrame = frame;
-			_sprite.spriteName = "call" + string.Format("{0:D2}",tempFrame);
+		if(shownFrame != frame){
+			shownFrame = frame;
+			_sprite.spriteName = "call" + string.Format("{0:D2}",shownFrame);
 			_sprite.MakePixelPerfect();
 			// MakePixelPerfect resets the scale, so it is enlarged again on every sprite change.
 			_sprite.cachedTransform.localScale *= 2.5f;
