@@ -18,7 +18,7 @@ public class BonusStage : MonoBehaviour {
 	private Texture animalTexture;
 	
 	private Texture[] mirrorBallTexture = new Texture[2];
-	private	bool mirrorBallIndex;
+	private	bool mirrorBallSwitch;
 	private	float mirrorBallTimer;
 	
 	void Start(){
@@ -57,8 +57,8 @@ public class BonusStage : MonoBehaviour {
 		// Every 0.1 s of unscaled time the two mirror balls swap textures, so they flicker even
 		// when game time is paused or scaled.
 		if(mirrorBallTimer > 0.1f){
-			mirrorBallIndex = !mirrorBallIndex;
-			if(mirrorBallIndex){
+			mirrorBallSwitch = !mirrorBallSwitch;
+			if(mirrorBallSwitch){
 				mirrorBall1.renderer.material.mainTexture = mirrorBallTexture[0];
 				mirrorBall2.renderer.material.mainTexture = mirrorBallTexture[1];
 			}else{
