@@ -133,20 +133,20 @@ public class EnemyManager : MonoBehaviour
 		tra.localScale = Vector3.one;
 
 
-		string name = string.Format("{0:D3}", indexCount);
+		string textureName = string.Format("{0:D3}", indexCount);
 		// indexCount is 1-based, so entry 1 is at index 0 and its texture name is "001", or "c001"
 		// in credits mode.
 		BossData data = null;
 		if(Global.craditGame)
 		{
 			data = Global.instanse._creditData[indexCount-1];
-			name = "c"+name;
+			textureName = "c"+textureName;
 		}
 		else
 			data = Global.instanse._bossData[indexCount-1];
 		boss.data = data;
 		boss._model.GetComponent<MeshFilter>().mesh = data._mesh;
-		boss._model.renderer.material.mainTexture = Resources.Load("Texture/Boss/" + name ) as Texture;
+		boss._model.renderer.material.mainTexture = Resources.Load("Texture/Boss/" + textureName ) as Texture;
 		boss._energy = data._startEnergy;
 		boss._attackStone = data._attackStone;
 		boss._attackIce = data._attackIce;
