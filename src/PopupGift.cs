@@ -75,10 +75,9 @@ public class PopupGift:PopupBase
 	void ActionLoad()
 	{
 		DataManager._instance.ShowLoading(0);
-		string addres = string.Empty;
 		// The reply is handled in CommandDelegate_CloverList, which fills both lists and hides the
 		// loading indicator.
-		CommandManager.instanse.AddCommend("listclover.php", addres, CommandDelegate_CloverList);
+		CommandManager.instanse.AddCommend("listclover.php", string.Empty, CommandDelegate_CloverList);
 		//先頭へ移動
 		if(ViewRank._instance!=null)
 			ViewRank._instance.transform.localPosition = new Vector3(3000,-38,0);
@@ -133,8 +132,7 @@ public class PopupGift:PopupBase
 		{
 			sCloverList = JsonReader.Deserialize<Protocol_CloverList>(in_data);
 
-			MessageComparer sort = new MessageComparer();
-			sCloverList.data.Sort(sort);
+			sCloverList.data.Sort(new MessageComparer());
 
 			if(sCloverList.data.Count>0) {
 				_noBg.SetActive(false);
@@ -217,7 +215,7 @@ public class PopupGift:PopupBase
 
 	void AddItem()
 	{
-		GameObject go = (GameObject)NGUITools.AddChild(_grid.gameObject,_item);
+		GameObject go = NGUITools.AddChild(_grid.gameObject,_item);
 		MessageItem item = go.GetComponent<MessageItem>();
 
 		// Assumes grid items are created in the same order as _cloverListAll, so entry nameCount
@@ -232,7 +230,7 @@ public class PopupGift:PopupBase
 		item._data = _cloverList[0];
 
 		// LeftTime is negated to give the message's age. For example, 3600 means one hour old.
-		int time = -Global.LeftTime(_cloverList[0].ts);
+		int age = -Global.LeftTime(_cloverList[0].ts);
 
 		string userName = "unknown";
 		if(_cloverList[0]._user!=null)
@@ -260,7 +258,7 @@ public class PopupGift:PopupBase
 			item._nickName.Text = msg;
 
 		}
-		else if(time <= 3600 && Global.fpEnable == true){
+		else if(age <= 3600 && Global.fpEnable == true){
 
 			item._btnSprite.spriteName = "nemo3";
 			item._btnState.spriteName = "acceptCloverIcon";
@@ -298,7 +296,7 @@ public class PopupGift:PopupBase
 		}
 		item._btnSprite.MakePixelPerfect();
 		item._btnName.MakePixelPerfect();
-		item._time = time;
+		item._time = age;
 		// Each row is 120 units below the previous one. The new child is already counted, so the
 		// first item sits at y 0.
 		go.transform.localPosition = Vector3.down * 120 *(_grid.transform.GetChildCount() -1);
@@ -416,11 +414,11 @@ public class PopupGift:PopupBase
 		//メッセージ送信
 		if(AllreceiverMidList.Count>0)
 		{
-			EString nEMes = EString.eLineMessage_SendClover;
+			EString messageKey = EString.eLineMessage_SendClover;
 			if(Global.fpEnable == true)
-				nEMes = EString.eLineMessage_SendClover_vFP;
+				messageKey = EString.eLineMessage_SendClover_vFP;
 
-			String message = Global.instanse.GetString(nEMes);
+			String message = Global.instanse.GetString(messageKey);
 			message = message.Replace("[0]",DataManager._instance._myProfile._displayName);
 			String sub = Global.instanse.GetString(EString.eLineMessageSub_SendClover);
 			String alt = Global.instanse.GetString(EString.eLineMessageAlt_SendClover);
@@ -467,9 +465,9 @@ public class PopupGift:PopupBase
 				if(Global.fpEnable == true && Global.allMessageOldEnable ==true)
 				{
 					//先ほど保存したベアと現在時刻をくらべてベアが残っていて60分未満
-					int timer = SaveManager.GetInt("Clover_" + item.fsno, 0);
-					int time = -Global.LeftTime(item.ts);
-					if(Global.LeftTime(timer) <= 0 && time<= 3600)
+					int resendTime = SaveManager.GetInt("Clover_" + item.fsno, 0);
+					int age = -Global.LeftTime(item.ts);
+					if(Global.LeftTime(resendTime) <= 0 && age<= 3600)
 					{
 						//現在時刻を保存
 						SaveManager.SetInt("Clover_" + item.fsno, Global.GetTime() + 3600);
