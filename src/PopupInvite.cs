@@ -235,8 +235,7 @@ public class PopupInvite : PopupBase
 		
 		if(!SaveManager.HasKey("Invite_List"))
 		{
-			string data = string.Empty;
-			CommandManager.instanse.AddCommend("listinvite.php", data, CommandDelegate_InviteList, true);
+			CommandManager.instanse.AddCommend("listinvite.php", string.Empty, CommandDelegate_InviteList, true);
 
 			while(!loadList)
 			{
@@ -457,7 +456,7 @@ public class PopupInvite : PopupBase
     //--------------------------------------------------------------
 	private void Btn1()
 	{
-		BtnAnimal(143);
+		BtnAnimal((int)BlockType.blockBear1);
 		_animalComplete[0].color = new Color32(255, 204, 0, 255);
 	}
 	
@@ -470,7 +469,7 @@ public class PopupInvite : PopupBase
     //--------------------------------------------------------------
 	private void Btn2()
 	{
-		BtnAnimal(144);
+		BtnAnimal((int)BlockType.blockBear2);
 		_animalComplete[1].color = new Color32(255, 204, 0, 255);
 	}
 	
@@ -483,7 +482,7 @@ public class PopupInvite : PopupBase
     //--------------------------------------------------------------
 	private void Btn3()
 	{
-		BtnAnimal(145);
+		BtnAnimal((int)BlockType.blockBear3);
 		_animalComplete[2].color = new Color32(255, 204, 0, 255);
 	}
 }
