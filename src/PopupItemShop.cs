@@ -200,16 +200,16 @@ public class PopupItemShop : PopupBase
 		//招待中かどうか
 		if(SaveManager.HasKey("Invite_List"))
 		{
-			int _tempCnt = SaveManager.GetInt("Invite_List");
-			if(_tempCnt >= 50)
+			int inviteCount = SaveManager.GetInt("Invite_List");
+			if(inviteCount >= 50)
 			{
 				_inviteEvent.gameObject.SetActiveRecursively(false);
 			}
-			else if(_tempCnt < 10)
+			else if(inviteCount < 10)
 			{
 				_inviteEvent.spriteName = "giftAlert1";
 			}
-			else if(_tempCnt < 30)
+			else if(inviteCount < 30)
 			{
 				_inviteEvent.spriteName = "giftAlert2";
 			}
@@ -346,18 +346,18 @@ public class PopupItemShop : PopupBase
 	{
 		if(Global._cloverCount > 0)
 		{
-			GameObject del = NGUITools.AddChild(TopUIManager.instance._panelTop.gameObject, TopUIManager.instance._objFlyItem.gameObject);
-			FlyItem com = del.GetComponent<FlyItem>();
-			com._type = FlyItem.FlyItemType.eClover;
+			GameObject go = NGUITools.AddChild(TopUIManager.instance._panelTop.gameObject, TopUIManager.instance._objFlyItem.gameObject);
+			FlyItem fly = go.GetComponent<FlyItem>();
+			fly._type = FlyItem.FlyItemType.eClover;
 		    if (Global._cloverCount < 5)
 		    {
-		        com._startPos = _clover[Global._cloverCount - 1].transform;
+		        fly._startPos = _clover[Global._cloverCount - 1].transform;
 		    }
 		    else
 		    {
-		        com._startPos = _clover[4].transform;
+		        fly._startPos = _clover[4].transform;
 		    }
-			com._targetPos = _btnStart.transform;
+			fly._targetPos = _btnStart.transform;
 			
 			Global._allCherryCount -= _BuyCherryCount;
 			SaveManager.SetInt("allCherryCount", Global._allCherryCount);
