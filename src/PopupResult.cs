@@ -63,7 +63,7 @@ public class PopupResult : PopupBase
 	public GameObject btnMissionQuestion;
 
 	int temp_score = 0;
-	int temp_bestScore = 0;
+	int previousBestScore = 0;
 
 	[System.NonSerialized]
 	public bool[] bossNew = null;
@@ -152,7 +152,7 @@ public class PopupResult : PopupBase
 		temp_score = totalScore;
 		// Kept before the boss bonus is added, so Update can tell when the counting score passes
 		// the previous best.
-		temp_bestScore = Global._bestScore;
+		previousBestScore = Global._bestScore;
 
 		// The best-score check uses the full total including the boss bonus, even though the
 		// counter does not show it yet.
@@ -172,9 +172,9 @@ public class PopupResult : PopupBase
 			// Shifts the multiplier badge right by 20 units per extra digit of the count: 7 gives
 			// 30, 250 gives 70. The count is clamped to at least 1 because Log10 of zero or a
 			// negative number is not a usable digit count.
-			Vector3 pp = _newCherry.cachedTransform.localPosition + ((Mathf.FloorToInt(Mathf.Log10(posCount)) * 20.0f ) + 30.0f) * Vector3.right;
-			tPos.from = pp;
-			tPos.to = pp + Vector3.right * 15.0f;
+			Vector3 badgePos = _newCherry.cachedTransform.localPosition + ((Mathf.FloorToInt(Mathf.Log10(posCount)) * 20.0f ) + 30.0f) * Vector3.right;
+			tPos.from = badgePos;
+			tPos.to = badgePos + Vector3.right * 15.0f;
 		} else {
 			_eventCherry.SetActiveRecursively(false);
 		}
@@ -186,9 +186,9 @@ public class PopupResult : PopupBase
 			_eventExText.text = "X" + Global._gameEventEx.ToString();
 			_eventEx.SetActiveRecursively(true);
 			TweenPosition tPos = _eventEx.GetComponent<TweenPosition>();
-			Vector3 pp = _newExp.cachedTransform.localPosition + ((Mathf.FloorToInt(Mathf.Log10(posCount)) * 20.0f ) + 30.0f) * Vector3.right;
-			tPos.from = pp;
-			tPos.to = pp + Vector3.right * 15.0f;
+			Vector3 badgePos = _newExp.cachedTransform.localPosition + ((Mathf.FloorToInt(Mathf.Log10(posCount)) * 20.0f ) + 30.0f) * Vector3.right;
+			tPos.from = badgePos;
+			tPos.to = badgePos + Vector3.right * 15.0f;
 		} else {
 			_eventEx.SetActiveRecursively(false);
 		}
@@ -536,9 +536,9 @@ public class PopupResult : PopupBase
 		// The refill timer is polled only while below five clovers, and the display is refreshed
 		// only when the remaining time value changes.
 		if(Global._cloverCount < 5){
-			long deltaTimeOut = Global.LeftTime(Global._cloverTimer);
-			if(_cloverChargeLeftTime_ != deltaTimeOut){
-				_cloverChargeLeftTime_ = deltaTimeOut;
+			long leftTime = Global.LeftTime(Global._cloverTimer);
+			if(_cloverChargeLeftTime_ != leftTime){
+				_cloverChargeLeftTime_ = leftTime;
 				CloverInfoApply();
 				Global.instanse.RefleshClover();
 			}
@@ -571,7 +571,7 @@ public class PopupResult : PopupBase
 		// target mid-count makes the counter jump forward.
 		int score = (int)Mathf.Lerp(0, targetTotalScore, scoreTimer);
 		// Once the counter passes the old best, the best label follows it.
-		if(score > temp_bestScore){
+		if(score > previousBestScore){
 			_bestScore.text = string.Format("{0:N0}", score);
 		}
 		
@@ -665,17 +665,17 @@ public class PopupResult : PopupBase
 		if(Global._cloverCount > 0)
 		{
 			GameObject item = NGUITools.AddChild(transform.parent.gameObject, TopUIManager.instance._objFlyItem.gameObject);
-			FlyItem obj = item.GetComponent<FlyItem>();
-			obj._type = FlyItem.FlyItemType.eClover;
+			FlyItem fly = item.GetComponent<FlyItem>();
+			fly._type = FlyItem.FlyItemType.eClover;
 			if(Global._cloverCount < 5)
 			{
 				// The flyer starts from the rightmost lit clover; with five or more it is always
 				// the fifth.
-				obj._startPos = _lifeClover[Global._cloverCount-1].transform;
+				fly._startPos = _lifeClover[Global._cloverCount-1].transform;
 			}else{
-				obj._startPos = _lifeClover[4].transform;
+				fly._startPos = _lifeClover[4].transform;
 			}
-			obj._targetPos = _btnStart.transform;
+			fly._targetPos = _btnStart.transform;
 			AllButtonFreeze();
 		} else {
 			TopUIManager.instance.OpenCloverEmpty();
