@@ -68,7 +68,7 @@ public class Block : MonoBehaviour {
 				_spriteBody.depth = 2;
 			}
 			//動物ブロック表示
-			else if((int)_type > 100) {
+			else if((int)_type > (int)BlockType.eAnimalStart) {
 				//アイコン
 				_animalIcon = NGUITools.AddChild(this.gameObject, BlockManager.instanse._objBlockAnimalIcon.gameObject).GetComponent<BlockAnimalIcon>();
 				_animalIcon._transform.localPosition = new Vector3(0,0,-2);
@@ -111,7 +111,7 @@ public class Block : MonoBehaviour {
 			}
 			
 			//動物なら当たり判定消す
-			if((int)_type > 13)
+			if((int)_type > (int)BlockType.eExNum)
 			{
 				// Types above 13 cannot be touched, so OnPress and OnDrag never fire for them.
 				collider.enabled = false;
@@ -130,7 +130,7 @@ public class Block : MonoBehaviour {
 				exitGuide = null;
 			}
 			// Types 14 to 301 and stone get the animal size and an exit guide below the tile.
-			if(((int)_type > 13 && (int)_type < 302)
+			if(((int)_type > (int)BlockType.eExNum && (int)_type < (int)BlockType.eAnimalNum)
 				||_type == BlockType.blockStone)
 			{
 				_spriteBody.cachedTransform.localScale = Global._blockAnimalSize;
@@ -276,7 +276,7 @@ public class Block : MonoBehaviour {
 	{
 		// For types below 6 the height above the top row drives candyRatio; odd columns sit half a
 		// row higher, hence 598.75 against 551.5.
-		if((int)_type < 6)
+		if((int)_type < (int)BlockType.eNum)
 		{
 			float offsetYFromPang = 0;
 			if((_indexX%2) == 0)
