@@ -531,8 +531,8 @@ public class Block : MonoBehaviour {
 	{
 		_spriteBody.enabled = false;
 		
-		GameObject obj = NGUITools.AddChild(BlockManager.instanse._panelBlock.gameObject, BlockManager.instanse._objEffectPangNormal.gameObject);
-		obj.transform.localPosition = _transform.localPosition;
+		GameObject effect = NGUITools.AddChild(BlockManager.instanse._panelBlock.gameObject, BlockManager.instanse._objEffectPangNormal.gameObject);
+		effect.transform.localPosition = _transform.localPosition;
 		
 		// Static frame check plays the pang sound once per frame however many tiles clear
 		// together.
