@@ -291,10 +291,10 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 			// item
 			if (Global._level >= 4 && !LevelManager._tutorial && !Global.instanse._tutorialAnimalBuy)
 			{
-				// The range upper bound is exclusive, so without a friend i falls in
+				// The range upper bound is exclusive, so without a friend itemRoll falls in
 				// 0..randomItemPro. Only values 1 to 4 open an item below, so a larger
 				// randomItemPro means fewer offers.
-				int i = UnityEngine.Random.Range(0, Global.randomItemPro + 1);
+				int itemRoll = UnityEngine.Random.Range(0, Global.randomItemPro + 1);
                 // 친구파워가 있을경우 아이템 업
                 if (PopupItemShop._selectFriend != null)
                 {
@@ -308,12 +308,12 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
                         }
                     }
                     if (Global.instanse._animalLevelData[animalIndex]._class >= 3)
-                        i = UnityEngine.Random.Range(0, 6);
+                        itemRoll = UnityEngine.Random.Range(0, 6);
                     else
-                        i = UnityEngine.Random.Range(0, 11);
+                        itemRoll = UnityEngine.Random.Range(0, 11);
                 }
 				// From level 15, every odd level on its first play gets a free item. Because the
-				// level is odd, the inner check always holds. t cycles through the four items:
+				// level is odd, the inner check always holds. freeItem cycles through the four items:
 				// level 15 gives 8 % 4 = 0 (time plus), 17 gives 1 (rainbow party), 19 gives 2, 21
 				// gives 3.
 				if(Global._level >= 15 && Global._level % 2 == 1 && Global._userExp == 0)
@@ -321,20 +321,20 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 					if((Global._level + 1) % 2 == 0)
 					{
 						yield return new WaitForSeconds(0.5f);
-						int t = Mathf.FloorToInt((Global._level + 1)/2) % 4;
-						if (t == 0)
+						int freeItem = Mathf.FloorToInt((Global._level + 1)/2) % 4;
+						if (freeItem == 0)
 						{
 							PopupTimeBonus._free = true;
 							bShowRandomItem = true;
 							TopUIManager.instance.OpenPopupTimePlus();
 						}
-						else if(t == 1)
+						else if(freeItem == 1)
 						{
 							PopupRainbowParty._free = true;
 							bShowRandomItem = true;
 							TopUIManager.instance.OpenPopupRainbowParty();
 						}
-						else if(t == 2)
+						else if(freeItem == 2)
 						{
 							PopupimaPainter._free = true;
 							bShowRandomItem = true;
@@ -380,25 +380,25 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 						bShowRandomItem = true;
 						TopUIManager.instance.OpenPopupDoubleRainbow();
 					}
-					else if (i == 1 && !Global._itemGameTime)
+					else if (itemRoll == 1 && !Global._itemGameTime)
 					{
 						yield return new WaitForSeconds(0.5f);
 						bShowRandomItem = true;
 						TopUIManager.instance.OpenPopupTimePlus();
 					}
-					else if (Global._level >= 5 && i == 2 )
+					else if (Global._level >= 5 && itemRoll == 2 )
 					{
 						yield return new WaitForSeconds(0.5f);
 						bShowRandomItem = true;
 						TopUIManager.instance.OpenPopupRainbowParty();
 					}
-					else if (Global._level >= 6 && i == 3)
+					else if (Global._level >= 6 && itemRoll == 3)
 					{
 						yield return new WaitForSeconds(0.5f);
 						bShowRandomItem = true;
 						TopUIManager.instance.OpenPopupImaPainter();
 					}
-					else if (Global._level >= 7 && i == 4)
+					else if (Global._level >= 7 && itemRoll == 4)
 					{
 						yield return new WaitForSeconds(0.5f);
 						bShowRandomItem = true;
@@ -584,10 +584,10 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 		if (!_showGameEndItemPopup && Global._level > 3)
 		{
 			int score = Global._score + PopupResult.GetLevelBunusScore() + EnemyManager.instanse.GetBossBonusScore();
-			int index = UnityEngine.Random.Range(0, Global.bonusItemPro);
+			int offerRoll = UnityEngine.Random.Range(0, Global.bonusItemPro);
             if (Global._bestScore * Global._gameEndItemShowPercentage <= score && Global._bestScore > score)
             {
-                if (index == 0)
+                if (offerRoll == 0)
                 {
                     PopupMagicSeconds._state = 0;
                     _showGameEndItemPopup = true;
