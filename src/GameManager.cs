@@ -26,9 +26,9 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 	[NonSerialized]
 	public bool endFriendAnimalAttack = false;
 	
-    int bOnRankingReport = 0;
+    int rankingReportResult = 0;
     PopupMessage _popup;
-    bool sendClover = false;
+    bool cloverAnswered = false;
     int dailyCount = 0;
 
 	[NonSerialized]
@@ -514,11 +514,11 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
         Debug.Log("______OnRankingReport" + result.IsSuccess());
         if (result.IsSuccess() == true)
         {
-            bOnRankingReport = 1;
+            rankingReportResult = 1;
         }
         else
         {
-            bOnRankingReport = -1;
+            rankingReportResult = -1;
             Global.Log(" HSP OnRankingReport   " + result.GetDetail() + " " + Global.GetTime() % 360);
         }
     }
@@ -960,11 +960,11 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
             // two, each failure asks the user.
             while (true)
             {
-                if (bOnRankingReport > 0)
+                if (rankingReportResult > 0)
                 {
                     break;
                 }
-                else if (bOnRankingReport < 0)
+                else if (rankingReportResult < 0)
                 {
                     retryCount++;
                     if (retryCount > 2)
@@ -977,7 +977,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
                         }
                         DataManager._instance.ShowLoading(1.0f);
                     }
-                    bOnRankingReport = 0;
+                    rankingReportResult = 0;
                     HSPRanking.ReportRankingScore(PopupResult.TotalGetScore(), 1, DataManager._instance._myGameScore.GetExdataInfo(), this);
                 }
                 yield return null;
@@ -1127,7 +1127,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 			yield return null;
         }
         // Only a friend with a positive member number is offered a thank-you clover. Either answer
-        // sets sendClover, which lets the result window open.
+        // sets cloverAnswered, which lets the result window open.
         if (PopupItemShop._selectFriend != null && PopupItemShop._selectFriend._user._memberNo > 0)
         {
             string message = Global.instanse.GetString(EString.eMessageBox_FPThankClover);
@@ -1140,8 +1140,8 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
             _popup.receiveObj = gameObject;
             _popup.functionYes = "PopupSendClover";
             _popup.functionClose = "PopupDontSendClover";
-            sendClover = false;
-            while (!sendClover)
+            cloverAnswered = false;
+            while (!cloverAnswered)
             {
                 yield return null;
             }
@@ -1158,7 +1158,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 
     void PopupDontSendClover() 
     {
-        sendClover = true; 
+        cloverAnswered = true; 
     }
     void PopupSendClover()
     {
@@ -1173,7 +1173,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
     {
         _popup.ActionEnd();
 
-        // Points and clovers are updated only on success. sendClover is set either way, so the end
+        // Points and clovers are updated only on success. cloverAnswered is set either way, so the end
         // sequence always continues.
         if (in_result == 1)
         {
@@ -1196,7 +1196,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
             Global._FPoint = data.fp;
             Global.instanse.CloverSet(data.clover);
         }
-        sendClover = true;
+        cloverAnswered = true;
         yield return null;
     }
 
