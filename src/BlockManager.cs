@@ -490,11 +490,11 @@ public class BlockManager : MonoBehaviour {
 
 	/// <summary>
 	/// The block a boss attacks (stone, ice or a new colour): a random idle colour block; with few
-	/// chains left (flag) one that is in no chain, so the attack does not take the last ones.
+	/// chains left (outsideChains) one that is in no chain, so the attack does not take the last ones.
 	/// </summary>
-	public Block FindAttaktBlock(bool flag)
+	public Block FindAttaktBlock(bool outsideChains)
 	{
-		Block block = RandomBlock(flag);
+		Block block = RandomBlock(outsideChains);
 		if(block != null)
 			call_UpdataCanPangCount++;
 		return block;
