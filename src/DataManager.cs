@@ -143,33 +143,33 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 				Global.instanse._animalSlotData[i]._index = -1;
 			}
 			
-			foreach( AnimalInfo aA in Global.instanse._animalLevelData )
+			foreach( AnimalInfo animalInfo in Global.instanse._animalLevelData )
 			{	
-				aA._slot = -1;
-				aA._upgrade = 0;
+				animalInfo._slot = -1;
+				animalInfo._upgrade = 0;
 			}
 				
 			foreach(Protocol_AnimalList_ animal in sAnimalData){
 				int animalCount = 0;
-				foreach( AnimalInfo aA in Global.instanse._animalLevelData )
+				foreach( AnimalInfo animalInfo in Global.instanse._animalLevelData )
 				{	
 					// Matches the server animal number against the animal type value. animalCount
 					// is the position in _animalLevelData, and that position is what a slot
 					// stores.
-					if((int)aA._type == animal.ano)
+					if((int)animalInfo._type == animal.ano)
 					{
-						aA._upgrade = animal.upg;
-						aA._slot = animal.slot;
+						animalInfo._upgrade = animal.upg;
+						animalInfo._slot = animal.slot;
 						// Slot numbers beyond the allowed slot count are treated as no slot.
-						if(aA._slot >= Global._maxSlotCount)
+						if(animalInfo._slot >= Global._maxSlotCount)
 						{
-							aA._slot = -1;
+							animalInfo._slot = -1;
 						}
 						
 						// If two animals claim the same slot, the first one processed keeps it.
-						if(aA._slot >= 0 && Global.instanse._animalSlotData[aA._slot]._index == -1)
+						if(animalInfo._slot >= 0 && Global.instanse._animalSlotData[animalInfo._slot]._index == -1)
 						{
-							Global.instanse._animalSlotData[aA._slot]._index = animalCount;
+							Global.instanse._animalSlotData[animalInfo._slot]._index = animalCount;
 						}
 						break;
 					}
@@ -190,13 +190,13 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 	public bool CanSendMessage( string in_mid )//보내도 되는건지.
 	{
 		if(in_mid == null || in_mid.Length != 33)return false; 
-		foreach(GameScore _func_data in DataManager._instance._gameScoreList)
+		foreach(GameScore gameScore in DataManager._instance._gameScoreList)
 		{
-			if(_func_data._user._mid == in_mid)return _func_data._reveiveClover;
+			if(gameScore._user._mid == in_mid)return gameScore._reveiveClover;
 		}
-		foreach(GameScore _func_data in DataManager._instance._gameScoreListAll)
+		foreach(GameScore gameScore in DataManager._instance._gameScoreListAll)
 		{
-			if(_func_data._user._mid == in_mid)return _func_data._reveiveClover;
+			if(gameScore._user._mid == in_mid)return gameScore._reveiveClover;
 		}
 		
 		return true;
@@ -304,11 +304,11 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 		
 		// If the player has no current-period friend score, _myGameScore stays a zero-score entry
 		// bound to their own profile.
-		foreach( GameScore _struct_data in _gameScoreList )
+		foreach( GameScore gameScore in _gameScoreList )
 		{
-			if(_struct_data._user._memberNo == _myProfile._memberNo)
+			if(gameScore._user._memberNo == _myProfile._memberNo)
 			{
-				_myGameScore = _struct_data;
+				_myGameScore = gameScore;
 				break;
 			}
 		}
@@ -323,14 +323,14 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			}
 			yield return null;
 		}
-		foreach( GameScore _struct_data in _gameScoreListAll )
+		foreach( GameScore gameScore in _gameScoreListAll )
 		{
-			if(_struct_data._user._memberNo == _myProfile._memberNo)
+			if(gameScore._user._memberNo == _myProfile._memberNo)
 			{
 				// _bestBestScore is raised only when the all-time score beats the current-period
 				// best.
-				if(Global._bestScore < (int)_struct_data._score)
-					Global._bestBestScore = (int)_struct_data._score;
+				if(Global._bestScore < (int)gameScore._score)
+					Global._bestBestScore = (int)gameScore._score;
 				break;
 			}
 		}
@@ -340,8 +340,8 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 		// reloads back to the current-period list.
 		totalRanking = false;
 		
-		HSPServiceProperties _da = HSPCore.GetInstance().GetServiceProperties();	
-		if(_da != null)Global.gameServerAddress = _da.GetServerAddress(HSPServiceProperties.HSPServerName.HSP_SERVER_GAME);
+		HSPServiceProperties serviceProperties = HSPCore.GetInstance().GetServiceProperties();	
+		if(serviceProperties != null)Global.gameServerAddress = serviceProperties.GetServerAddress(HSPServiceProperties.HSPServerName.HSP_SERVER_GAME);
 		
 		
 		// 한국만 물어볼것.. 테섭이냐?
@@ -415,11 +415,11 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			}
 		}
 
-		for(int notCount = 0; notCount < version.notice.Count; notCount++)
+		for(int noticeIndex = 0; noticeIndex < version.notice.Count; noticeIndex++)
 		{
-			if(version.notice[notCount].id == "notice0527_e")
+			if(version.notice[noticeIndex].id == "notice0527_e")
 			{
-				version.notice.RemoveAt(notCount);
+				version.notice.RemoveAt(noticeIndex);
 				break;
 			}
 		}
@@ -430,9 +430,9 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			// One extra slot: index 0 holds the built-in opening notice, and server notices fill
 			// indices 1..Count.
 			notice = new XML_Notice[version.notice.Count+1];
-			for(int infoCount = 0; infoCount < version.notice.Count; infoCount++)
+			for(int noticeIndex = 0; noticeIndex < version.notice.Count; noticeIndex++)
 			{
-				string fileName = version.notice[infoCount].id;
+				string fileName = version.notice[noticeIndex].id;
 				
 				// Each notice is read from the local cache first. Only when that fails is it
 				// fetched from the server and saved locally.
@@ -451,15 +451,15 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 							yield return null;
 						}
 					}
-					notice[infoCount+1] = e.Current as XML_Notice;
+					notice[noticeIndex+1] = e.Current as XML_Notice;
 					// The id from the version list overwrites whatever id the file held, so notice
 					// ids always follow the version file.
-					notice[infoCount+1].id = version.notice[infoCount].id;
+					notice[noticeIndex+1].id = version.notice[noticeIndex].id;
 				}	
 				else
 				{
-					notice[infoCount+1] = e.Current as XML_Notice;
-					notice[infoCount+1].id = version.notice[infoCount].id;
+					notice[noticeIndex+1] = e.Current as XML_Notice;
+					notice[noticeIndex+1].id = version.notice[noticeIndex].id;
 				}
 			}
 			
@@ -791,41 +791,41 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			
 			if(level._gemPrice != null)
 			{
-				int count1 = 0;
+				int gemIndex = 0;
 				foreach(XML_GemPrice gem in level._gemPrice)
 				{
-					Global.instanse._GemPriceNew[count1]._event = false;
+					Global.instanse._GemPriceNew[gemIndex]._event = false;
 					// The gem entry is flagged as an event when the file gives more gems than
 					// before. Entries are overwritten in place by position, so the existing array
 					// must have at least as many entries as the file.
-					if(Global.instanse._GemPriceNew[count1]._gemCount < gem._gemCount)
+					if(Global.instanse._GemPriceNew[gemIndex]._gemCount < gem._gemCount)
 					{
-						Global.instanse._GemPriceNew[count1]._event = true;
+						Global.instanse._GemPriceNew[gemIndex]._event = true;
 					}
-					Global.instanse._GemPriceNew[count1]._gemCount = gem._gemCount;
-					Global.instanse._GemPriceNew[count1]._bonus_event = gem._bonus2;
-					Global.instanse._GemPriceNew[count1]._priceJ = gem._priceJ;
-					Global.instanse._GemPriceNew[count1]._priceE = gem._priceE;
-					Global.instanse._GemPriceNew[count1]._productID = gem._productID;
-					count1++;
+					Global.instanse._GemPriceNew[gemIndex]._gemCount = gem._gemCount;
+					Global.instanse._GemPriceNew[gemIndex]._bonus_event = gem._bonus2;
+					Global.instanse._GemPriceNew[gemIndex]._priceJ = gem._priceJ;
+					Global.instanse._GemPriceNew[gemIndex]._priceE = gem._priceE;
+					Global.instanse._GemPriceNew[gemIndex]._productID = gem._productID;
+					gemIndex++;
 				}	
 			}
 			if(level._gemToCherry != null)
 			{
-				int count1 = 0;
+				int gemIndex = 0;
 				foreach(XML_GemToCherry gem in level._gemToCherry)
 				{
-					Global.instanse._GemToCherryDataNew[count1]._event = false;
+					Global.instanse._GemToCherryDataNew[gemIndex]._event = false;
 					// Same rule for gem-to-cherry: an increased cherry count marks the entry as an
 					// event.
-					if(Global.instanse._GemToCherryDataNew[count1]._cherryCount < gem._cherryCount)
+					if(Global.instanse._GemToCherryDataNew[gemIndex]._cherryCount < gem._cherryCount)
 					{
-						Global.instanse._GemToCherryDataNew[count1]._event = true;
+						Global.instanse._GemToCherryDataNew[gemIndex]._event = true;
 					}
-					Global.instanse._GemToCherryDataNew[count1]._gemCount = gem._gemCount;
-					Global.instanse._GemToCherryDataNew[count1]._bonus = gem._bonus;
-					Global.instanse._GemToCherryDataNew[count1]._cherryCount = gem._cherryCount;
-					count1++;
+					Global.instanse._GemToCherryDataNew[gemIndex]._gemCount = gem._gemCount;
+					Global.instanse._GemToCherryDataNew[gemIndex]._bonus = gem._bonus;
+					Global.instanse._GemToCherryDataNew[gemIndex]._cherryCount = gem._cherryCount;
+					gemIndex++;
 				}	
 			}
 			
