@@ -1181,10 +1181,10 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			_myProfile._photoURL = in_myProfile.GetProfileImageURL(true);
         	_isMyProfileLoaded = true;
 			
-			long _id = SaveManager.GetLong("_usermemberNo",0);
+			long savedMemberNo = SaveManager.GetLong("_usermemberNo",0);
 			// A different member on this device wipes all saved data. A stored value of 0 means no
 			// member recorded yet, and nothing is wiped; the member is recorded either way.
-			if(_id != _myProfile._memberNo && _id != 0)
+			if(savedMemberNo != _myProfile._memberNo && savedMemberNo != 0)
 			{
 				SaveManager.DeleteAll();
 			}
@@ -1197,11 +1197,11 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 	{
 		// The first pattern removes UTF-16 surrogate code units, which removes characters outside
 		// the basic plane such as most emoji. The second removes a block of symbol characters.
-		Regex Regex_1 = new Regex("[\uD83C-\uDFFF]");
-		Regex Regex_2 = new Regex("[\u25A1-\u26F0]");
+		Regex surrogateRegex = new Regex("[\uD83C-\uDFFF]");
+		Regex symbolRegex = new Regex("[\u25A1-\u26F0]");
 		
-		string retval = Regex_1.Replace(in_name,string.Empty);
-		retval = Regex_2.Replace(retval,string.Empty);
+		string retval = surrogateRegex.Replace(in_name,string.Empty);
+		retval = symbolRegex.Replace(retval,string.Empty);
 		
 		// Names longer than in_len are cut to in_len characters plus "...". For example, with 10 a
 		// 12-character name becomes 13 characters. in_len 0 keeps the full length.
@@ -1219,7 +1219,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			// Number of pages of QueryCountMax friends to request. For example, 120 friends gives
 			// 120/50+1 = 3 pages. An exact multiple such as 100 also gives 3, and the empty third
 			// page ends the loop through the Count check below.
-			int count = in_totalLineFriendCount/QueryCountMax + 1;	
+			int pageCount = in_totalLineFriendCount/QueryCountMax + 1;	
 			
 			// Counts pages received so far. It is also used as the page index when working out the
 			// next offset.
@@ -1253,7 +1253,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 				_isFriendsProfileLoaded = true;
 				retryFriendsProfileLoad = 0;
 			}
-			else if(in_lineFriends.Count != 0 && count > lineFriendsCallCount)
+			else if(in_lineFriends.Count != 0 && pageCount > lineFriendsCallCount)
 			{
 				// The next page starts right after the ones already received. For example, after 2
 				// pages the offset is 2*50 = 100.
@@ -1623,7 +1623,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 	/// Yields the WWW while downloading, then either null or the decrypted, deserialized object as
 	/// its final value. Callers read Current after MoveNext returns false.
 	/// </summary>
-	public static IEnumerator WWW_LoadData<LevelType>(string filePath, bool in_local, bool in_saveLocal = false) {
+	public static IEnumerator WWW_LoadData<DataType>(string filePath, bool in_local, bool in_saveLocal = false) {
 		WWW www;
 		
 		// in_local reads the cached copy. Otherwise the test data server or the CDN address is
@@ -1655,8 +1655,8 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 		}
 		else
 		{
-			MemoryStream in_memStreamData = new MemoryStream(www.bytes);		
-			XmlSerializer xmlData = new XmlSerializer(typeof(LevelType));		
+			MemoryStream inMemStreamData = new MemoryStream(www.bytes);		
+			XmlSerializer xmlData = new XmlSerializer(typeof(DataType));		
 			
 			if(in_saveLocal)
 			{
@@ -1667,7 +1667,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			
 			MemoryStream outMemStreamData = new MemoryStream();
 			// Files are in the SharpAESCrypt format and must be decrypted before any XML parsing.
-			SharpAESCrypt.SharpAESCrypt.Decrypt("YOUR_XML_KEY", in_memStreamData, outMemStreamData);
+			SharpAESCrypt.SharpAESCrypt.Decrypt("YOUR_XML_KEY", inMemStreamData, outMemStreamData);
 			
 			// The output stream is rewound so the reader starts at the first decrypted byte.
 			outMemStreamData.Position = 0;
@@ -1677,7 +1677,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			xmlReader.Normalization = true;
 			// With no resolver, external references in the XML are not fetched.
 			xmlReader.XmlResolver = null;
-			yield return (LevelType)xmlData.Deserialize(xmlReader);
+			yield return (DataType)xmlData.Deserialize(xmlReader);
 		}
 	}
 	
