@@ -671,25 +671,25 @@ public class Global : MonoBehaviour
 	{
 		_stageLoadingName = in_name;
 		
-		GameObject		obj = null;
+		GameObject		loadingPrefab = null;
 		
 		// Upper bound is exclusive, so 0, 1 or 2.
 		int		dice = UnityEngine.Random.Range( 0, 3 );
 		
 		if( dice == 0 )
 		{
-			obj = Resources.Load( "Prefab/SceneLoading1" ) as GameObject;
+			loadingPrefab = Resources.Load( "Prefab/SceneLoading1" ) as GameObject;
 		}
 		else if( dice == 1 )
 		{
-			obj = Resources.Load( "Prefab/SceneLoading2" ) as GameObject;
+			loadingPrefab = Resources.Load( "Prefab/SceneLoading2" ) as GameObject;
 		}
 		else
 		{
-			obj = Resources.Load( "Prefab/SceneLoading3" ) as GameObject;
+			loadingPrefab = Resources.Load( "Prefab/SceneLoading3" ) as GameObject;
 		}
 		
-		Instantiate( obj );
+		Instantiate( loadingPrefab );
 	}
 
 	void Start ()
@@ -732,14 +732,14 @@ public class Global : MonoBehaviour
 		DateTime	dt = new DateTime( dtDateTime.Ticks + serverTime * 10000000L );
 		dt = dt.AddHours( 9 );
 		long	t9 = dt.Ticks / 10000000;
-		long	dt2 = t9 - ( t9 % (7*24*3600) ) + (3600 * _rankResetHour);
+		long	resetSeconds = t9 - ( t9 % (7*24*3600) ) + (3600 * _rankResetHour);
 		
-		if( t9 > dt2 )
+		if( t9 > resetSeconds )
 		{
-			dt2 += 7*24*3600;
+			resetSeconds += 7*24*3600;
 		}
 		
-		return new DateTime( dt2 * 10000000 );
+		return new DateTime( resetSeconds * 10000000 );
 	}
 
 
@@ -954,28 +954,28 @@ public class Global : MonoBehaviour
 		{
 			for( int i =0; i < Input.touchCount; ++i )
 			{
-				Touch	to = Input.GetTouch( i );
-				switch( to.phase )
+				Touch	touch = Input.GetTouch( i );
+				switch( touch.phase )
 				{
 				case TouchPhase.Began:
 					if( fingerId < 0 )
 					{
-						fingerId = to.fingerId;
-						_mousePos = to.position;
+						fingerId = touch.fingerId;
+						_mousePos = touch.position;
 					}
 					break;
 					
 				case TouchPhase.Moved:
-					if( fingerId == to.fingerId )
+					if( fingerId == touch.fingerId )
 					{
 						_touching = true;
-						_mouseDeltaPos = new Vector3( to.position.x, to.position.y, 0 ) - _mousePos;
-						_mousePos = to.position;
+						_mouseDeltaPos = new Vector3( touch.position.x, touch.position.y, 0 ) - _mousePos;
+						_mousePos = touch.position;
 					}
 					break;
 					
 				case TouchPhase.Stationary:
-					if( fingerId == to.fingerId )
+					if( fingerId == touch.fingerId )
 					{
 						_touching = true;
 					}
@@ -985,11 +985,11 @@ public class Global : MonoBehaviour
 				// that the finger slot is freed.
 				case TouchPhase.Ended:
 				case TouchPhase.Canceled:
-					if( fingerId == to.fingerId )
+					if( fingerId == touch.fingerId )
 					{
 						_touching = true;
-						_mouseDeltaPos = new Vector3( to.position.x, to.position.y, 0 ) - _mousePos;
-						_mousePos = to.position;
+						_mouseDeltaPos = new Vector3( touch.position.x, touch.position.y, 0 ) - _mousePos;
+						_mousePos = touch.position;
 						fingerId = -1;
 					}
 					break;
@@ -1040,25 +1040,25 @@ public class Global : MonoBehaviour
 	/// </summary>
 	public string GetCloverTimeText()
 	{
-		int	sabun = LeftTime( Global._cloverTimer );
+		int	leftSeconds = LeftTime( Global._cloverTimer );
 	
-		if( sabun < 0 )
+		if( leftSeconds < 0 )
 		{
-			sabun = 0;
+			leftSeconds = 0;
 		}
 		
 		string	s = string.Empty;
 		
-		if( sabun / 60 > 0 )
+		if( leftSeconds / 60 > 0 )
 		{
-			s = string.Format( "{0:D1}", sabun / 60 ) + ":";
+			s = string.Format( "{0:D1}", leftSeconds / 60 ) + ":";
 		}
 		else
 		{
 			s = "0:";
 		}
 		
-		s += string.Format( "{0:D2}", sabun % 60 );
+		s += string.Format( "{0:D2}", leftSeconds % 60 );
 		
 		return s;
 	}
