@@ -220,9 +220,9 @@ public class ViewLoad : MonoBehaviour
 
 		// PingPong over 0..3 at five times speed gives 0 to 3 dots, rising and falling about every
 		// 1.2 seconds.
-		int num = Mathf.RoundToInt(Mathf.PingPong(Time.time * 5f, 3f));
+		int dotCount = Mathf.RoundToInt(Mathf.PingPong(Time.time * 5f, 3f));
 		
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < dotCount; i++)
 		{
 			str += '.';
 		}
