@@ -6,8 +6,7 @@ public class M_Script : MonoBehaviour
     void Awake()
     {
         // Adds the menu UI prefab under this object at Awake, before any Start runs.
-        GameObject resUI = (GameObject)Resources.Load("Prefab/MenuUIRoot") as GameObject;
-        NGUITools.AddChild(this.gameObject, resUI);
+        NGUITools.AddChild(this.gameObject, (GameObject)Resources.Load("Prefab/MenuUIRoot"));
     }
     void Start ()
     {
