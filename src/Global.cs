@@ -929,8 +929,7 @@ public class Global : MonoBehaviour
 		{
 			if( !PopupExit._show && Application.loadedLevelName != "Game" )
 			{
-				GameObject	obj = Resources.Load( "Prefab/UIRootExit" ) as GameObject;
-				Instantiate( obj );
+				Instantiate( Resources.Load( "Prefab/UIRootExit" ) as GameObject );
 			}
 		}
 
