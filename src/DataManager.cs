@@ -52,7 +52,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 		else if( in_result == 0 )
 		{
 		}
-		else if( in_result == 1 )
+		else if( in_result == (int)Result.COMMAND_END )
 		{
 			Protocol_SendedClover clover = JsonFx.Json.JsonReader.Deserialize<Protocol_SendedClover>(in_data);
 			if( clover.data != null )
@@ -90,7 +90,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 		else if( in_result == 0 )
 		{
 		}
-		else if( in_result == 1 )
+		else if( in_result == (int)Result.COMMAND_END )
 		{
 			Protocol_user user = JsonFx.Json.JsonReader.Deserialize<Protocol_user>(in_data);
 			
@@ -1523,7 +1523,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 	}
 	
 	private IEnumerator CommandDelegate_GetTime(int in_result, string in_data){
-		if( in_result == 1 )
+		if( in_result == (int)Result.COMMAND_END )
 		{
 			Protocol_GetTime time = JsonFx.Json.JsonReader.Deserialize<Protocol_GetTime>(in_data);
         	Global.ResetTime(time.ts);

@@ -885,7 +885,7 @@ public class Global : MonoBehaviour
 	/// </summary>
 	IEnumerator CommandDelegate_Refill( int in_result, string	in_data )
 	{
-		if( in_result == 1 )
+		if( in_result == (int)Result.COMMAND_END )
 		{
 			Protocol_Refill	data = JsonReader.Deserialize<Protocol_Refill>( in_data );
 
