@@ -159,14 +159,14 @@ public class PopupFPAnimalEvent : PopupBase {
 			// Deducted only after server success, using the price captured in Start.
 			Global._FPoint -= price;
 			
-			string animalName = Global.instanse.GetString(EString.eEventSummer_Result);
+			string message = Global.instanse.GetString(EString.eEventSummer_Result);
 			PopupMessage popup = null;
 			if (Global._summerEventRabbit > 0) {
-				animalName = animalName.Replace("[0]", Global.instanse.GetString(EString.eAnimalNameEvent01));
-				popup = TopUIManager.instance.OpenPopupMessage("INFO", animalName, BoxType.eImageText_OK, "blockEventRabbit1", false);
+				message = message.Replace("[0]", Global.instanse.GetString(EString.eAnimalNameEvent01));
+				popup = TopUIManager.instance.OpenPopupMessage("INFO", message, BoxType.eImageText_OK, "blockEventRabbit1", false);
 			} else {
-				animalName = animalName.Replace("[0]", Global.instanse.GetString(EString.eAnimalNameEvent02));
-				popup = TopUIManager.instance.OpenPopupMessage("INFO", animalName, BoxType.eImageText_OK, "blockEventBear1", false);
+				message = message.Replace("[0]", Global.instanse.GetString(EString.eAnimalNameEvent02));
+				popup = TopUIManager.instance.OpenPopupMessage("INFO", message, BoxType.eImageText_OK, "blockEventBear1", false);
 			}//if
 			popup.receiveObj = gameObject;
 			popup.functionYes = "BtnEventYes";
@@ -176,11 +176,11 @@ public class PopupFPAnimalEvent : PopupBase {
 			AudioClip fan = Resources.Load("Audio/fanfare_S") as AudioClip;
 			Global.AudioPlay(fan);
 
-			GameObject obj = Resources.Load("Prefab/Particle") as GameObject;
+			GameObject prefab = Resources.Load("Prefab/Particle") as GameObject;
 			// The particle is destroyed in OnDestroy; a second success before then would leave the
 			// first instance behind.
 			particle = null;
-			particle = Instantiate(obj) as GameObject;
+			particle = Instantiate(prefab) as GameObject;
 			particle.transform.position = new Vector3(0, 2.5f, 1.8f);
 		}//if
 		yield return null;
