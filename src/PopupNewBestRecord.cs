@@ -66,9 +66,9 @@ public class PopupNewBestRecord : PopupBase,HSPLine.HSPRegisterLineTimelineActiv
 
 		StartCoroutine(CoAnimal());
 
-		GameObject tmp = Resources.Load("Prefab/Particle") as GameObject;
+		GameObject prefab = Resources.Load("Prefab/Particle") as GameObject;
         // The particle is spawned as a separate object, so BtnClose destroys it itself.
-        particle = Instantiate(tmp) as GameObject;
+        particle = Instantiate(prefab) as GameObject;
         particle.transform.position = new Vector3(0, 2.5f, 2.4f);
 
 		Global.AudioPlay(_audio);
