@@ -58,14 +58,14 @@ public class PopupRequest : PopupBase
 		{
 			// A stored value of 0 means no request has been sent; otherwise an expired timer
 			// deletes the key and the friend is listed again.
-			int dIfferenceHour	=	SaveManager.GetInt("Request_" + profile._memberNo , 0);
-			if(dIfferenceHour == 0)
+			int nextRequestTime	=	SaveManager.GetInt("Request_" + profile._memberNo , 0);
+			if(nextRequestTime == 0)
 			{
 				_friendList.Add(profile);
 			}
 			else
 			{
-				int remainTime	= Global.LeftTime(dIfferenceHour);
+				int remainTime	= Global.LeftTime(nextRequestTime);
 				if(remainTime	> 0)
 				{
 					continue;
@@ -141,8 +141,7 @@ public class PopupRequest : PopupBase
 
 	void AddItem()
 	{
-		GameObject go				=	NGUITools.AddChild(_grid.gameObject , _item);
-		RequestItem item			=	go.GetComponent<RequestItem>();
+		RequestItem item			=	NGUITools.AddChild(_grid.gameObject , _item).GetComponent<RequestItem>();
 		item._nickName.Text			=	_friendList[0]._displayName;
 		item._url					=	_friendList[0]._photoURL;
 		item._fsno					=	_friendList[0]._memberNo;
