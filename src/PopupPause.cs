@@ -111,8 +111,7 @@ public class PopupPause : PopupBase
 				
 		if(Global._cloverCount > 0)
 		{
-			GameObject obj	=	NGUITools.AddChild(transform.parent.gameObject , TopUIManager.instance._objFlyItem.gameObject);
-			FlyItem fly		=	obj.GetComponent<FlyItem>();
+			FlyItem fly		=	NGUITools.AddChild(transform.parent.gameObject , TopUIManager.instance._objFlyItem.gameObject).GetComponent<FlyItem>();
 			fly._type 			= 	FlyItem.FlyItemType.eClover;
 			fly._startPos		=	btnRetry.transform;
 			fly._targetPos		=	btnRetry.transform;
@@ -145,9 +144,9 @@ public class PopupPause : PopupBase
 		// ボーナスステージの場合
 		if(Global.instanse._bonusStage)
 		{
-			PopupMessage popupMassage = TopUIManager.instance.OpenPopupMessage("INFO", Global.instanse.GetString(EString.eMissionCompleteExit), BoxType.eAllText_OK, string.Empty, true);
-			popupMassage.receiveObj = gameObject;
-			popupMassage.functionYes = "RunExit";
+			PopupMessage popupMessage = TopUIManager.instance.OpenPopupMessage("INFO", Global.instanse.GetString(EString.eMissionCompleteExit), BoxType.eAllText_OK, string.Empty, true);
+			popupMessage.receiveObj = gameObject;
+			popupMessage.functionYes = "RunExit";
 		}
 		else
 		{
