@@ -28,9 +28,7 @@ public class PopupMonsterList : PopupBase {
 
 		for(int i=0;i<Global.instanse._bossData.Count;i++)
 		{
-			GameObject obj = NGUITools.AddChild(_grid.gameObject,_objItem);
-			 
-			MonsterItem item = obj.GetComponent<MonsterItem>();
+			MonsterItem item = NGUITools.AddChild(_grid.gameObject,_objItem).GetComponent<MonsterItem>();
 			
 			if(Global.systemLanguage == SystemLanguage.Japanese)
 			{
