@@ -34,8 +34,7 @@ public class PopupNotice : PopupBase
 		// below it.
 		if(_notice.titleImage != "00")
 		{
-			GameObject obj = NGUITools.AddChild(_grid.gameObject,_textureItem);
-			NoticeItem item = obj.GetComponent<NoticeItem>();
+			NoticeItem item = NGUITools.AddChild(_grid.gameObject,_textureItem).GetComponent<NoticeItem>();
 
 			item.imagePath = "Texture/Notice/" + _notice.titleImage;
 			item.titleImage = true;
@@ -49,8 +48,7 @@ public class PopupNotice : PopupBase
 		}
 		if(itemImage)
 		{
-			GameObject obj = NGUITools.AddChild(_grid.gameObject,_textureItem);
-			NoticeItem item = obj.GetComponent<NoticeItem>();
+			NoticeItem item = NGUITools.AddChild(_grid.gameObject,_textureItem).GetComponent<NoticeItem>();
 
 			if(_notice.titleImage != "00")
 			{
@@ -62,8 +60,7 @@ public class PopupNotice : PopupBase
 		else
 		{
 
-			GameObject obj = NGUITools.AddChild(_grid.gameObject,_textItem);
-			NoticeItem item = obj.GetComponent<NoticeItem>();
+			NoticeItem item = NGUITools.AddChild(_grid.gameObject,_textItem).GetComponent<NoticeItem>();
 			if(_notice.titleImage != "00")
 			{
 				item.transform.localPosition += Vector3.down * 195;
