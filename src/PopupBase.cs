@@ -109,17 +109,15 @@ abstract public class PopupBase : MonoBehaviour {
 
 		
 		//早押し押し回避用に当たり判定を消しておく
-		BoxCollider boxC = _clipping.GetComponent<BoxCollider>();
 		// Moves the blur collider out of the way so taps during the close animation do not
 		// register.
-		boxC.center = new Vector3(0,0,-100);
+		_clipping.GetComponent<BoxCollider>().center = new Vector3(0,0,-100);
 
 	}
 
 	public void AllButtonFreeze(){
 		//早押し押し回避用に当たり判定を消しておく
-		BoxCollider boxC = _clipping.GetComponent<BoxCollider>();
-		boxC.center = new Vector3(0,0,-100);
+		_clipping.GetComponent<BoxCollider>().center = new Vector3(0,0,-100);
 	}
 
 
