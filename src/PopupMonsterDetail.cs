@@ -32,8 +32,8 @@ public class PopupMonsterDetail : PopupBase
 			_title.transform.localPosition = new Vector3(-20,236,-2);
 			_animalName.font = Global.instanse._shadowFont_j;
 		}
-		// Monster names are consecutive string IDs starting at 233, indexed by monster number.
-		_animalName.text = Global.instanse.GetString( (EString)(233+_index));
+		// Monster names are consecutive string IDs starting at eBossName00, indexed by monster number.
+		_animalName.text = Global.instanse.GetString( EString.eBossName00+_index);
 
 		BossData data = Global.instanse._bossData[_index];
 		// Stone attack takes priority over ice; the ratio is shown as a whole percent, e.g. 0.35

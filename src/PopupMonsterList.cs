@@ -37,7 +37,7 @@ public class PopupMonsterList : PopupBase {
 			// Texture files are numbered from 1 and zero-padded, so index 0 loads
 			// "Texture/Boss/001".
 			string indexString = string.Format("{0:D3}", i+1);
-			item._animalName.text = Global.instanse.GetString( (EString)(233+i));
+			item._animalName.text = Global.instanse.GetString( EString.eBossName00+i);
 
 			item._index = i;
 			

@@ -57,7 +57,7 @@ public class PopupMonsterNew : PopupBase,HSPLine.HSPRegisterLineTimelineActivity
 		string indexString = string.Format("{0:D3}", _index+1);
 		_description.Text =  Global.instanse.GetString(EString.eMessageBox_NewMonster);
 		_texture.mainTexture = Resources.Load("Texture/Boss/" + indexString) as Texture;
-		_name.text = Global.instanse.GetString( (EString)(233+_index));
+		_name.text = Global.instanse.GetString( EString.eBossName00+_index);
 		// Each time this popup starts, the local gem count goes up by one.
 		Global._gemCount ++;
 
@@ -96,7 +96,7 @@ public class PopupMonsterNew : PopupBase,HSPLine.HSPRegisterLineTimelineActivity
 		
 		string objectS = Global.instanse.GetString(EString.eTimeLine_Boss);
 		objectS = objectS.Replace("[0]", (_index+1).ToString());
-		objectS = objectS.Replace("[1]", Global.instanse.GetString( (EString)(233+_index)));
+		objectS = objectS.Replace("[1]", Global.instanse.GetString( EString.eBossName00+_index));
 
 		templateParams.Add("object", objectS);
 		
