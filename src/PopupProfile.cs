@@ -117,7 +117,7 @@ public class PopupProfile : PopupBase
 				{
 					// The name string is found by offset: matching entry i maps to eNameRock + i,
 					// so the string table has to follow the _animalLevelData order.
-					_animalName.text = Global.instanse.GetString((EString)(EString.eNameRock + i));
+					_animalName.text = Global.instanse.GetString(EString.eNameRock + i);
 			
 					// Class runs the opposite way to the badge: class 1 shows lv4 and class 4
 					// shows lv1. Any other class leaves the badge unset.
@@ -157,7 +157,7 @@ public class PopupProfile : PopupBase
 			_monster.MakePixelPerfect();
 			_monster.cachedTransform.localScale	*= 0.9f;
 			
-			_monsterName.text 	= Global.instanse.GetString((EString)(EString.eNameBossPig + (profileScore._enemyKillCount-1)));
+			_monsterName.text 	= Global.instanse.GetString(EString.eNameBossPig + (profileScore._enemyKillCount-1));
 		}
 		else
 		{
