@@ -52,7 +52,7 @@ public class PopupFriendPoint :PopupBase
 		int animalClass = 1;
 		// Only best-animal values above 100 get their own texture and class lookup; anything else
 		// shows the rabbit at class 1.
-		if( (int)PopupItemShop._selectFriend._bestAnimal > 100 )
+		if( (int)PopupItemShop._selectFriend._bestAnimal > (int)BlockType.eAnimalStart )
 		{
 			textureAnimal.mainTexture = Resources.Load( "Texture/Animal/" +  PopupItemShop._selectFriend._bestAnimal.ToString() ) as Texture;
 

@@ -104,7 +104,7 @@ public class PopupProfile : PopupBase
 
 		// Animal values of 100 or less mean there is no best animal, so its picture, name and
 		// class badge are removed.
-		if( (int)(profileScore._bestAnimal) > 100 )
+		if( (int)(profileScore._bestAnimal) > (int)BlockType.eAnimalStart )
 		{
 			_animal.mainTexture	= Resources.Load("Texture/Animal/" + profileScore._bestAnimal.ToString() ) as Texture;
 			_animal.MakePixelPerfect();
