@@ -113,7 +113,7 @@ public class PopupCherryShop : PopupBase {
 	IEnumerator CommandDelegate_Buy(int in_result, string in_data)
 	{
 		_popup.ActionEnd();
-		if(in_result == 1)
+		if(in_result == (int)Result.COMMAND_END)
 		{
 			Protocol_GetProperty data = JsonReader.Deserialize<Protocol_GetProperty>(in_data);
 			Global._gemCount = data.jewel;

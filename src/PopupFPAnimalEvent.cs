@@ -135,7 +135,7 @@ public class PopupFPAnimalEvent : PopupBase {
 	IEnumerator CommandDelegate_UseItem (int in_result, string in_data) {
 		
 		// 成功した場合
-		if (in_result == 1) {
+		if (in_result == (int)Result.COMMAND_END) {
 			
 			//同じ動物が出てきたら追加
 			for (int i = 0; i < Global.instanse._animalLevelData.Length; i++) {

@@ -107,7 +107,7 @@ public class PopupMagicSeconds : PopupBase
 	
 	private IEnumerator CommandDelegate_UseItem(int in_result, string in_data)
 	{
-		if(in_result == 1)
+		if(in_result == (int)Result.COMMAND_END)
 		{
 			// Gems are deducted locally only after the server reports success (result 1); any
 			// other result leaves the popup open.

@@ -134,7 +134,7 @@ public class PopupRainbowParty : PopupBase
 	/// </summary>
 	IEnumerator CommandDelegate_UseItem(int in_result, string in_data)
 	{
-		if(in_result == 1)
+		if(in_result == (int)Result.COMMAND_END)
 		{
 			GameManager.bShowRandomItem	=	false;
 			Global._gemCount	-=	Global._randomItemCost;

@@ -118,7 +118,7 @@ public class PopupTimeBonus : PopupBase
 	IEnumerator CommandDelegate_UseItem(int in_result, string in_data)
 	{
 		// On any result other than 1 the popup stays open and nothing changes locally.
-		if(in_result == 1)
+		if(in_result == (int)Result.COMMAND_END)
 		{
 			GameManager.bShowRandomItem = false;
 			Global._gemCount -= Global._randomItemCost;
