@@ -89,18 +89,18 @@ public class PopupimaPainter : PopupBase
     {
         if (Global._gemCount >= Global._randomItemCost)
         {
-            string buildin = string.Empty;
+            string post = string.Empty;
             // In this request the price comes before the platform flag, unlike addslot.php.
-            buildin += "," + Global._randomItemCost;
+            post += "," + Global._randomItemCost;
             if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
-                buildin += ",J0";
+                post += ",J0";
             }
             else
             {
-                buildin += ",J1";
+                post += ",J1";
             }
-            CommandManager.instanse.AddCommend("useitem.php", buildin, new CommandDelegate(CommandDelegate_UseItem), true);
+            CommandManager.instanse.AddCommend("useitem.php", post, new CommandDelegate(CommandDelegate_UseItem), true);
 
         }
         else
