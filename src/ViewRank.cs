@@ -96,9 +96,9 @@ public class ViewRank : MonoBehaviour
             // tt shifts the day boundary by 14400 seconds, so the countdown reaches zero when
             // (time + 14400) is a multiple of 86400. Example: with (time + 14400) % 86400 ==
             // 79200, leftS is 7200, which shows 2 hours 0 minutes.
-            int leftS = 86400 - (int)((Global.GetTime()+tt) % 86400);
-            int leftH = (int)(leftS / 3600);
-            int leftM = (int)((leftS % 3600) / 60);
+            int leftS = 86400 - (Global.GetTime()+tt) % 86400;
+            int leftH = leftS / 3600;
+            int leftM = (leftS % 3600) / 60;
 
             result = Global.instanse.GetString(EString.eMission_LeftTime);
             result = result.Replace("[0]", leftH.ToString());
@@ -135,7 +135,7 @@ public class ViewRank : MonoBehaviour
                 int bossIndex = (Global._dailyMissionType / 10) - 1;
                 // The boss name string is looked up by offsetting from a fixed enum position, so
                 // the boss name entries must stay contiguous in EString.
-                mString = mString.Replace("[1]", Global.instanse.GetString((EString)(213 + 20 + bossIndex)));
+                mString = mString.Replace("[1]", Global.instanse.GetString(EString.eBossName00 + bossIndex));
                 mString = mString.Replace("[0]", numberString);
             }
 
@@ -874,7 +874,7 @@ public class ViewRank : MonoBehaviour
             cmd = Global.instanse.GetString(EString.eMissionPopup_BossTarget);
 
             int bossIndex = Global._dailyMissionType / 10 - 1;
-            cmd = cmd.Replace("[1]", Global.instanse.GetString((EString)(213 + 20 + bossIndex)));
+            cmd = cmd.Replace("[1]", Global.instanse.GetString(EString.eBossName00 + bossIndex));
             cmd = cmd.Replace("[0]", Global._dailyMissionTarget.ToString());
 			pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", cmd, BoxType.eImageText_OK, string.Format("{0:D3}", bossIndex + 1), false).GetComponent<PopupMessage>();
             pMessage._imageDir = "Texture/Boss/";
