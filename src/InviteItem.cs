@@ -196,7 +196,7 @@ public class InviteItem : UnityEngine.MonoBehaviour
 
                                 presentText = presentText.Replace("[0]", invite.cnt.ToString());
 
-                                presentText = presentText.Replace("[1]", Global.instanse.GetString((EString)(171 + animalIndex)));
+                                presentText = presentText.Replace("[1]", Global.instanse.GetString(EString.eAnimalName00 + animalIndex));
 
                                 PopupMessage presentPopup = TopUIManager.instance.OpenPopupMessage("INFO", presentText, BoxType.eImageText_OK, ((BlockType)(invite.ano)).ToString(), false);
 

@@ -175,7 +175,7 @@ public class ItemRank : UnityEngine.MonoBehaviour
         {
                 // Only best-animal values between 101 and 301 have an icon. Others keep the
                 // default texture.
-                if (((int)(bestAnimal) > (100)) && ((int)(bestAnimal) < (302)))
+                if (((int)(bestAnimal) > (int)BlockType.eAnimalStart) && ((int)(bestAnimal) < (int)BlockType.eAnimalNum))
                 {
                         textureAnimal.material = null;
 

@@ -80,7 +80,7 @@ public class LastRankItem : UnityEngine.MonoBehaviour
 
                 yield return null;
                 // Uses the same 101 to 301 icon range as the weekly ranking rows.
-                if (((int)(bestAnimal) > (100)) && ((int)(bestAnimal) < (302)))
+                if (((int)(bestAnimal) > (int)BlockType.eAnimalStart) && ((int)(bestAnimal) < (int)BlockType.eAnimalNum))
                 {
                         textureAnimal.material = null;
 
