@@ -142,23 +142,17 @@ public class InviteItem : UnityEngine.MonoBehaviour
                         Global._allCherryCount = ((Global._allCherryCount) + (1000));
                         System.Collections.Generic.List<string> receiverMidList = new System.Collections.Generic.List<string>();
 
-                        string receiverMid = _mid;
-
-                        receiverMidList.Add(receiverMid);
+                        receiverMidList.Add(_mid);
 
                         string message = Global.instanse.GetString(EString.eLineMessage_Invite);
 
-                        string displayName = DataManager._instance._myProfile._displayName;
-
-                        message = message.Replace("[0]", displayName);
+                        message = message.Replace("[0]", DataManager._instance._myProfile._displayName);
 
                         string sub = Global.instanse.GetString(EString.eLineMessageSub_Invite);
 
                         string alt = Global.instanse.GetString(EString.eLineMessageAlt_Invite);
 
-                        string altDisplayName = DataManager._instance._myProfile._displayName;
-
-                        alt = alt.Replace("[0]", altDisplayName);
+                        alt = alt.Replace("[0]", DataManager._instance._myProfile._displayName);
 
                         HSPLine.SendAppLinkMessageWithMid(receiverMidList, message, string.Empty, sub, alt, string.Empty, string.Empty, string.Empty, null);
 
@@ -201,9 +195,7 @@ public class InviteItem : UnityEngine.MonoBehaviour
                                 PopupMessage presentPopup = TopUIManager.instance.OpenPopupMessage("INFO", presentText, BoxType.eImageText_OK, ((BlockType)(invite.ano)).ToString(), false);
 
                                 presentPopup._imageDir = "Texture/Animal/";
-                                UnityEngine.AudioClip fanfare = (UnityEngine.Resources.Load("Audio/fanfare_S")) as UnityEngine.AudioClip;
-
-                                Global.AudioPlay(fanfare);
+                                Global.AudioPlay((UnityEngine.Resources.Load("Audio/fanfare_S")) as UnityEngine.AudioClip);
                         }
                         PopupInvite.instance.inviteCount = invite.cnt;
 

@@ -240,8 +240,7 @@ public class ItemRank : UnityEngine.MonoBehaviour
                         return;
                 }
 
-                UnityEngine.GameObject profileObject = TopUIManager.instance.OpenPopupProfile();
-                PopupProfile profilePopup = profileObject.GetComponent<PopupProfile>();
+                PopupProfile profilePopup = TopUIManager.instance.OpenPopupProfile().GetComponent<PopupProfile>();
                 profilePopup._profile = _profile;
                 Global.AudioPlayButton();
         }
@@ -338,9 +337,7 @@ public class ItemRank : UnityEngine.MonoBehaviour
                                 {
                                         System.Collections.Generic.List<string> receiverMidList = new System.Collections.Generic.List<string>();
 
-                                        string receiverMid = _mid;
-
-                                        receiverMidList.Add(receiverMid);
+                                        receiverMidList.Add(_mid);
                                         EString messageKey = EString.eLineMessage_SendClover;
                                         if ((Global.fpEnable))
                                         {
@@ -349,17 +346,13 @@ public class ItemRank : UnityEngine.MonoBehaviour
 
                                         string message = Global.instanse.GetString(messageKey);
 
-                                        string displayName = DataManager._instance._myProfile._displayName;
-
-                                        message = message.Replace("[0]", displayName);
+                                        message = message.Replace("[0]", DataManager._instance._myProfile._displayName);
 
                                         string sub = Global.instanse.GetString(EString.eLineMessageSub_SendClover);
 
                                         string alt = Global.instanse.GetString(EString.eLineMessageAlt_SendClover);
 
-                                        string altDisplayName = DataManager._instance._myProfile._displayName;
-
-                                        alt = alt.Replace("[0]", altDisplayName);
+                                        alt = alt.Replace("[0]", DataManager._instance._myProfile._displayName);
 
                                         HSPLine.SendAppLinkMessageWithMid(receiverMidList, message, string.Empty, sub, alt, string.Empty, string.Empty, string.Empty, null);
                                 }
