@@ -48,7 +48,7 @@ public class ViewRank : MonoBehaviour
     public UISprite _inviteEvent;
     public UISprite _fpAnimalEvent;
     public BoxCollider _collFpAnimalEvent;
-    static int tt = 14400;
+    static int missionDayShift = 14400;
     public static bool firstRank = true;
     private bool freeSummonShowPopup = false;
     static private bool showFpAnimalEvent = true;
@@ -62,7 +62,7 @@ public class ViewRank : MonoBehaviour
     public static bool bPopupReview = false;
     long mission_target = 0;
     int mission_type = 0;
-    private int minIndex;
+    private int maxIndex;
     public HashSet<GameObject> _itemHideSet = new HashSet<GameObject>();
     private int _showItemCountDown = 0;
 	private int _showItemCountUp = 0;
@@ -93,10 +93,10 @@ public class ViewRank : MonoBehaviour
         }
         else if (Global._dailyMissionType < 0)
         {
-            // tt shifts the day boundary by 14400 seconds, so the countdown reaches zero when
-            // (time + 14400) is a multiple of 86400. Example: with (time + 14400) % 86400 ==
-            // 79200, leftS is 7200, which shows 2 hours 0 minutes.
-            int leftS = 86400 - (Global.GetTime()+tt) % 86400;
+            // missionDayShift shifts the day boundary by 14400 seconds, so the countdown reaches
+            // zero when (time + 14400) is a multiple of 86400. Example: with (time + 14400) %
+            // 86400 == 79200, leftS is 7200, which shows 2 hours 0 minutes.
+            int leftS = 86400 - (Global.GetTime()+missionDayShift) % 86400;
             int leftH = leftS / 3600;
             int leftM = (leftS % 3600) / 60;
 
@@ -446,12 +446,11 @@ public class ViewRank : MonoBehaviour
             // The cherries are added locally as soon as the popup is shown. levelUpBonus is reset
             // only after the popup has been confirmed.
             Global._allCherryCount += levelUpBonus;
-            AudioClip fanfare_S = Resources.Load("Audio/fanfare_S") as AudioClip;
-            Global.AudioPlay(fanfare_S);
+            Global.AudioPlay(Resources.Load("Audio/fanfare_S") as AudioClip);
             GameObject particle = null;
-            GameObject obj = Resources.Load("Prefab/Particle CherryOne") as GameObject;
+            GameObject particlePrefab = Resources.Load("Prefab/Particle CherryOne") as GameObject;
             particle = null;
-            particle = Instantiate(obj) as GameObject;
+            particle = Instantiate(particlePrefab) as GameObject;
             particle.transform.position = new Vector3(0, 2.5f, 2.3f);
 
             while (true)
@@ -490,10 +489,10 @@ public class ViewRank : MonoBehaviour
         
         // A new mission is rolled when the shifted current day differs from the day the last
         // mission was stamped with. Both days use integer division by 86400, and the current time
-        // is shifted by the same tt as the countdown.
-        int dayS = (Global.GetTime()+tt) / 86400;
-        int dayD = Global._dailyMissionTime / 86400;
-        if (dayS != dayD)
+        // is shifted by the same missionDayShift as the countdown.
+        int today = (Global.GetTime()+missionDayShift) / 86400;
+        int missionDay = Global._dailyMissionTime / 86400;
+        if (today != missionDay)
         {
             newMission = true;
             string data = string.Empty;
@@ -634,23 +633,23 @@ public class ViewRank : MonoBehaviour
                     receivePresent = false;
                     if(i == 0)
                     {
-                        string cmd = Global.instanse.GetString(EString.eEventPresent_Diamond);
-                        cmd = cmd.Replace("[0]", pCount[i].ToString());
-                        popup = TopUIManager.instance.OpenPopupMessage("EVENT", cmd, BoxType.eImageText_OK, "Gem", false);
+                        string text = Global.instanse.GetString(EString.eEventPresent_Diamond);
+                        text = text.Replace("[0]", pCount[i].ToString());
+                        popup = TopUIManager.instance.OpenPopupMessage("EVENT", text, BoxType.eImageText_OK, "Gem", false);
                         Global._gemCount += pCount[i];
                     }
                     else if(i == 1)
                     {
-                        string cmd = Global.instanse.GetString(EString.eEventPresent_Cherry);
-                        cmd = cmd.Replace("[0]", pCount[i].ToString());
-                        popup = TopUIManager.instance.OpenPopupMessage("EVENT", cmd, BoxType.eImageText_OK, "Cherry", false);
+                        string text = Global.instanse.GetString(EString.eEventPresent_Cherry);
+                        text = text.Replace("[0]", pCount[i].ToString());
+                        popup = TopUIManager.instance.OpenPopupMessage("EVENT", text, BoxType.eImageText_OK, "Cherry", false);
                         Global._allCherryCount += pCount[i];
                     }
                     else if(i == 2)
                     {
-                        string cmd = Global.instanse.GetString(EString.eEventPresent_Clover);
-                        cmd = cmd.Replace("[0]", pCount[i].ToString());
-                        popup = TopUIManager.instance.OpenPopupMessage("EVENT", cmd, BoxType.eImageText_OK, "Clover", false);
+                        string text = Global.instanse.GetString(EString.eEventPresent_Clover);
+                        text = text.Replace("[0]", pCount[i].ToString());
+                        popup = TopUIManager.instance.OpenPopupMessage("EVENT", text, BoxType.eImageText_OK, "Clover", false);
                         Global.instanse.CloverAdd(pCount[i]);
                     }
                     else
@@ -849,34 +848,34 @@ public class ViewRank : MonoBehaviour
 
     static public void OpenPopupMission()
     {
-        string cmd = string.Empty;
+        string text = string.Empty;
 
         PopupMessage pMessage = null;
         if (Global._dailyMissionType < 0)
         {
-            cmd = Global.instanse.GetString(EString.eMissionPopup_Info);
-            pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", cmd, BoxType.eImageText_OK, "TipMission", false).GetComponent<PopupMessage>();
+            text = Global.instanse.GetString(EString.eMissionPopup_Info);
+            pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", text, BoxType.eImageText_OK, "TipMission", false).GetComponent<PopupMessage>();
         }
         else if (Global._dailyMissionType == 0)
         {
-			cmd = Global.instanse.GetString(EString.eMissionPopup_Score);
-		cmd = cmd.Replace("[0]", string.Format("{0:N0}", Global._dailyMissionTarget));
-		pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", cmd, BoxType.eImageText_OK, "MissionScore", false).GetComponent<PopupMessage>();
+			text = Global.instanse.GetString(EString.eMissionPopup_Score);
+		text = text.Replace("[0]", string.Format("{0:N0}", Global._dailyMissionTarget));
+		pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", text, BoxType.eImageText_OK, "MissionScore", false).GetComponent<PopupMessage>();
         }
         else if (Global._dailyMissionType == 1)
         {
-            cmd = Global.instanse.GetString(EString.eMissionPopup_BossAll);
-            cmd = cmd.Replace("[0]", Global._dailyMissionTarget.ToString());
-			pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", cmd, BoxType.eImageText_OK, "MissionBoss", false).GetComponent<PopupMessage>();
+            text = Global.instanse.GetString(EString.eMissionPopup_BossAll);
+            text = text.Replace("[0]", Global._dailyMissionTarget.ToString());
+			pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", text, BoxType.eImageText_OK, "MissionBoss", false).GetComponent<PopupMessage>();
         }
         else
         {
-            cmd = Global.instanse.GetString(EString.eMissionPopup_BossTarget);
+            text = Global.instanse.GetString(EString.eMissionPopup_BossTarget);
 
             int bossIndex = Global._dailyMissionType / 10 - 1;
-            cmd = cmd.Replace("[1]", Global.instanse.GetString(EString.eBossName00 + bossIndex));
-            cmd = cmd.Replace("[0]", Global._dailyMissionTarget.ToString());
-			pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", cmd, BoxType.eImageText_OK, string.Format("{0:D3}", bossIndex + 1), false).GetComponent<PopupMessage>();
+            text = text.Replace("[1]", Global.instanse.GetString(EString.eBossName00 + bossIndex));
+            text = text.Replace("[0]", Global._dailyMissionTarget.ToString());
+			pMessage = TopUIManager.instance.OpenPopupMessage("DAILY MISSION", text, BoxType.eImageText_OK, string.Format("{0:D3}", bossIndex + 1), false).GetComponent<PopupMessage>();
             pMessage._imageDir = "Texture/Boss/";
 
             // A copy of the image is placed one unit further along z to act as the boss backdrop,
@@ -910,8 +909,8 @@ public class ViewRank : MonoBehaviour
     {
         if (in_result == 1)
         {
-            Protocol_SetMission bResult = JsonReader.Deserialize<Protocol_SetMission>(in_data);
-            Global._dailyMissionTime = bResult.dmts;
+            Protocol_SetMission mission = JsonReader.Deserialize<Protocol_SetMission>(in_data);
+            Global._dailyMissionTime = mission.dmts;
             Global._dailyMissionType = mission_type;
             Global._dailyMissionCount = 0;
             Global._dailyMissionTarget = mission_target;
@@ -1123,11 +1122,10 @@ public class ViewRank : MonoBehaviour
             item = NGUITools.AddChild(_grid.gameObject, _rankItemPrefab);
         }
 
-        // minIndex actually tracks the largest index so far, and that is what places the invite
-        // row.
-        if(minIndex < in_index)
+        // The largest index so far places the invite row.
+        if(maxIndex < in_index)
         {
-            minIndex = in_index;
+            maxIndex = in_index;
         }
 
         ItemRank rankItem = item.GetComponent<ItemRank>();
@@ -1431,22 +1429,22 @@ public class ViewRank : MonoBehaviour
 		}
 
 		// The invite row is appended once, after every lower row has been built. It sits one slot
-		// below the deepest index seen, which is minIndex.
+		// below the deepest index seen, which is maxIndex.
 		if (_scoreListDown.Count <= 0 && _makeItemInvite == false) 
 		{
 			_makeItemInvite = true;
 			GameObject go = NGUITools.AddChild(_grid.gameObject, _inviteItemPrefab);
-            go.transform.localPosition = Vector3.down * 130 * (minIndex + 1);
+            go.transform.localPosition = Vector3.down * 130 * (maxIndex + 1);
 		}
 		// The life list is refreshed only when the whole-second remaining time changes, not on
 		// every frame.
 		if (Global._cloverCount < 5) 
         {
-			int timerLeftGOut = Global.LeftTime (Global._cloverTimer);
-			if (_cloverChargeLeftTime_ != timerLeftGOut) 
+			int cloverLeftTime = Global.LeftTime (Global._cloverTimer);
+			if (_cloverChargeLeftTime_ != cloverLeftTime) 
             {
 				Global.instanse.RefleshClover();
-				_cloverChargeLeftTime_ = timerLeftGOut;
+				_cloverChargeLeftTime_ = cloverLeftTime;
 				CloverInfoApply ();
 			}
 		}
