@@ -7,24 +7,24 @@ public class TopUI : MonoBehaviour {
 	public UILabel _lblCurrExp;
 	public UISlider _currExp;
 
-	private int _gemCount_;
+	private int _gemCountFrom;
 	private float _gemCount_timer;
 	
-	private int _allCherryCount_;
+	private int _allCherryCountFrom;
 	private float _allCherryCount_timer;
 	
-	private int _userExp_;
+	private int _userExpFrom;
 	private float _userExp_timer;
 	
 	/// <summary>
 	/// Start at -1 so the first Update sees a change and initialises the cached values.
 	/// </summary>
-	private int _gemCount__=-1;
-	private int _allCherryCount__=-1;
+	private int _gemCountSeen=-1;
+	private int _allCherryCountSeen=-1;
 	
-	private int _level_=-1;
+	private int _levelSeen=-1;
 	
-	private int _userExp__=-1;
+	private int _userExpSeen=-1;
 	
 	void Start () {
 	
@@ -35,11 +35,11 @@ public class TopUI : MonoBehaviour {
 	/// global changes.
 	/// </summary>
 	void Update () {
-		if(_gemCount__!=Global._gemCount)
+		if(_gemCountSeen!=Global._gemCount)
 		{
 			_gemCount_timer = 0;
-			_gemCount_ = _gemCount__;
-			_gemCount__ = Global._gemCount;
+			_gemCountFrom = _gemCountSeen;
+			_gemCountSeen = Global._gemCount;
 		}
 		_gemCount_timer+=Global._deltaTime;
 		if(_gemCount_timer>=1.0f)
@@ -49,17 +49,17 @@ public class TopUI : MonoBehaviour {
 		else
 		{
 			// Example: gems going 10 to 20, at timer 0.5 the label shows 15.
-			_lblCurrGem.text = ((int)Mathf.Lerp(_gemCount_, Global._gemCount, _gemCount_timer)).ToString();
+			_lblCurrGem.text = ((int)Mathf.Lerp(_gemCountFrom, Global._gemCount, _gemCount_timer)).ToString();
 		}
 
 
 
 	
-		if(_allCherryCount__!=Global._allCherryCount)
+		if(_allCherryCountSeen!=Global._allCherryCount)
 		{
 			_allCherryCount_timer = 0;
-			_allCherryCount_ = _allCherryCount__;
-			_allCherryCount__ = Global._allCherryCount;
+			_allCherryCountFrom = _allCherryCountSeen;
+			_allCherryCountSeen = Global._allCherryCount;
 		}
 		
 		_allCherryCount_timer+=Global._deltaTime;
@@ -69,21 +69,21 @@ public class TopUI : MonoBehaviour {
 		}
 		else
 		{
-			_lblCurrCherry.text = ((int)Mathf.Lerp(_allCherryCount_, Global._allCherryCount, _allCherryCount_timer)).ToString();
+			_lblCurrCherry.text = ((int)Mathf.Lerp(_allCherryCountFrom, Global._allCherryCount, _allCherryCount_timer)).ToString();
 		}
 		
 		
-		if(_level_!=Global._level)
+		if(_levelSeen!=Global._level)
 		{
-			_level_ = Global._level;
+			_levelSeen = Global._level;
 			_lblCurrLevel.text = Global._level.ToString();
 		}
 		
-		if(_userExp__!=Global._userExp)
+		if(_userExpSeen!=Global._userExp)
 		{
 			_userExp_timer = 0;
-			_userExp_ = _userExp__;
-			_userExp__ = Global._userExp;
+			_userExpFrom = _userExpSeen;
+			_userExpSeen = Global._userExp;
 			
 			// Zero experience (e.g. right after a level up) skips the animation instead of
 			// counting down.
@@ -93,7 +93,7 @@ public class TopUI : MonoBehaviour {
 		
 
 		_userExp_timer+=Global._deltaTime;
-		float userExp =((int)Mathf.Lerp(_userExp_, Global._userExp, _userExp_timer));
+		float userExp =((int)Mathf.Lerp(_userExpFrom, Global._userExp, _userExp_timer));
 		
 		// Fraction of the experience needed, shown on the slider and as a truncated percent, e.g.
 		// 0.457 gives "45%".
