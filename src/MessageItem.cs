@@ -124,25 +124,25 @@ public class MessageItem : MonoBehaviour, HSPLine.HSPSendAppLinkMessageCB
         Vector3 pos = _popup._btnYes.transform.localPosition;
         pos.x = 130.0f;
         _popup._btnYes.transform.localPosition = pos;
-        GameObject _btnObj = Object.Instantiate(_popup._btnYes.gameObject) as GameObject;
-        _btnObj.transform.parent = _popup._btnYes.transform.parent;
+        GameObject btnNo = Object.Instantiate(_popup._btnYes.gameObject) as GameObject;
+        btnNo.transform.parent = _popup._btnYes.transform.parent;
         pos.x = -130.0f;
-        _btnObj.transform.localPosition = pos;
-        _btnObj.transform.localScale = Vector3.one;
-        _btnObj.GetComponent<UIButtonPoko>().target = gameObject;
-        _btnObj.GetComponent<UIButtonPoko>().functionName = "PopupSendNo";
-        UISprite _sprite = GetChildUISprite(_btnObj);
+        btnNo.transform.localPosition = pos;
+        btnNo.transform.localScale = Vector3.one;
+        btnNo.GetComponent<UIButtonPoko>().target = gameObject;
+        btnNo.GetComponent<UIButtonPoko>().functionName = "PopupSendNo";
+        UISprite noSprite = GetChildUISprite(btnNo);
         if(Global.systemLanguage == SystemLanguage.Japanese)
         {
             _popup._buttonYes.spriteName = "yes_j";
-            _sprite.spriteName = "no_j";
+            noSprite.spriteName = "no_j";
         }
         else
         {
             _popup._buttonYes.spriteName = "yes_e";
-            _sprite.spriteName = "no_e";
+            noSprite.spriteName = "no_e";
         }
-        _sprite.MakePixelPerfect();
+        noSprite.MakePixelPerfect();
 	}
 
     /// <summary>
@@ -172,32 +172,32 @@ public class MessageItem : MonoBehaviour, HSPLine.HSPSendAppLinkMessageCB
             //お願い
 
             //クローバー贈答返信
-            string _str = string.Empty;
+            string data = string.Empty;
             // Parameters are a comma-prefixed list: ",id,fsno".
-            _str += "," + _data.id.ToString();
-            _str += "," + _data.fsno;
-            CommandManager.instanse.AddCommend("sendrequestback.php", _str, new CommandDelegate(CommandDelegate_RequestBack), true);
+            data += "," + _data.id.ToString();
+            data += "," + _data.fsno;
+            CommandManager.instanse.AddCommend("sendrequestback.php", data, new CommandDelegate(CommandDelegate_RequestBack), true);
         }
         else
         {
             //プレゼント
 
             //クローバー贈答返信
-            string _str = string.Empty;
-            _str += "," + _data.id.ToString();
-            _str += "," + _data.fsno;
+            string data = string.Empty;
+            data += "," + _data.id.ToString();
+            data += "," + _data.fsno;
             
             // With free points enabled the gift reply goes to a different endpoint; the response
             // shape is the same.
             if(Global.fpEnable)
             {
                 //クローバー贈答返信
-                CommandManager.instanse.AddCommend("getsendclover.php", _str, new CommandDelegate(CommandDelegate_CloverGetSend), true);  
+                CommandManager.instanse.AddCommend("getsendclover.php", data, new CommandDelegate(CommandDelegate_CloverGetSend), true);  
             }
             else
             {
                 //クローバー贈答返信
-                CommandManager.instanse.AddCommend("getsendclover_.php", _str, new CommandDelegate(CommandDelegate_CloverGetSend), true);
+                CommandManager.instanse.AddCommend("getsendclover_.php", data, new CommandDelegate(CommandDelegate_CloverGetSend), true);
             }
         }
 	}
@@ -219,26 +219,26 @@ public class MessageItem : MonoBehaviour, HSPLine.HSPSendAppLinkMessageCB
         {
             //お願い
 
-            string _str = "," + _data.id.ToString();
-            CommandManager.instanse.AddCommend("sendrequestnoback.php", _str, new CommandDelegate(CommandDelegate_RequestNoBack), true);
+            string data = "," + _data.id.ToString();
+            CommandManager.instanse.AddCommend("sendrequestnoback.php", data, new CommandDelegate(CommandDelegate_RequestNoBack), true);
         }
         else
         {
             //プレゼント
 
             //クローバー贈答返信
-            string _str = string.Empty;
-            _str += "," + _data.id.ToString();
+            string data = string.Empty;
+            data += "," + _data.id.ToString();
             
             if(Global.fpEnable)
             {
                 //クローバー贈答返信
-                CommandManager.instanse.AddCommend("getclover.php", _str, new CommandDelegate(CommandDelegate_JustGet), true);
+                CommandManager.instanse.AddCommend("getclover.php", data, new CommandDelegate(CommandDelegate_JustGet), true);
             }
             else
             {
                 //クローバー贈答返信
-                CommandManager.instanse.AddCommend("getclover_.php", _str, new CommandDelegate(CommandDelegate_JustGet), true);
+                CommandManager.instanse.AddCommend("getclover_.php", data, new CommandDelegate(CommandDelegate_JustGet), true);
             }
         }
     }
