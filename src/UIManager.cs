@@ -75,23 +75,23 @@ public class UIManager : MonoBehaviour {
 	public void ShowText(string text, Vector3 position, float size, Color color)
 	{
 		GameObject prefab = Resources.Load("Prefab/ScoreText") as GameObject;
-		GameObject obj = NGUITools.AddChild(_uiPanel.gameObject, prefab);
-		obj.transform.position = position;
-		obj.transform.localScale = Vector3.one * size;
+		GameObject textObj = NGUITools.AddChild(_uiPanel.gameObject, prefab);
+		textObj.transform.position = position;
+		textObj.transform.localScale = Vector3.one * size;
 
-		UILabel label = obj.GetComponent<UILabel>();
+		UILabel label = textObj.GetComponent<UILabel>();
 		label.text = text;
 		label.color = color;
 
-		TweenPosition twPos = obj.GetComponent<TweenPosition>();
+		TweenPosition twPos = textObj.GetComponent<TweenPosition>();
 		twPos.delay = 0f;
 		twPos.duration = _textTime;
-		twPos.from = obj.transform.localPosition;
+		twPos.from = textObj.transform.localPosition;
 		twPos.to = twPos.from + Vector3.up * 60f;
 		twPos.Reset();
 		twPos.Play(true);
 
-		TweenColor twColor = obj.GetComponent<TweenColor>();
+		TweenColor twColor = textObj.GetComponent<TweenColor>();
 		twColor.delay = _textTime * 0.5f;
 		twColor.duration = _textTime * 0.5f;
 		twColor.from = color;
@@ -99,7 +99,7 @@ public class UIManager : MonoBehaviour {
 		twColor.Reset();
 		twColor.Play(true);
 
-		Destroy(obj, _textTime);
+		Destroy(textObj, _textTime);
 	}
 
 	/// <summary>
@@ -130,7 +130,6 @@ public class UIManager : MonoBehaviour {
 			return;
 
 		GameObject prefab = Resources.Load("Prefab/PopupPause") as GameObject;
-		GameObject obj = NGUITools.AddChild(TopUIManager.instance._panelTop.gameObject, prefab);
-		_popupPause = obj.GetComponent<PopupPause>();
+		_popupPause = NGUITools.AddChild(TopUIManager.instance._panelTop.gameObject, prefab).GetComponent<PopupPause>();
 	}
 }
