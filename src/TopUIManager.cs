@@ -60,15 +60,16 @@ public class TopUIManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Destroys a window. flag: the window counted itself in PopupBase.sDepthCount when it opened,
-	/// so the count goes down. PopupResult passes false as it leaves the scene, and HideAll follows.
+	/// Destroys a window. counted: the window counted itself in PopupBase.sDepthCount when it
+	/// opened, so the count goes down. PopupResult passes false as it leaves the scene, and HideAll
+	/// follows.
 	/// </summary>
-	public void DestoryWindow(GameObject window, bool flag = true)
+	public void DestoryWindow(GameObject window, bool counted = true)
 	{
 		if(window == null)
 			return;
 		_windows.Remove(window);
-		if(flag && window.GetComponent<PopupBase>() != null && PopupBase.sDepthCount > 0)
+		if(counted && window.GetComponent<PopupBase>() != null && PopupBase.sDepthCount > 0)
 			PopupBase.sDepthCount--;
 		Destroy(window);
 	}
@@ -99,9 +100,9 @@ public class TopUIManager : MonoBehaviour {
 	/// <summary>
 	/// Shows or hides the top bar (gems, cherries, level).
 	/// </summary>
-	public void ShowAll(bool flag)
+	public void ShowAll(bool show)
 	{
-		_topUI.gameObject.SetActiveRecursively(flag);
+		_topUI.gameObject.SetActiveRecursively(show);
 	}
 
 	#endregion
