@@ -61,7 +61,7 @@ public class ItemRank : UnityEngine.MonoBehaviour
 
         private PopupMessage _popup;
 
-        private int sTime;
+        private int shownSecond;
 
         private float hideTimer;
 
@@ -399,9 +399,9 @@ public class ItemRank : UnityEngine.MonoBehaviour
                                 // The label is updated only when the whole second changes, not on
                                 // every frame.
                                 int seconds = (int)UnityEngine.Time.time;
-                                if ((seconds) != (sTime))
+                                if ((seconds) != (shownSecond))
                                 {
-                                        sTime = seconds;
+                                        shownSecond = seconds;
 
                                         textTime.text = GetTime();
                                 }
