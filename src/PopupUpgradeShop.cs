@@ -123,35 +123,35 @@ public class PopupUpgradeShop : PopupBase {
 		_animals[1] = _animal;
 		_trees[1] = _animal.transform.FindChild("tree").GetComponent<UITexture>();
 
-		GameObject obj0 = Instantiate(_animal) as GameObject;
-		obj0.transform.parent = _animal.transform.parent;
-		obj0.transform.localPosition = _animal.transform.localPosition + (Vector3.left * spaceX);
-		_animals[0] = obj0;
-		_trees[0] = obj0.transform.FindChild("tree").GetComponent<UITexture>();
+		GameObject leftAnimal = Instantiate(_animal) as GameObject;
+		leftAnimal.transform.parent = _animal.transform.parent;
+		leftAnimal.transform.localPosition = _animal.transform.localPosition + (Vector3.left * spaceX);
+		_animals[0] = leftAnimal;
+		_trees[0] = leftAnimal.transform.FindChild("tree").GetComponent<UITexture>();
 		_trees[0].mainTexture = Resources.Load("Texture/UpgradeShop/tree1") as Texture;
 
-		GameObject obj2 = Instantiate(_animal) as GameObject;
-		obj2.transform.parent = _animal.transform.parent;
-		obj2.transform.localPosition = _animal.transform.localPosition + (Vector3.right * spaceX);
-		_animals[2] = obj2;
-		_trees[2] = obj2.transform.FindChild("tree").GetComponent<UITexture>();
+		GameObject rightAnimal = Instantiate(_animal) as GameObject;
+		rightAnimal.transform.parent = _animal.transform.parent;
+		rightAnimal.transform.localPosition = _animal.transform.localPosition + (Vector3.right * spaceX);
+		_animals[2] = rightAnimal;
+		_trees[2] = rightAnimal.transform.FindChild("tree").GetComponent<UITexture>();
 		_trees[2].mainTexture = Resources.Load("Texture/UpgradeShop/tree3") as Texture;
 
 		_animalBtnText = new UISprite[_animals.Length];
 		_animalBtnText[1] = _btnAnimal.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
 		_btnAnimal.GetComponent<UIButtonPoko>().functionName = "Btn2";
 
-		GameObject obj = Instantiate(_btnAnimal) as GameObject;
-		obj.transform.parent = _btnAnimal.transform.parent;
-		obj.transform.localPosition = _btnAnimal.transform.localPosition + Vector3.left * spaceX;
-		_animalBtnText[0] = obj.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
-		obj.GetComponent<UIButtonPoko>().functionName = "Btn1";
+		GameObject btnClone = Instantiate(_btnAnimal) as GameObject;
+		btnClone.transform.parent = _btnAnimal.transform.parent;
+		btnClone.transform.localPosition = _btnAnimal.transform.localPosition + Vector3.left * spaceX;
+		_animalBtnText[0] = btnClone.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
+		btnClone.GetComponent<UIButtonPoko>().functionName = "Btn1";
 
-		obj = Instantiate(_btnAnimal) as GameObject;
-		obj.transform.parent = _btnAnimal.transform.parent;
-		obj.transform.localPosition = _btnAnimal.transform.localPosition + Vector3.right * spaceX;
-		_animalBtnText[2] = obj.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
-		obj.GetComponent<UIButtonPoko>().functionName = "Btn3";
+		btnClone = Instantiate(_btnAnimal) as GameObject;
+		btnClone.transform.parent = _btnAnimal.transform.parent;
+		btnClone.transform.localPosition = _btnAnimal.transform.localPosition + Vector3.right * spaceX;
+		_animalBtnText[2] = btnClone.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
+		btnClone.GetComponent<UIButtonPoko>().functionName = "Btn3";
 
 	}
 
@@ -280,9 +280,9 @@ public class PopupUpgradeShop : PopupBase {
 			_blockAttackBg.color = new Color(0.8f, 0.8f, 0.8f);
 			// The upgrade button sits two parents above the cherry icon. Disabling its collider
 			// stops further upgrade taps at max level.
-			UIButtonPoko but = _blockAttackCherry.transform.parent.parent.GetComponent<UIButtonPoko>();
-			but.bLoopAnimation = false;
-			but.collider.enabled = false;
+			UIButtonPoko upgradeButton = _blockAttackCherry.transform.parent.parent.GetComponent<UIButtonPoko>();
+			upgradeButton.bLoopAnimation = false;
+			upgradeButton.collider.enabled = false;
 
 		}else{
 		// 次のレベルのコストを表示
@@ -355,8 +355,8 @@ public class PopupUpgradeShop : PopupBase {
 			// The free icon is cloned from the cherry icon once and reused. Update wiggles it
 			// sideways by up to 3 units.
 			if(_summonsFreeIcon == null) {
-				GameObject obj = Instantiate(_summonsCherry.gameObject) as GameObject;
-				_summonsFreeIcon = obj.GetComponent<UISprite>();
+				GameObject freeIcon = Instantiate(_summonsCherry.gameObject) as GameObject;
+				_summonsFreeIcon = freeIcon.GetComponent<UISprite>();
 				_summonsFreeIcon.transform.parent = _summonsCherry.transform.parent;
 				Vector3 pos = _summonsCherry.transform.localPosition;
 				pos.x = 0;
@@ -384,7 +384,7 @@ public class PopupUpgradeShop : PopupBase {
 
 		// Only the first locked slot can be bought. Every locked slot after it is greyed out and
 		// its collider is turned off, so slots open in order.
-		bool slotLock = true;
+		bool canOpenSlot = true;
 
 		if(eventSprite != null) {
 			// DestroyImmediate removes the old badge at once, before the loop below may clone a
@@ -404,7 +404,7 @@ public class PopupUpgradeShop : PopupBase {
 				_animalBtnText[j].spriteName = "open_e";
 				}
 
-				if(!slotLock) {
+				if(!canOpenSlot) {
 					_animalBtnText[j].color = new Color(0.5f, 0.5f, 0.5f);
 					_animalBtnText[j].transform.parent.FindChild("Background").GetComponent<UISprite>().color = new Color(0.5f, 0.5f, 0.5f);
 					_animalBtnText[j].transform.parent.parent.collider.enabled = false;
@@ -428,34 +428,34 @@ public class PopupUpgradeShop : PopupBase {
 					}
 				}
 				_animals[j].SetActiveRecursively(false);
-				slotLock = false;
+				canOpenSlot = false;
 			}else
 			{
 				_animals[j].SetActiveRecursively(true);
 				UITexture tex = _animals[j].transform.FindChild("animal").GetComponent<UITexture>();
 				GameObject shadow = _animals[j].transform.FindChild("shadow").gameObject;
 				int index = 0;
-				bool isDirty = false;
+				bool foundAnimal = false;
 				// The stored index counts every entry of _animalLevelData, including ones skipped
 				// here. The first owned animal assigned to the slot wins.
-				foreach(AnimalInfo i in Global.instanse._animalLevelData) {
-					if(i._upgrade > 0 && i._slot == j) {
+				foreach(AnimalInfo info in Global.instanse._animalLevelData) {
+					if(info._upgrade > 0 && info._slot == j) {
 						shadow.active = true;
 						tex.material = null;
-						tex.mainTexture = Resources.Load("Texture/Animal/" + i._type.ToString()) as Texture;
+						tex.mainTexture = Resources.Load("Texture/Animal/" + info._type.ToString()) as Texture;
 						tex.MakePixelPerfect();
 						// MakePixelPerfect resets the scale, so the 80% shrink has to come after
 						// it.
 						tex.cachedTransform.localScale *= 0.8f;
-						tex.cachedTransform.localPosition = new Vector3(i._offsetX, 20, -5.0f);
+						tex.cachedTransform.localPosition = new Vector3(info._offsetX, 20, -5.0f);
 						TweenPosition tp = tex.GetComponent<TweenPosition>();
 						// blockType caches what each slot last showed, so the drop-in tween plays
 						// only when the animal changes. It is reset to eNone when the slot
 						// empties, so re-equipping the same animal animates again.
-						if(blockType[j] != i._type) {
-							blockType[j] = i._type;
-							tp.to = new Vector3(i._offsetX, 20, -5.0f);
-							tp.from = new Vector3(i._offsetX, 100, -5.0f);
+						if(blockType[j] != info._type) {
+							blockType[j] = info._type;
+							tp.to = new Vector3(info._offsetX, 20, -5.0f);
+							tp.from = new Vector3(info._offsetX, 100, -5.0f);
 							tp.Reset();
 							tp.Play(true);
 						}else
@@ -463,13 +463,13 @@ public class PopupUpgradeShop : PopupBase {
 							tp.enabled = false;
 						}
 						Global.instanse._animalSlotData[j]._index = index;
-						isDirty = true;
+						foundAnimal = true;
 						break;
 					}
 					index++;
 				}
 
-				if(!isDirty) {
+				if(!foundAnimal) {
 					blockType[j] = BlockType.eNone;
 					shadow.active = false;
 					tex.gameObject.active = false;
@@ -632,9 +632,9 @@ public class PopupUpgradeShop : PopupBase {
 			// ここには来ない
 		}else
 		if(blockCost <= Global._allCherryCount) {
-			string p = string.Empty;
-			p += "," + blockCost;
-			CommandManager.instanse.AddCommend("upatkb.php", p, CommandDelegate_UpgradeBlock, true);
+			string post = string.Empty;
+			post += "," + blockCost;
+			CommandManager.instanse.AddCommend("upatkb.php", post, CommandDelegate_UpgradeBlock, true);
 		}else{
 			TopUIManager.instance.OpenCherryEmpty();
 		}
@@ -703,14 +703,14 @@ public class PopupUpgradeShop : PopupBase {
 		// zero. Locked slots offer the slot purchase.
 		if(Global._slotCount > in_index) {
 
-			bool anyAnimalDirty = false;
+			bool anyAnimalOwned = false;
 			foreach(AnimalInfo info in Global.instanse._animalLevelDataOrder) {
 				if(info._upgrade > 0) {
-					anyAnimalDirty = true;
+					anyAnimalOwned = true;
 					break;
 				}
 			}
-			if(anyAnimalDirty) {
+			if(anyAnimalOwned) {
 				TopUIManager.instance.OpenAnimalListSelectWindow();
 			}else{
 				TopUIManager.instance.OpenPopupMessage(
@@ -749,18 +749,18 @@ public class PopupUpgradeShop : PopupBase {
 	void PopupSlotOpen()
 	{
 		if(Global._gemCount >= Global.GetSlotPrice()) {
-			string p = string.Empty;
+			string post = string.Empty;
 
 			// Platform flag sent with the slot purchase: J0 on iPhone, J1 elsewhere.
 			if(Application.platform == RuntimePlatform.IPhonePlayer) {
-				p += ",J0";
+				post += ",J0";
 			}
 			else
 			{
-				p += ",J1";
+				post += ",J1";
 			}
-			p += ","+Global.GetSlotPrice().ToString();
-			CommandManager.instanse.AddCommend("addslot.php",p, CommandDelegate_OpenSlot,true);
+			post += ","+Global.GetSlotPrice().ToString();
+			CommandManager.instanse.AddCommend("addslot.php",post, CommandDelegate_OpenSlot,true);
 
 		}else{
 			TopUIManager.instance.OpenGemEmpty();
