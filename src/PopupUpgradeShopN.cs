@@ -79,26 +79,26 @@ public class PopupUpgradeShopN : PopupBase
 			}
 		}
 
-		float elapsed = 175;
+		float spaceX = 175;
 		
 		// Slot 1 reuses the scene object itself; slots 0 and 2 are clones placed 175 units to its
 		// left and right, so only indices 0 to 2 get animals and trees here.
 		_animals[1] = _animal;
 		_trees[1] = _animal.transform.FindChild("tree").GetComponent<UITexture>();
 		
-		GameObject _animal1 = Instantiate(_animal) as GameObject;
-		_animal1.transform.parent = _animal.transform.parent;
-		_animal1.transform.localPosition = _animal.transform.localPosition + (Vector3.left*elapsed);
-		_animals[0] = _animal1;
-		_trees[0] = _animal1.transform.FindChild("tree").GetComponent<UITexture>();
+		GameObject leftAnimal = Instantiate(_animal) as GameObject;
+		leftAnimal.transform.parent = _animal.transform.parent;
+		leftAnimal.transform.localPosition = _animal.transform.localPosition + (Vector3.left*spaceX);
+		_animals[0] = leftAnimal;
+		_trees[0] = leftAnimal.transform.FindChild("tree").GetComponent<UITexture>();
 		_trees[0].mainTexture =Resources.Load("Texture/UpgradeShop/tree1") as Texture;
 
 
-		GameObject _animal2 = Instantiate(_animal) as GameObject;
-		_animal2.transform.parent = _animal.transform.parent;
-		_animal2.transform.localPosition = _animal.transform.localPosition + (Vector3.right*elapsed);
-		_animals[2] = _animal2;
-		_trees[2] = _animal2.transform.FindChild("tree").GetComponent<UITexture>();
+		GameObject rightAnimal = Instantiate(_animal) as GameObject;
+		rightAnimal.transform.parent = _animal.transform.parent;
+		rightAnimal.transform.localPosition = _animal.transform.localPosition + (Vector3.right*spaceX);
+		_animals[2] = rightAnimal;
+		_trees[2] = rightAnimal.transform.FindChild("tree").GetComponent<UITexture>();
 		_trees[2].mainTexture =Resources.Load("Texture/UpgradeShop/tree3") as Texture;
 
 		
@@ -108,19 +108,19 @@ public class PopupUpgradeShopN : PopupBase
 		// calling Btn(0), Btn(1) and Btn(2).
 		_btnAnimal.GetComponent<UIButtonPoko>().functionName = "Btn2";
 		
-		GameObject _btnAnimal1 = Instantiate(_btnAnimal) as GameObject;
-		_btnAnimal1.transform.parent = _btnAnimal.transform.parent;
-		_btnAnimal1.transform.localPosition = _btnAnimal.transform.localPosition + (Vector3.left*elapsed);
-		_animalBtnText[0] = _btnAnimal1.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
-		_btnAnimal1.GetComponent<UIButtonPoko>().functionName = "Btn1";
+		GameObject leftBtn = Instantiate(_btnAnimal) as GameObject;
+		leftBtn.transform.parent = _btnAnimal.transform.parent;
+		leftBtn.transform.localPosition = _btnAnimal.transform.localPosition + (Vector3.left*spaceX);
+		_animalBtnText[0] = leftBtn.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
+		leftBtn.GetComponent<UIButtonPoko>().functionName = "Btn1";
 
 
 
-		GameObject _btnAnimal2 = Instantiate(_btnAnimal) as GameObject;
-		_btnAnimal2.transform.parent = _btnAnimal.transform.parent;
-		_btnAnimal2.transform.localPosition = _btnAnimal.transform.localPosition + (Vector3.right*elapsed);
-		_animalBtnText[2] = _btnAnimal2.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
-		_btnAnimal2.GetComponent<UIButtonPoko>().functionName = "Btn3";
+		GameObject rightBtn = Instantiate(_btnAnimal) as GameObject;
+		rightBtn.transform.parent = _btnAnimal.transform.parent;
+		rightBtn.transform.localPosition = _btnAnimal.transform.localPosition + (Vector3.right*spaceX);
+		_animalBtnText[2] = rightBtn.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>();
+		rightBtn.GetComponent<UIButtonPoko>().functionName = "Btn3";
 		
 	}
 	
@@ -169,7 +169,7 @@ public class PopupUpgradeShopN : PopupBase
 		if(ViewRank._instance != null)
 		    ViewRank._instance.transform.localPosition = new Vector3(3000,-38,0);
 		
-		GameObject _AnimalListItem = (GameObject)Resources.Load("Prefab/AnimalListItemN");
+		GameObject itemPrefab = (GameObject)Resources.Load("Prefab/AnimalListItemN");
 		
         //------------------------
         //実際に生成する個数調整
@@ -191,7 +191,7 @@ public class PopupUpgradeShopN : PopupBase
             {
                 break;
             }
-            GameObject clone = NGUITools.AddChild(_grid.gameObject, _AnimalListItem);
+            GameObject clone = NGUITools.AddChild(_grid.gameObject, itemPrefab);
             AnimalListItem item = clone.transform.FindChild("Line" + 1).GetComponent<AnimalListItem>() as AnimalListItem;
             item._waitFrame = j;
             _itemList_.Add(item);
@@ -213,56 +213,56 @@ public class PopupUpgradeShopN : PopupBase
             }
 
         }
-        int _count = 0;
-		// _count follows the creation order, so the n-th qualifying animal fills the n-th list
+        int count = 0;
+		// count follows the creation order, so the n-th qualifying animal fills the n-th list
 		// item.
 		foreach(AnimalInfo info in Global.instanse._animalLevelDataOrder)
 		{
             if (info._open || info._upgrade > 0)
             {
-                _itemList_[_count]._index = info._orderHelpIndex;
+                _itemList_[count]._index = info._orderHelpIndex;
 
 
                 if (info._class == 4)
                 {
-                    _itemList_[_count]._bg.spriteName = "animalListBg" + info._class;
+                    _itemList_[count]._bg.spriteName = "animalListBg" + info._class;
                 }
                 else
                 {
-                    _itemList_[_count]._bg.spriteName = "animalListBg" + info._class;
+                    _itemList_[count]._bg.spriteName = "animalListBg" + info._class;
                 }
-                _itemList_[_count]._bg.MakePixelPerfect();
+                _itemList_[count]._bg.MakePixelPerfect();
 
-                _itemList_[_count]._animalName.text = Global.instanse.GetString(EString.eList_Animal + info._orderHelpIndex);
+                _itemList_[count]._animalName.text = Global.instanse.GetString(EString.eList_Animal + info._orderHelpIndex);
                 // A free animal has no gem icon, and only bear types keep the gift box. Bear 1
                 // keeps the prefab's default texture.
                 if (info._cost <= 0)
                 {
-                    DestroyImmediate(_itemList_[_count]._gem);
+                    DestroyImmediate(_itemList_[count]._gem);
                 }
                 if (info._type == BlockType.blockBear1 || info._type == BlockType.blockBear2 || info._type == BlockType.blockBear3)
                 {
                     if (info._type == BlockType.blockBear2)
                     {
-                        _itemList_[_count]._gift.material = null;
-                        _itemList_[_count]._gift.mainTexture = Resources.Load("Texture/giftBox2") as Texture2D;
+                        _itemList_[count]._gift.material = null;
+                        _itemList_[count]._gift.mainTexture = Resources.Load("Texture/giftBox2") as Texture2D;
 
                     }
                     else if (info._type == BlockType.blockBear3)
                     {
-                        _itemList_[_count]._gift.material = null;
-                        _itemList_[_count]._gift.mainTexture = Resources.Load("Texture/giftBox3") as Texture2D;
+                        _itemList_[count]._gift.material = null;
+                        _itemList_[count]._gift.mainTexture = Resources.Load("Texture/giftBox3") as Texture2D;
 
                     }
                    
                 }
                 else
                 {
-                    DestroyImmediate(_itemList_[_count]._gift);
+                    DestroyImmediate(_itemList_[count]._gift);
                 }
 
 
-                _count++;
+                count++;
             }
 		}
         Reflesh();
@@ -304,25 +304,25 @@ public class PopupUpgradeShopN : PopupBase
     public static string GetAnimalInfoString(AnimalInfo in_info,bool in_dark = false)
     {
         string baseInfo = null;
-        string _strProperty = in_info._property.ToString();
+        string strProperty = in_info._property.ToString();
 
         if (Global.systemLanguage == SystemLanguage.Japanese)
         {
             if (in_info._property == AnimalProperty.CHERRY)
             {
-                _strProperty = "チェリー";
+                strProperty = "チェリー";
             }
             else if (in_info._property == AnimalProperty.BOMB)
             {
-                _strProperty = "爆彈";
+                strProperty = "爆彈";
             }
             else if (in_info._property == AnimalProperty.POISON)
             {
-                _strProperty = "ポイズン";
+                strProperty = "ポイズン";
             }
             else
             {
-                _strProperty = "一般";
+                strProperty = "一般";
             }
         }
 
@@ -343,13 +343,13 @@ public class PopupUpgradeShopN : PopupBase
                 if (in_info._property == AnimalProperty.CHERRY)
                 {
                     setTmp = baseInfo;
-                    setTmp += "\n[CC8800]" + _strProperty + "  [CCCCCC]" + in_info._propertyPower*10;
+                    setTmp += "\n[CC8800]" + strProperty + "  [CCCCCC]" + in_info._propertyPower*10;
                     baseInfo = setTmp;
                 }
                 else
                 {
                     setTmp = baseInfo;
-                    setTmp += "\n[CC8800]" + _strProperty + "  [CCCCCC]" + in_info._propertyPower;
+                    setTmp += "\n[CC8800]" + strProperty + "  [CCCCCC]" + in_info._propertyPower;
                     baseInfo = setTmp;
                 }
             }
@@ -370,13 +370,13 @@ public class PopupUpgradeShopN : PopupBase
                 if (in_info._property == AnimalProperty.CHERRY)
                 {
                     setTmp = baseInfo;
-                    setTmp += "\n[FFBB00]" + _strProperty + "  [FFFFFF]" + in_info._propertyPower * 10;
+                    setTmp += "\n[FFBB00]" + strProperty + "  [FFFFFF]" + in_info._propertyPower * 10;
                     baseInfo = setTmp;
                 }
                 else
                 {
                     setTmp = baseInfo;
-                    setTmp += "\n[FFBB00]" + _strProperty + "  [FFFFFF]" + in_info._propertyPower;
+                    setTmp += "\n[FFBB00]" + strProperty + "  [FFFFFF]" + in_info._propertyPower;
                     baseInfo = setTmp;
                 }
             }
@@ -392,8 +392,8 @@ public class PopupUpgradeShopN : PopupBase
             // summon is free and restored when it is not.
             if (_summonsFreeIcon == null)
             {
-                GameObject p = Instantiate(_summonsCherry.gameObject) as GameObject;
-                _summonsFreeIcon = p.GetComponent<UISprite>();
+                GameObject freeIcon = Instantiate(_summonsCherry.gameObject) as GameObject;
+                _summonsFreeIcon = freeIcon.GetComponent<UISprite>();
                 _summonsFreeIcon.transform.parent = _summonsCherry.transform.parent;
                 Vector3 pos = _summonsCherry.transform.localPosition;
                 pos.x = 0;
@@ -425,7 +425,7 @@ public class PopupUpgradeShopN : PopupBase
 	{
         RefleshEventSummon();
 
-		bool _animalEnable = true;
+		bool canOpenSlot = true;
 
         // Only one event badge exists at a time. The old one is removed before the slots are
         // rebuilt.
@@ -451,7 +451,7 @@ public class PopupUpgradeShopN : PopupBase
                 }
                 // Only the first locked slot can be bought. Every later locked slot is greyed out
                 // and loses its collider.
-                if (!_animalEnable)
+                if (!canOpenSlot)
                 {  // オープンできない
                     _animalBtnText[i].color = new Color(.5f, .5f, .5f);
                     _animalBtnText[i].transform.parent.FindChild("Background").
@@ -482,7 +482,7 @@ public class PopupUpgradeShopN : PopupBase
                     }
                 }
                 _animals[i].SetActiveRecursively(false);
-                _animalEnable = false;
+                canOpenSlot = false;
                 
             }
             else
@@ -490,9 +490,9 @@ public class PopupUpgradeShopN : PopupBase
                 _animals[i].SetActiveRecursively(true);
                 UITexture tex = _animals[i].transform.FindChild("animal").GetComponent<UITexture>();
                 GameObject texShadow = _animals[i].transform.FindChild("shadow").gameObject;
-                int _count = 0;
-                bool isFindAnimal = false;
-                // _count is the position in _animalLevelData, not in the ordered list.
+                int index = 0;
+                bool foundAnimal = false;
+                // index is the position in _animalLevelData, not in the ordered list.
                 // CommandDelegate_Out indexes _animalLevelData with this value.
                 foreach (AnimalInfo info in Global.instanse._animalLevelData)
                 {
@@ -519,13 +519,13 @@ public class PopupUpgradeShopN : PopupBase
                         {
                             tp.enabled = false;
                         }
-                        Global.instanse._animalSlotData[i]._index = _count;
-                        isFindAnimal = true;
+                        Global.instanse._animalSlotData[i]._index = index;
+                        foundAnimal = true;
                         break;
                     }
-                    _count++;
+                    index++;
                 }
-                if (!isFindAnimal)
+                if (!foundAnimal)
                 {
                     blockType[i] = BlockType.eNone;
                     texShadow.active = false;
@@ -547,8 +547,8 @@ public class PopupUpgradeShopN : PopupBase
                     slotOpen[i] = true;
                     _trees[i].color = Color.clear;
                     _trees[i].GetComponent<TweenColor>().Play(true);
-                    AudioClip _ac = Resources.Load("Audio/fanfare_S") as AudioClip;
-                    Global.AudioPlay(_ac);
+                    AudioClip sound = Resources.Load("Audio/fanfare_S") as AudioClip;
+                    Global.AudioPlay(sound);
                 }
             }
             _animalBtnText[i].MakePixelPerfect();
@@ -558,10 +558,10 @@ public class PopupUpgradeShopN : PopupBase
 	private void Update () {	
 	    if(_summonsFreeIcon != null)
 	    {
-	        Vector3 _pos = _summonsFreeIcon.cachedTransform.localPosition;
+	        Vector3 pos = _summonsFreeIcon.cachedTransform.localPosition;
 	        // Wobbles the free icon by ±3 units horizontally.
-	        _pos.x = Mathf.Sin(Time.time*10)*3;
-	        _summonsFreeIcon.cachedTransform.localPosition = _pos;
+	        pos.x = Mathf.Sin(Time.time*10)*3;
+	        _summonsFreeIcon.cachedTransform.localPosition = pos;
 	    }
 	}
 
@@ -573,16 +573,16 @@ public class PopupUpgradeShopN : PopupBase
 	}
 	private void BtnBlockUpgradeQuestion()
 	{
-	    PopupHelp _p = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>() as PopupHelp;
-	    _p._textData = EString.eHelp_BlockUpgrade;
-	    _p._imageData = "Texture/helpBlock";
+	    PopupHelp popup = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>() as PopupHelp;
+	    popup._textData = EString.eHelp_BlockUpgrade;
+	    popup._imageData = "Texture/helpBlock";
 	}
 	private void BtnAnimalUpgradeQuestion()
 	{
 		
-	    PopupHelp _p = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>() as PopupHelp;
-	    _p._textData = EString.eHelp_Animal;
-	    _p._imageData = "Texture/helpAnimal";
+	    PopupHelp popup = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>() as PopupHelp;
+	    popup._textData = EString.eHelp_Animal;
+	    popup._imageData = "Texture/helpAnimal";
 	}
     private void BtnSummons()
     {
@@ -628,16 +628,16 @@ public class PopupUpgradeShopN : PopupBase
 		// A locked slot opens the buy prompt instead.
 		if(Global._slotCount > in_index)
 		{
-			bool _animalCheck = false;
+			bool anyAnimalOwned = false;
 			foreach(AnimalInfo i_info in Global.instanse._animalLevelDataOrder)
 			{
                 if (i_info._upgrade > 0)
 				{
-                    _animalCheck = true;
+                    anyAnimalOwned = true;
 					break;
 				}
 			}
-			if(_animalCheck)
+			if(anyAnimalOwned)
 			{
 			    TopUIManager.instance.OpenAnimalListSelectWindow();
 			}
@@ -676,18 +676,18 @@ public class PopupUpgradeShopN : PopupBase
         // Gems are deducted locally only after the server confirms.
         if (Global._gemCount >= Global.GetSlotPrice())
 		{
-			string buildin = string.Empty;
+			string post = string.Empty;
 	        if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
-				buildin += ",J0";
+				post += ",J0";
 			}
 			else
 			{
-				buildin += ",J1";
+				post += ",J1";
 			}
 				
-            buildin += "," + Global.GetSlotPrice().ToString();
-            CommandManager.instanse.AddCommend("addslot.php",buildin, new CommandDelegate(CommandDelegate_OpenSlot), true);
+            post += "," + Global.GetSlotPrice().ToString();
+            CommandManager.instanse.AddCommend("addslot.php",post, new CommandDelegate(CommandDelegate_OpenSlot), true);
 				
 		}
 		else
