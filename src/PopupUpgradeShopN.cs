@@ -192,7 +192,7 @@ public class PopupUpgradeShopN : PopupBase
                 break;
             }
             GameObject clone = NGUITools.AddChild(_grid.gameObject, itemPrefab);
-            AnimalListItem item = clone.transform.FindChild("Line" + 1).GetComponent<AnimalListItem>() as AnimalListItem;
+            AnimalListItem item = clone.transform.FindChild("Line" + 1).GetComponent<AnimalListItem>();
             item._waitFrame = j;
             _itemList_.Add(item);
             createNum--;
@@ -202,7 +202,7 @@ public class PopupUpgradeShopN : PopupBase
                 {
                     break;
                 }
-                AnimalListItem item2 = NGUITools.AddChild(clone.gameObject, item.gameObject).GetComponent<AnimalListItem>() as AnimalListItem;
+                AnimalListItem item2 = NGUITools.AddChild(clone.gameObject, item.gameObject).GetComponent<AnimalListItem>();
                 _itemList_.Add(item2);
 
                 // Entries sit in 4 columns, 140 apart, and 2 rows, 196 apart. For example, i = 5
@@ -326,7 +326,6 @@ public class PopupUpgradeShopN : PopupBase
             }
         }
 
-        string setTmp;
         if (in_dark)
         {
             if (Global.systemLanguage == SystemLanguage.Japanese)
@@ -342,15 +341,11 @@ public class PopupUpgradeShopN : PopupBase
             {
                 if (in_info._property == AnimalProperty.CHERRY)
                 {
-                    setTmp = baseInfo;
-                    setTmp += "\n[CC8800]" + strProperty + "  [CCCCCC]" + in_info._propertyPower*10;
-                    baseInfo = setTmp;
+                    baseInfo += "\n[CC8800]" + strProperty + "  [CCCCCC]" + in_info._propertyPower*10;
                 }
                 else
                 {
-                    setTmp = baseInfo;
-                    setTmp += "\n[CC8800]" + strProperty + "  [CCCCCC]" + in_info._propertyPower;
-                    baseInfo = setTmp;
+                    baseInfo += "\n[CC8800]" + strProperty + "  [CCCCCC]" + in_info._propertyPower;
                 }
             }
         }
@@ -369,15 +364,11 @@ public class PopupUpgradeShopN : PopupBase
             {
                 if (in_info._property == AnimalProperty.CHERRY)
                 {
-                    setTmp = baseInfo;
-                    setTmp += "\n[FFBB00]" + strProperty + "  [FFFFFF]" + in_info._propertyPower * 10;
-                    baseInfo = setTmp;
+                    baseInfo += "\n[FFBB00]" + strProperty + "  [FFFFFF]" + in_info._propertyPower * 10;
                 }
                 else
                 {
-                    setTmp = baseInfo;
-                    setTmp += "\n[FFBB00]" + strProperty + "  [FFFFFF]" + in_info._propertyPower;
-                    baseInfo = setTmp;
+                    baseInfo += "\n[FFBB00]" + strProperty + "  [FFFFFF]" + in_info._propertyPower;
                 }
             }
         }
@@ -573,14 +564,14 @@ public class PopupUpgradeShopN : PopupBase
 	}
 	private void BtnBlockUpgradeQuestion()
 	{
-	    PopupHelp popup = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>() as PopupHelp;
+	    PopupHelp popup = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>();
 	    popup._textData = EString.eHelp_BlockUpgrade;
 	    popup._imageData = "Texture/helpBlock";
 	}
 	private void BtnAnimalUpgradeQuestion()
 	{
 		
-	    PopupHelp popup = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>() as PopupHelp;
+	    PopupHelp popup = TopUIManager.instance.OpenPopupHelp().GetComponent<PopupHelp>();
 	    popup._textData = EString.eHelp_Animal;
 	    popup._imageData = "Texture/helpAnimal";
 	}
@@ -650,7 +641,7 @@ public class PopupUpgradeShopN : PopupBase
 		{
 				// The prompt is not closed automatically on Yes. It stays open until the server
 				// reply calls ActionEnd, or until PopupSlotOpen closes it when gems are short.
-				_popup = TopUIManager.instance.OpenPopupMessage("OPEN SLOT", Global.instanse.GetString(EString.eMessageBox_SlotOpen),BoxType.eImageText_Buy,"SlotOpen",false) as PopupMessage;
+				_popup = TopUIManager.instance.OpenPopupMessage("OPEN SLOT", Global.instanse.GetString(EString.eMessageBox_SlotOpen),BoxType.eImageText_Buy,"SlotOpen",false);
 				_popup._autoYesDestroy = false;
 				_popup.receiveObj = gameObject;
 				_popup.functionYes = "PopupSlotOpen";
