@@ -36,7 +36,7 @@ public class PopupEquip : PopupBase {
 
 
 
-	private int bBuySlot;
+	private int buySlotResult;
 	private bool bSetAnimal;//召喚処理がすべて終了したかチェック
 	
 	/// <summary>
@@ -159,16 +159,16 @@ public class PopupEquip : PopupBase {
 	public static string GetAnimalInfoString(AnimalInfo in_info, bool in_dark = false) {
 
 		string str = null;//表示する文字
-		string prope = in_info._property.ToString();//日本語だったら特殊属性を日本語に変更する
+		string strProperty = in_info._property.ToString();//日本語だったら特殊属性を日本語に変更する
 		if (Global.systemLanguage == SystemLanguage.Japanese) {//日本語だったら特殊属性を日本語に変更
 			if (in_info._property == AnimalProperty.CHERRY) {
-				prope = "チェリー";
+				strProperty = "チェリー";
 			} else if (in_info._property == AnimalProperty.BOMB) {
-				prope = "爆彈";
+				strProperty = "爆彈";
 			} else if (in_info._property == AnimalProperty.POISON) {
-				prope = "ポイズン";
+				strProperty = "ポイズン";
 			} else {
-				prope = "一般";
+				strProperty = "一般";
 			}//if
 		}//if
 		
@@ -185,9 +185,9 @@ public class PopupEquip : PopupBase {
 			// _propertyPower of 3 reads as 30.
 			if (in_info._property > 0) {				// 特殊属性持ち
 				if (in_info._property == AnimalProperty.CHERRY) {
-					str += ("\n" + "[CC8800]" + prope + "  [CCCCCC]" + (in_info._propertyPower * 10));
+					str += ("\n" + "[CC8800]" + strProperty + "  [CCCCCC]" + (in_info._propertyPower * 10));
 				}else{
-					str += ("\n" + "[CC8800]" + prope + "  [CCCCCC]" + (in_info._propertyPower));
+					str += ("\n" + "[CC8800]" + strProperty + "  [CCCCCC]" + (in_info._propertyPower));
 				}//if
 			}//if
 			
@@ -201,9 +201,9 @@ public class PopupEquip : PopupBase {
 			
 			if (in_info._property > 0) {				// 特殊属性持ち
 				if (in_info._property == AnimalProperty.CHERRY) {
-					str += ("\n" + "[FFBB00]" + prope + "  [FFFFFF]" + (in_info._propertyPower * 10));
+					str += ("\n" + "[FFBB00]" + strProperty + "  [FFFFFF]" + (in_info._propertyPower * 10));
 				}else{
-					str += ("\n" + "[FFBB00]" + prope + "  [FFFFFF]" + (in_info._propertyPower));
+					str += ("\n" + "[FFBB00]" + strProperty + "  [FFFFFF]" + (in_info._propertyPower));
 				}//if			
 			}//if
 			
@@ -216,8 +216,8 @@ public class PopupEquip : PopupBase {
 
 		
 		// ロックブロック対応
-	bool block = true;
-		if (TutorialMenu._tutorial) block = false;
+	bool canOpenSlot = true;
+		if (TutorialMenu._tutorial) canOpenSlot = false;
 
 
 
@@ -236,7 +236,7 @@ public class PopupEquip : PopupBase {
 				}
 				
 				// ロックブロック対応
-				if (!block) {
+				if (!canOpenSlot) {
 					_animalBtnText[i].color = new Color(0.5f, 0.5f, 0.5f);
 					_animalBtnText[i].transform.parent.FindChild("Background").GetComponent<UISprite>().color = new Color(0.5f, 0.5f, 0.5f);
 					_animalBtnText[i].transform.parent.parent.collider.enabled = false;
@@ -246,16 +246,16 @@ public class PopupEquip : PopupBase {
 					_animalBtnText[i].transform.parent.parent.collider.enabled = true;
 				}
 				_animals[i].SetActiveRecursively(false);
-				block = false;
+				canOpenSlot = false;
 
 			} else {//開けたスロット
 				_animals[i].SetActiveRecursively(true);
 				UITexture texObj		= _animals[i].transform.FindChild("animal").GetComponent<UITexture>();
-				int ii = 0;
-				bool f = false;
+				int index = 0;
+				bool foundAnimal = false;
 				foreach (var data in Global.instanse._animalLevelData) {
 					// Only hatched animals (_upgrade above zero) whose _slot matches count; the
-					// first match wins, and ii is that entry's index in _animalLevelData.
+					// first match wins, and index is that entry's index in _animalLevelData.
 					if (data._upgrade > 0 && data._slot == i) {				// 孵化済み
 						texObj.material = null;
 						texObj.mainTexture	 = Resources.Load("Texture/Animal/" + data._type.ToString()) as Texture;
@@ -276,7 +276,7 @@ public class PopupEquip : PopupBase {
 							twPos.enabled = false;
 						}
 
-						Global.instanse._animalSlotData[i]._index = ii;
+						Global.instanse._animalSlotData[i]._index = index;
 						_powerCount[i].text = PopupUpgradeShop.GetAnimalInfoString(data, false);//パワー数
 						
 						//属性がつくと背景を大きくする
@@ -287,14 +287,14 @@ public class PopupEquip : PopupBase {
 							_powerCount[i].transform.localPosition = new Vector3(_powerCount[i].transform.localPosition.x, -7, _powerCount[i].transform.localPosition.z);
 						}
 						
-						f = true;
+						foundAnimal = true;
 						break;
 					}//if
-					++ii;
+					++index;
 				}//foreach
 				
 				// 見つからなかった場合
-				if (!f) {
+				if (!foundAnimal) {
 					// Resetting the type means the drop tween plays again when an animal is next
 					// placed here.
 					blockType[i] = BlockType.eNone;
@@ -530,7 +530,7 @@ public class PopupEquip : PopupBase {
 	IEnumerator CoBuySlot () {
 		
 		// スロットを購入する
-		bBuySlot = 0;
+		buySlotResult = 0;
 		bSetAnimal = false;
 		{
 			
@@ -546,8 +546,8 @@ public class PopupEquip : PopupBase {
 		// どっちかが返し終わるまで待つ
 		while (true) {
 			// -1 ends the coroutine, so no animal is placed after a failed purchase.
-			if (bBuySlot == -1) {				yield break;			}
-			if (bBuySlot == 1)				break;
+			if (buySlotResult == -1) {				yield break;			}
+			if (buySlotResult == 1)				break;
 			yield return null;
 		}
 		
@@ -585,9 +585,9 @@ public class PopupEquip : PopupBase {
 			if (PopupUpgradeShop._instance != null) {
 				PopupUpgradeShop._instance.RefleshAnimal();
 			}
-			bBuySlot = 1;
+			buySlotResult = 1;
 		} else {
-			bBuySlot = -1;
+			buySlotResult = -1;
 			TopUIManager.instance.OpenPopupMessage("INFO", Global.instanse.GetString(EString.eMessageBox_SlotOpenFail), BoxType.eAllText_OK, string.Empty, false);			// 失敗した
 		}//if
 		yield return null;
