@@ -144,7 +144,7 @@ public class PopupAnimalDetail : PopupBase {
 		PopupBaseStart(true);
 
 		_animalName.text = 
-			Global.instanse.GetString((EString)(171 + PopupAnimalDetail._selectIndex));
+			Global.instanse.GetString(EString.eAnimalName00 + PopupAnimalDetail._selectIndex);
 
 		_block.mainTexture =
 			Resources.Load("Texture/Block/blockL" + _data._class.ToString()) as Texture;
@@ -197,10 +197,10 @@ public class PopupAnimalDetail : PopupBase {
 			// Anything that throws between the two lines would leave the shared data one level too
 			// high. Example: power 120 at the next level and 100 now gives "[0]" = 20.
 			_data._upgrade += 1;
-			int abc = (int)Global.GetAnimalPower(_data);
+			int powerGain = (int)Global.GetAnimalPower(_data);
 			_data._upgrade -= 1;
-			abc -= (int)Global.GetAnimalPower(_data);
-			text = text.Replace("[0]",abc.ToString());
+			powerGain -= (int)Global.GetAnimalPower(_data);
+			text = text.Replace("[0]",powerGain.ToString());
 			
 			_description.Text = Global.GetAnimalInfo(_data) + "\n" + text;
 			
