@@ -83,20 +83,20 @@ public class PopupAniSumm : PopupBase
         {
 			_slot = 0; // 使用code
             //チュートリアルだった場合、召喚師匠を出す
-            string _str = string.Empty;
-            _str += "," + _slot;
-            CommandManager.instanse.AddCommend("addanib101.php", _str, new CommandDelegate(CommandDelegate_SummonsTu), true);
+            string post = string.Empty;
+            post += "," + _slot;
+            CommandManager.instanse.AddCommend("addanib101.php", post, new CommandDelegate(CommandDelegate_SummonsTu), true);
         }
         else
         {
             // 動物の召喚
-            string _str = string.Empty;
-            _str += "," + _slot;
+            string post = string.Empty;
+            post += "," + _slot;
             // A free summon sends price 0, otherwise the current price; the local deduction below
             // uses the same condition.
-            if(PopupUpgradeShop.freeSummon) _str+=",0";
-            else  _str += ","  + Global._summonsPrice;
-            CommandManager.instanse.AddCommend("getanib.php", _str, new CommandDelegate(CommandDelegate_Summons), true);
+            if(PopupUpgradeShop.freeSummon) post+=",0";
+            else  post += ","  + Global._summonsPrice;
+            CommandManager.instanse.AddCommend("getanib.php", post, new CommandDelegate(CommandDelegate_Summons), true);
         }
     }
 
