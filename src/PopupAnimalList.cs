@@ -25,7 +25,7 @@ public class PopupAnimalList : PopupBase {
 
 
 
-	Vector3		temp_shop = Vector3.zero;					//一時データ入れ用
+	Vector3		shopPosition = Vector3.zero;					//一時データ入れ用
 
 	public static PopupAnimalList _instance = null;			//インスタンス
 
@@ -45,8 +45,8 @@ public class PopupAnimalList : PopupBase {
 	public void RefleshEventSummon(){
 		if( PopupUpgradeShop.freeSummon ){
 			if(_summonsFreeIcon == null){
-				GameObject o = Instantiate(_summonsCherry.gameObject) as GameObject;
-				_summonsFreeIcon = o.GetComponent<UISprite>();
+				GameObject freeIcon = Instantiate(_summonsCherry.gameObject) as GameObject;
+				_summonsFreeIcon = freeIcon.GetComponent<UISprite>();
 				_summonsFreeIcon.transform.parent = _summonsCherry.transform.parent;
 				Vector3 v = _summonsCherry.transform.localPosition;
 				v.x = 0;
@@ -123,7 +123,7 @@ public class PopupAnimalList : PopupBase {
 	/// order, so count must match dataMax.
 	/// </summary>
 	void ActionLoad(){
-		GameObject g = (GameObject)Resources.Load("Prefab/AnimalListItem");
+		GameObject itemPrefab = (GameObject)Resources.Load("Prefab/AnimalListItem");
 
 		//イベント用の情報をスキップ
 		int dataMax = 0;
@@ -144,10 +144,10 @@ public class PopupAnimalList : PopupBase {
 			}
 
 			
-			GameObject t = NGUITools.AddChild(_grid.gameObject, g);
-			AnimalListItem firstPos = t.transform.FindChild("Line" + 1).GetComponent<AnimalListItem>();
-			firstPos._waitFrame = i;
-			_itemList_.Add(firstPos);
+			GameObject page = NGUITools.AddChild(_grid.gameObject, itemPrefab);
+			AnimalListItem firstItem = page.transform.FindChild("Line" + 1).GetComponent<AnimalListItem>();
+			firstItem._waitFrame = i;
+			_itemList_.Add(firstItem);
 
 			adjustCount--;
 			
@@ -159,14 +159,14 @@ public class PopupAnimalList : PopupBase {
 					break;
 				}
 				
-				AnimalListItem animal = NGUITools.AddChild(t.gameObject, firstPos.gameObject).GetComponent<AnimalListItem>();
-				_itemList_.Add(animal);
+				AnimalListItem item = NGUITools.AddChild(page.gameObject, firstItem.gameObject).GetComponent<AnimalListItem>();
+				_itemList_.Add(item);
 
 				// Four columns 140 apart starting at x -210, and rows 196 apart. Example: n = 5
 				// gives (-70, 44).
-				animal.transform.localPosition = new Vector3(-210 + 140 * (n % 4), 240 - 196 * (n / 4), 0 );
+				item.transform.localPosition = new Vector3(-210 + 140 * (n % 4), 240 - 196 * (n / 4), 0 );
 
-				animal._waitFrame = i;
+				item._waitFrame = i;
 				
 				adjustCount--;
 			}
@@ -188,7 +188,7 @@ public class PopupAnimalList : PopupBase {
 				_itemList_[count]._bg.MakePixelPerfect();
 
 				_itemList_[count]._animalName.text = 
-					Global.instanse.GetString((EString)(171 + (int)data._orderHelpIndex));
+					Global.instanse.GetString(EString.eList_Animal + data._orderHelpIndex);
 
 
 				if(data._cost <= 0){
@@ -220,8 +220,8 @@ public class PopupAnimalList : PopupBase {
 
 		// Moves the shop to x 3000 and keeps its position so BtnClose can restore it. This needs
 		// PopupUpgradeShop._instance to exist.
-		temp_shop = PopupUpgradeShop._instance.transform.localPosition;
-		PopupUpgradeShop._instance.transform.localPosition = new Vector3(3000, 0, temp_shop.z);
+		shopPosition = PopupUpgradeShop._instance.transform.localPosition;
+		PopupUpgradeShop._instance.transform.localPosition = new Vector3(3000, 0, shopPosition.z);
 		
 	}
 	
@@ -235,7 +235,7 @@ public class PopupAnimalList : PopupBase {
 		}
 	}
 	public void BtnClose(){
-		PopupUpgradeShop._instance.transform.localPosition = temp_shop;
+		PopupUpgradeShop._instance.transform.localPosition = shopPosition;
 		PopupBaseDestroy();
 	}
 
