@@ -32,12 +32,12 @@ public class PopupAnimalListMini : PopupBase {
 		}
 	}
 	void ActionLoad(){
-		GameObject g = (GameObject)Resources.Load("Prefab/AnimalListMiniItem");
+		GameObject itemPrefab = (GameObject)Resources.Load("Prefab/AnimalListMiniItem");
 
-		BlockType animal = BlockType.eNone;
-		// A slot _index below zero means the slot is empty, so animal stays eNone.
+		BlockType slotAnimal = BlockType.eNone;
+		// A slot _index below zero means the slot is empty, so slotAnimal stays eNone.
 		if(Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index >= 0 ){
-			animal = Global.instanse._animalLevelData[Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index]._type;
+			slotAnimal = Global.instanse._animalLevelData[Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index]._type;
 		}
 		
 		
@@ -53,7 +53,7 @@ public class PopupAnimalListMini : PopupBase {
 				haveData.Add(data);
 				// "None" is offered only when another owned animal is equipped elsewhere and this
 				// slot is filled. Line 589 clears it for an empty slot.
-				if(data._slot >= 0 && data._type != animal ){
+				if(data._slot >= 0 && data._type != slotAnimal ){
 					noneEquipActive = true;	
 				}
 				
@@ -62,7 +62,7 @@ public class PopupAnimalListMini : PopupBase {
 			count++;
 
 		}
-		if(animal == BlockType.eNone ){
+		if(slotAnimal == BlockType.eNone ){
 			noneEquipActive = false;
 		}
 
@@ -84,24 +84,24 @@ public class PopupAnimalListMini : PopupBase {
 		}
 
 
-		GameObject t = null;
+		GameObject page = null;
 		if(_itemList.Length > 0 ){
-			t = NGUITools.AddChild(_grid.gameObject, g);
+			page = NGUITools.AddChild(_grid.gameObject, itemPrefab);
 
-			_itemList[0] = t.transform.FindChild("Line1").GetComponent<AnimalListMiniItem>();
+			_itemList[0] = page.transform.FindChild("Line1").GetComponent<AnimalListMiniItem>();
 			
 			for(int i = 1 ;i < _itemList.Length ;i++){
 
 				// Eight items per page. Every eighth index starts a new page from the prefab's
 				// Line1, and the others are cloned from item 0 at the 4-column layout.
-				int count2 = i % 8;
-				if(count2 == 0){
-					t = NGUITools.AddChild(_grid.gameObject, g);
-					_itemList[i] = t.transform.FindChild("Line1").GetComponent<AnimalListMiniItem>();
-					_itemList[i].transform.localPosition = new Vector3(-210 + 140 * (count2 % 4), 44 - 196 * (count2 / 4), 0 );
+				int posInPage = i % 8;
+				if(posInPage == 0){
+					page = NGUITools.AddChild(_grid.gameObject, itemPrefab);
+					_itemList[i] = page.transform.FindChild("Line1").GetComponent<AnimalListMiniItem>();
+					_itemList[i].transform.localPosition = new Vector3(-210 + 140 * (posInPage % 4), 44 - 196 * (posInPage / 4), 0 );
 				}else{
-					_itemList[i] = NGUITools.AddChild(t.gameObject, _itemList[0].gameObject).GetComponent<AnimalListMiniItem>();
-					_itemList[i].transform.localPosition = new Vector3(-210 + 140 * (count2 % 4),  44 - 196 * (count2 / 4), 0 );
+					_itemList[i] = NGUITools.AddChild(page.gameObject, _itemList[0].gameObject).GetComponent<AnimalListMiniItem>();
+					_itemList[i].transform.localPosition = new Vector3(-210 + 140 * (posInPage % 4),  44 - 196 * (posInPage / 4), 0 );
 
 				}
 			}
@@ -132,7 +132,7 @@ public class PopupAnimalListMini : PopupBase {
 					// Japanese builds use the used-badge sprite name with "j" appended.
 					_itemList[i]._used.spriteName = _itemList[i]._used.spriteName + "j";
 				}
-				if(data._type == animal ){
+				if(data._type == slotAnimal ){
 					_itemList[i]._used.color = grayColor;
 				}
 			}
@@ -144,14 +144,14 @@ public class PopupAnimalListMini : PopupBase {
 			_itemList[i]._bg.spriteName = "animalListBg" + data._class.ToString();
 			_itemList[i]._bg.MakePixelPerfect();
 			_itemList[i]._animalName.text = 
-				Global.instanse.GetString((EString)(171 + (int)_itemList[i]._indexAnimal));
+				Global.instanse.GetString(EString.eList_Animal + _itemList[i]._indexAnimal);
 
 			_itemList[i]._powerCount.text = 
 				PopupUpgradeShop.GetAnimalInfoString(data, false);
 
 
 			// The animal already in this slot is greyed out and marked _select.
-			if(data._type == animal ){
+			if(data._type == slotAnimal ){
 				_itemList[i]._animalTexture.color = grayColor;
 				_itemList[i]._animalName.color = grayColor;
 				_itemList[i]._bg.color = grayColor;
