@@ -41,26 +41,26 @@ public class AnimalListMiniItem : MonoBehaviour
 		// animal now in the slot.
 		if (this._indexAnimal == -1)
 		{
-			string text = string.Empty;
-			text = text + "," + (int)Global.instanse._animalLevelData[Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index]._type;
-			text = text + "," + -1;
-			CommandManager.instanse.AddCommend("slotanib.php", text, new CommandDelegate(this.CommandDelegate_Out), true);
+			string post = string.Empty;
+			post = post + "," + (int)Global.instanse._animalLevelData[Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index]._type;
+			post = post + "," + -1;
+			CommandManager.instanse.AddCommend("slotanib.php", post, new CommandDelegate(this.CommandDelegate_Out), true);
 		}
 		else if (Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index < 0)
 		{
-			string text2 = string.Empty;
-			text2 = text2 + "," + (int)Global.instanse._animalLevelData[this._indexAnimal]._type;
-			text2 = text2 + "," + PopupUpgradeShop._slotIndex;
-			CommandManager.instanse.AddCommend("slotanib.php", text2, new CommandDelegate(this.CommandDelegate_In), true);
+			string post = string.Empty;
+			post = post + "," + (int)Global.instanse._animalLevelData[this._indexAnimal]._type;
+			post = post + "," + PopupUpgradeShop._slotIndex;
+			CommandManager.instanse.AddCommend("slotanib.php", post, new CommandDelegate(this.CommandDelegate_In), true);
 		}
 		else
 		{
 			// An occupied slot is swapped: ",newType,slotIndex,oldType".
-			string text3 = string.Empty;
-			text3 = text3 + "," + (int)Global.instanse._animalLevelData[this._indexAnimal]._type;
-			text3 = text3 + "," + PopupUpgradeShop._slotIndex;
-			text3 = text3 + "," + (int)Global.instanse._animalLevelData[Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index]._type;
-			CommandManager.instanse.AddCommend("slotswapanib.php", text3, new CommandDelegate(this.CommandDelegate_Change), true);
+			string post = string.Empty;
+			post = post + "," + (int)Global.instanse._animalLevelData[this._indexAnimal]._type;
+			post = post + "," + PopupUpgradeShop._slotIndex;
+			post = post + "," + (int)Global.instanse._animalLevelData[Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index]._type;
+			CommandManager.instanse.AddCommend("slotswapanib.php", post, new CommandDelegate(this.CommandDelegate_Change), true);
 		}
 	}
 
