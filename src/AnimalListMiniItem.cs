@@ -68,7 +68,7 @@ public class AnimalListMiniItem : MonoBehaviour
 	{
 		// Local data changes only when the result is 1. The popup closes and the sound plays
 		// either way.
-		if (in_result == 1)
+		if (in_result == (int)Result.COMMAND_END)
 		{
 			// Must run before the next line, which overwrites the slot index this line reads.
 			Global.instanse._animalLevelData[Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index]._slot = -1;
@@ -82,7 +82,7 @@ public class AnimalListMiniItem : MonoBehaviour
 
 	private IEnumerator CommandDelegate_In(int in_result, string in_data)
 	{
-		if (in_result == 1)
+		if (in_result == (int)Result.COMMAND_END)
 		{
 			Global.instanse._animalLevelData[this._indexAnimal]._slot = PopupUpgradeShop._slotIndex;
 			Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index = this._indexAnimal;
@@ -95,7 +95,7 @@ public class AnimalListMiniItem : MonoBehaviour
 
 	private IEnumerator CommandDelegate_Change(int in_result, string in_data)
 	{
-		if (in_result == 1)
+		if (in_result == (int)Result.COMMAND_END)
 		{
 			// Reads the old occupant from the slot before the next two lines overwrite it.
 			Global.instanse._animalLevelData[Global.instanse._animalSlotData[PopupUpgradeShop._slotIndex]._index]._slot = -1;

@@ -858,12 +858,12 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 		{
 			// Only success (1) or no account (-10) ends the wait. Any other result leaves the loop
 			// polling.
-			if(login_result == 1 || login_result == -10){yield return null;break;}
+			if(login_result == (int)Result.COMMAND_END || login_result == -10){yield return null;break;}
 			yield return null;
 		}
 		
 		// 유저 정보를 받아옴.
-		if(login_result == 1)
+		if(login_result == (int)Result.COMMAND_END)
 		{
 			// 초대한 정보.
 			yield return null;
@@ -880,7 +880,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			
 			while(true)
 			{
-				if(login_result == 1 || login_result == -10){yield return null;break;}
+				if(login_result == (int)Result.COMMAND_END || login_result == -10){yield return null;break;}
 				yield return null;
 			}
 		}
@@ -898,7 +898,7 @@ public class DataManager : MonoBehaviour,HSPCore.HSPLoginCB,HSPCore.HSPRequestMa
 			CommandManager.instanse.AddCommend("join.php", requestQuery, CommandDelegate_Login, false);
 			firstJoin = true;
 			
-			while(login_result != 1)yield return null;
+			while(login_result != (int)Result.COMMAND_END)yield return null;
 			
 			// A new account has nothing to fetch, so the clover list is marked as already loaded.
 			SaveManager.SetInt("Invite_List",0);

@@ -1175,7 +1175,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
 
         // Points and clovers are updated only on success. cloverAnswered is set either way, so the end
         // sequence always continues.
-        if (in_result == 1)
+        if (in_result == (int)Result.COMMAND_END)
         {
             Protocol_CloverSend data = JsonReader.Deserialize<Protocol_CloverSend>(in_data);
 
@@ -1203,7 +1203,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
     IEnumerator CommandDelegate_Result(int in_result, string in_data)
     {
         state_result = in_result;
-        if (in_result == 1)
+        if (in_result == (int)Result.COMMAND_END)
         {
             Protocol_Result data = JsonReader.Deserialize<Protocol_Result>(in_data);
             // The old daily count is saved before adding, so the result screen can show both
@@ -1220,7 +1220,7 @@ public class GameManager : MonoBehaviour, HSPRanking.HSPReportRankingCB
     IEnumerator CommandDelegate_BonusStageResult(int in_result, string in_data)
     {
         state_result = in_result;
-        if (in_result == 1)
+        if (in_result == (int)Result.COMMAND_END)
         {
             // A successful bonus-stage result sets the mission type to -1 and adds the round's
             // cherries to the total.

@@ -249,7 +249,7 @@ public class MessageItem : MonoBehaviour, HSPLine.HSPSendAppLinkMessageCB
     IEnumerator CommandDelegate_RequestBack(int in_result, string in_data)
     {
         _popup.ActionEnd();
-        if(in_result == 1)
+        if(in_result == (int)Result.COMMAND_END)
         {
             Protocol_Clover data = JsonReader.Deserialize<Protocol_Clover>(in_data);
             Global._FPoint = data.fp;
@@ -264,7 +264,7 @@ public class MessageItem : MonoBehaviour, HSPLine.HSPSendAppLinkMessageCB
     IEnumerator CommandDelegate_RequestNoBack(int in_result, string in_data)
     {
         _popup.ActionEnd();
-        if(in_result == 1)
+        if(in_result == (int)Result.COMMAND_END)
         {
             Global._messagCount--;
 
@@ -275,7 +275,7 @@ public class MessageItem : MonoBehaviour, HSPLine.HSPSendAppLinkMessageCB
     IEnumerator CommandDelegate_JustGet(int in_result, string in_data)
     {
         _popup.ActionEnd();
-        if(in_result == 1)
+        if(in_result == (int)Result.COMMAND_END)
         {
             Protocol_Clover data = JsonReader.Deserialize<Protocol_Clover>(in_data);
             Global._FPoint = data.fp;
@@ -305,7 +305,7 @@ public class MessageItem : MonoBehaviour, HSPLine.HSPSendAppLinkMessageCB
     IEnumerator CommandDelegate_CloverGetSend(int in_result, string in_data)
     {
         _popup.ActionEnd();
-        if(in_result == 1)
+        if(in_result == (int)Result.COMMAND_END)
         {
             Protocol_Clover data = JsonReader.Deserialize<Protocol_Clover>(in_data);
 			

@@ -135,7 +135,7 @@ public class PopupAniSumm : PopupBase
 
     IEnumerator CommandDelegate_SummonsTu(int in_result, string in_data)
     {
-        if(in_result == 1)
+        if(in_result == (int)Result.COMMAND_END)
         {
             Global.instanse._animalLevelData[0]._upgrade = 1;
             Global.instanse._animalLevelData[0]._slot = _slot;
@@ -153,7 +153,7 @@ public class PopupAniSumm : PopupBase
             yield break;
         }
 
-        if(in_result == 1)
+        if(in_result == (int)Result.COMMAND_END)
         {
             Protocol_GetAnimal receive = JsonReader.Deserialize<Protocol_GetAnimal>(in_data);
             // Finds the returned animal number. Only a first-level result records the slot. If

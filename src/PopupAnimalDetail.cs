@@ -298,7 +298,7 @@ public class PopupAnimalDetail : PopupBase {
 	IEnumerator CommandDelegate_Buy(int in_result, string in_data){
 		_popup.ActionEnd();
 		
-		if( in_result == 1 ){
+		if( in_result == (int)Result.COMMAND_END ){
 			Protocol_BuyAnimal pro = JsonReader.Deserialize<Protocol_BuyAnimal>(in_data);
 			
 			int count = 0;

@@ -406,7 +406,7 @@ public class PopupEquip : PopupBase {
 	IEnumerator CommandDelegate_In(int in_result, string in_data) {
 		// On server success, the local data is updated to match; the sound and closing happen even
 		// on failure.
-		if (in_result == 1) {
+		if (in_result == (int)Result.COMMAND_END) {
 
 			// ローカルと見た目の動物データを初期化
 			Global.instanse._animalLevelData[PopupAnimalDetail._selectIndex]._slot = _slotIndex;
@@ -426,7 +426,7 @@ public class PopupEquip : PopupBase {
 	// [1]引数の在庫を使い始める
 	IEnumerator CommandDelegate_Change(int in_result, string in_data) {
 		// 使い始め成功
-		if (in_result == 1) {
+		if (in_result == (int)Result.COMMAND_END) {
 			// 使っていた奴をスロット無しに
 			Global.instanse._animalLevelData[Global.instanse._animalSlotData[_slotIndex]._index]._slot = -1;
 			// 新しく使う奴をスロットへ
@@ -491,7 +491,7 @@ public class PopupEquip : PopupBase {
 	
 	
 	IEnumerator CommandDelegate_Out(int in_result, string in_data) {
-		if (in_result == 1) {
+		if (in_result == (int)Result.COMMAND_END) {
 			
 			// ローカルと見た目の動物データをスロット外に
 			Global.instanse._animalLevelData[Global.instanse._animalSlotData[_slotIndex]._index]._slot = -1;
@@ -577,7 +577,7 @@ public class PopupEquip : PopupBase {
 		// ポップアップを閉じる
 		_popup.ActionEnd();
 		
-		if (in_result == 1) {
+		if (in_result == (int)Result.COMMAND_END) {
 			// The price is read again after the purchase; if GetSlotPrice depends on _slotCount,
 			// it must be read before the increment, as here.
 			Global._gemCount -= Global.GetSlotPrice();

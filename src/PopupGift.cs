@@ -128,7 +128,7 @@ public class PopupGift:PopupBase
 	{
 		// On failure sCloverList is left as it was, and ApplyData shows the empty state if it is
 		// still null.
-		if( in_result == 1 )
+		if( in_result == (int)Result.COMMAND_END )
 		{
 			sCloverList = JsonReader.Deserialize<Protocol_CloverList>(in_data);
 
@@ -450,7 +450,7 @@ public class PopupGift:PopupBase
 	/// <returns></returns>
 	private IEnumerator CommandDelegate_CloverAll(int in_result,string in_data)
 	{
-		if( in_result == 1 )
+		if( in_result == (int)Result.COMMAND_END )
 		{
 			Protocol_GetAllClover data = JsonReader.Deserialize<Protocol_GetAllClover>(in_data);
 

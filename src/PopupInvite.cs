@@ -282,7 +282,7 @@ public class PopupInvite : PopupBase
 	//--------------------------------------------------------------
 	private IEnumerator CommandDelegate_InviteList(int in_result, string in_data)
 	{
-	    if (in_result == 1)
+	    if (in_result == (int)Result.COMMAND_END)
 	    {
 	        Protocol_GetInviteList invitelist = JsonReader.Deserialize<Protocol_GetInviteList>(in_data);
 

@@ -221,7 +221,7 @@ public class PopupJewelryShop : PopupBase, HSPPayment.HSPPurchaseCB
 
 	IEnumerator CommandDelegate_Buy(int in_result, string in_data)
 	{
-		if (in_result == 1)
+		if (in_result == (int)Result.COMMAND_END)
 		{
 			Protocol_Jewelry data = JsonFx.Json.JsonReader.Deserialize<Protocol_Jewelry>(in_data);
 			Global._gemCount = data.jewel;

@@ -415,7 +415,7 @@ public class PopupOption : PopupBase, HSPRanking.HSPReportRankingCB
 	/// </summary>
 	IEnumerator CommandDelegate_Getproperty(int in_result, string in_data)
 	{
-		if(in_result == 1)
+		if(in_result == (int)Result.COMMAND_END)
 		{
 
 			Protocol_GetProperty data = JsonFx.Json.JsonReader.Deserialize<Protocol_GetProperty>(in_data);

@@ -541,7 +541,7 @@ public class PopupUpgradeShop : PopupBase {
 	/// </summary>
 	IEnumerator CommandDelegate_UpgradeBlock(int in_result, string in_data)
 	{
-		if(in_result == 1) {
+		if(in_result == (int)Result.COMMAND_END) {
 			// The cost is read before _userUpgrade++ so it is taken at the same level the request
 			// was sent for.
 			int price = Global.instanse.GetBlockCost();
@@ -736,7 +736,7 @@ public class PopupUpgradeShop : PopupBase {
 
 	IEnumerator CommandDelegate_Out(int in_result, string in_data)
 	{
-		if(in_result == 1) {
+		if(in_result == (int)Result.COMMAND_END) {
 			// Needs the slot to hold an animal; an index of -1 would be out of range.
 			// RefleshAnimal then rebuilds the slot links.
 			Global.instanse._animalLevelData[Global.instanse._animalSlotData[_slotIndex]._index]._slot = -1;
@@ -772,7 +772,7 @@ public class PopupUpgradeShop : PopupBase {
 	{
 		// Closes the buy popup whether the purchase succeeded or failed.
 		_popup.ActionEnd();
-		if(in_result == 1) {
+		if(in_result == (int)Result.COMMAND_END) {
 			// The price is read before _slotCount++ so the amount deducted is taken before the
 			// slot count changes.
 			Global._gemCount -= Global.GetSlotPrice();

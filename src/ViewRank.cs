@@ -815,7 +815,7 @@ public class ViewRank : MonoBehaviour
 
     IEnumerator CommandDelegate_Review(int in_result, string in_data)
     {
-        if (in_result == 1)
+        if (in_result == (int)Result.COMMAND_END)
         {
             // The reward is granted only when the server reports success. The store page opens
             // either way.
@@ -907,7 +907,7 @@ public class ViewRank : MonoBehaviour
 
     IEnumerator CommandDelegate_MissionStart(int in_result, string in_data)
     {
-        if (in_result == 1)
+        if (in_result == (int)Result.COMMAND_END)
         {
             Protocol_SetMission mission = JsonReader.Deserialize<Protocol_SetMission>(in_data);
             Global._dailyMissionTime = mission.dmts;
@@ -937,7 +937,7 @@ public class ViewRank : MonoBehaviour
 
     IEnumerator CommandDelegate_MissionEnd(int in_result, string in_data)
     {
-        if (in_result == 1)
+        if (in_result == (int)Result.COMMAND_END)
         {
             // Setting count and target to 1 keeps any later count/target division defined. The
             // negative type still makes the bar show 0 and the text show the reset countdown.
