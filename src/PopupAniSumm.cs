@@ -118,7 +118,7 @@ public class PopupAniSumm : PopupBase
         }
 
         if(bestType != DataManager._instance._myGameScore._bestAnimal &&
-           (int)bestType > 100)
+           (int)bestType > (int)BlockType.eAnimalStart)
         {
             DataManager._instance._myGameScore._bestAnimal = bestType;
             //最高の動物更新

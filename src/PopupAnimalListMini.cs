@@ -52,7 +52,7 @@ public class PopupAnimalListMini : PopupBase {
 				data.temp = count;
 				haveData.Add(data);
 				// "None" is offered only when another owned animal is equipped elsewhere and this
-				// slot is filled. Line 589 clears it for an empty slot.
+				// slot is filled. The check after the loop clears it for an empty slot.
 				if(data._slot >= 0 && data._type != slotAnimal ){
 					noneEquipActive = true;	
 				}
